@@ -1,0 +1,10 @@
+namespace Obtanix.Servlink.Serial {
+  public enum DiagnosticEventEnum {
+    Resend,
+    CorruptMessage,
+    DeviceInitiatedResend,
+    FramingError,
+    UnexpectedMessage,
+    Debugging
+  }
+}

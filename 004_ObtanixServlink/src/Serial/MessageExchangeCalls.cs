@@ -1,0 +1,6 @@
+namespace Obtanix.Servlink.Serial {
+  internal enum MessageExchangeCalls {
+    Send,
+    Resend
+  }
+}

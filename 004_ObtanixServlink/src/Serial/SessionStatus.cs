@@ -1,0 +1,7 @@
+namespace Obtanix.Servlink.Serial {
+  internal enum SessionStatus {
+    Connecting,
+    Connected,
+    Disposed
+  }
+}
