@@ -134,7 +134,7 @@ namespace Obtanix.Utility
         {
             // The stored count is in units of resolution seconds; 10,000,000 ticks make one
             // second. Example: resolution 0.25 and count 8 give 20,000,000 ticks, two seconds.
-            long ticks = (long)Math.Round((resolution * 10000000) * ReadUInt32());
+            long ticks = (long)Math.Round(((double)resolution * 10000000) * ReadUInt32());
             return new TimeSpan(ticks);
         }
 

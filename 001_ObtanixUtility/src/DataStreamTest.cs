@@ -325,7 +325,7 @@ namespace Obtanix.Utility
         }
 
         [Test]
-        [Ignore]
+        [Ignore("Ignored since the first commit")]
         public void TestReadStringUtf16BeEquivalency()
         {
             var encoding = new UnicodeEncoding(true, false, true);

@@ -90,10 +90,9 @@ namespace Obtanix.Utility
         }
 
         [Test]
-        [ExpectedException(typeof(InvalidOperationException))]
         public void TestDequeueWithEmptyQueue()
         {
-            pq.Dequeue();
+            Assert.Throws<InvalidOperationException>(() => pq.Dequeue());
         }
 
         [Test]
