@@ -953,7 +953,7 @@ namespace everyWhereDatabase
         /// <summary>
         /// Null, empty or unparsable text gives 0, so 0 cannot be told apart from a real zero.
         /// </summary>
-        public int myIntParse(string source)
+        public static int myIntParse(string source)
         {
             if (source == null || source == "") return 0;
             try{return(int.Parse(source));} catch {}

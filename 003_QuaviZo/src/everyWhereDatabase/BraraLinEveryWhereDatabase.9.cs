@@ -1,4 +1,3 @@
-using TORRIDOR.Models;
               
 namespace everyWhereDatabase
 {

@@ -5,18 +5,20 @@ using System.ServiceModel;
 namespace Obtanix.Servlink.Serial
 {
     /// <summary>
-    /// Settings for the local named pipe endpoint shared by service and clients.
+    /// Settings for the local endpoint shared by service and clients: TCP on loopback (Mono has no
+    /// duplex named pipes), port from the SERVLINK_SERIAL_TCP_PORT setting, 8731 by default.
     /// </summary>
     public static class EndpointConfiguration
     {
-        public const string AddressString = "net.pipe://localhost/ServlinkSerial";
+        public static string AddressString =>
+            "net.tcp://localhost:" + (Environment.GetEnvironmentVariable("SERVLINK_SERIAL_TCP_PORT") ?? "8731") + "/ServlinkSerial";
         
         public static Binding CreateBinding(TimeSpan openTimeout)
         {
-            var binding = new NetNamedPipeBinding();
+            var binding = new NetTcpBinding(SecurityMode.None);
             binding.OpenTimeout = openTimeout;
-            // Sends never time out, so long operations are not cut off.
-            binding.SendTimeout = TimeSpan.MaxValue;
+            // Sends practically never time out (Mono rejects TimeSpan.MaxValue), so long operations are not cut off.
+            binding.SendTimeout = TimeSpan.FromMilliseconds(int.MaxValue);
             binding.ReceiveTimeout = TimeSpan.FromMinutes(1);
             // Closing waits only briefly before the channel is torn down.
             binding.CloseTimeout = TimeSpan.FromMilliseconds(100);

@@ -14,6 +14,7 @@ namespace Obtanix.Servlink.Serial
         private readonly string _portName;
         private readonly int _baudRate;
         private Action<IChannel> _channelCreated;
+        private Action<Exception> _channelFailed;
         private readonly System.Timers.Timer _retryTimer;
         /// <summary>
         /// Retry delay in milliseconds between failed open attempts.
@@ -44,6 +45,7 @@ namespace Obtanix.Servlink.Serial
             // Cancels any earlier request and pending retry before starting a new one.
             Abort();
             _channelCreated = created;
+            _channelFailed = failed;
             CreateChannel();
         }
 
@@ -68,13 +70,14 @@ namespace Obtanix.Servlink.Serial
                 serialStream = SerialPortStream.CreateSerialPort(_portName);
                 serialStream.BaudRate = _baudRate;
             }
-            catch
+            catch (Exception e)
             {
                 if (serialStream != null)
                 {
                     serialStream.Dispose();
                     serialStream = null;
                 }
+                _channelFailed(e);
                 _retryTimer.Start();
                 return;
             }

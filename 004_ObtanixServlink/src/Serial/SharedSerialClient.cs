@@ -8,7 +8,7 @@ using Timer = System.Timers.Timer;
 namespace Obtanix.Servlink.Serial
 {
     /// <summary>
-    /// Duplex client of the local named pipe service. A 5-second heartbeat keeps the session alive
+    /// Duplex client of the local service. A 5-second heartbeat keeps the session alive
     /// when the client is idle.
     /// </summary>
     public class SharedSerialClient : DuplexClientBase<ISharedSerial> 
@@ -24,7 +24,7 @@ namespace Obtanix.Servlink.Serial
         }
 
         SharedSerialClient (CallbackObject callbackObj,TimeSpan openTimoutTime)
-            : base(callbackObj,EndpointConfiguration.CreateBinding(openTimoutTime),new EndpointAddress("net.pipe://localhost/ServlinkSerial"))
+            : base(callbackObj,EndpointConfiguration.CreateBinding(openTimoutTime),new EndpointAddress(EndpointConfiguration.AddressString))
         {
             _callbackObj = callbackObj;
             _heartBeatTimer.Elapsed += _heartBeatTimer_Elapsed;
@@ -45,15 +45,9 @@ namespace Obtanix.Servlink.Serial
             if (State == CommunicationState.Closed || State == CommunicationState.Faulted)
                 return;
 
-            try
-            {
-                base.Close();
-            }
-            catch
-            {
-                // A failed graceful close falls back to Abort so the channel is still torn down.
-                Abort();
-            }
+            // A graceful close of the duplex channel hangs under Mono, so the channel is torn down
+            // with Abort; the service sees the channel close and leaves the session.
+            Abort();
         }
 
         public void OpenSession (string portName,int[] baudRates)

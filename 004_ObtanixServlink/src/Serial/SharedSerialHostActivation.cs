@@ -86,8 +86,11 @@ namespace Obtanix.Servlink.Serial {
           }
           catch (Exception e) {
             // A proxy that failed to open cannot be reused, so a new one is created on the next
-            // pass.
-            client.Abort();
+            // pass. Under Mono, aborting a proxy that never connected throws again; it is dropped.
+            try {
+              client.Abort();
+            }
+            catch (Exception) { }
             // The limit is checked only after a failed open, so one more attempt may run past it.
             if (DateTime.Now > openLimit) {
               throw new Exception("Failed to open serial service proxy: " + e.Message);
@@ -127,14 +130,15 @@ namespace Obtanix.Servlink.Serial {
 
     private static void StartHost()
     {
-      var hostPath = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + HostProgramRelativePath;
+      // The host program is built beside this assembly.
+      var hostPath = Path.Combine(Path.GetDirectoryName(typeof(SharedSerialHostActivation).Assembly.Location), HostProgramName);
       if (!File.Exists(hostPath)) {
         throw new Exception(hostPath + " doesn't exist.");
       }
       Trace.WriteLine("Starting " + hostPath, "Servlink Serial Host Activation");
       // Started on a pool thread so the caller does not wait for Process.Start; the open retries
       // cover the start-up delay.
-      Task.Run(() => Process.Start(hostPath));
+      Task.Run(() => Process.Start(new ProcessStartInfo("mono", "\"" + hostPath + "\"") { UseShellExecute = false }));
     }
 
     private static TimeSpan NextOpenTimeout(TimeSpan openTimeout)
@@ -151,6 +155,6 @@ namespace Obtanix.Servlink.Serial {
     private bool _hostStarted;
 
     private static readonly TimeSpan MaxWaitTime = TimeSpan.FromSeconds(30);
-    private const string HostProgramRelativePath = "\\Obtanix\\Servlink Serial Service\\SharedSerialHost.exe";
+    private const string HostProgramName = "SharedSerialHost.exe";
   }
 }

@@ -655,8 +655,8 @@ namespace QuaviZo.booking
                     // The cache path is static, so it must be set before the client is built. It
                     // holds for every later cache access until it is changed again.
                     QuaviZo.sources.TokenCacheHelper.CacheFilePath = tokenFileName;
-                    PublicClientApp = new PublicClientApplication(ClientId, "https://login.microsoftonline.com/common",
-                        QuaviZo.sources.TokenCacheHelper.GetUserCache());
+                    PublicClientApp = (Microsoft.Identity.Client.PublicClientApplication)PublicClientApplicationBuilder.Create(ClientId).WithAuthority("https://login.microsoftonline.com/common").Build();
+                    QuaviZo.sources.TokenCacheHelper.GetUserCache(PublicClientApp.UserTokenCache);
                     AjouteDebug("initPublicClientApp P1");
 
                     IEnumerable<IAccount> accounts = null;
@@ -677,7 +677,7 @@ namespace QuaviZo.booking
                     {
                         // If GetAccountsAsync failed, accounts is null and this throws. The
                         // general catch turns that into false.
-                        authResult = await PublicClientApp.AcquireTokenSilentAsync(_scopes, accounts.FirstOrDefault());
+                        authResult = await PublicClientApp.AcquireTokenSilent(_scopes, accounts.FirstOrDefault()).ExecuteAsync();
                         AjouteDebug("initPublicClientApp P3");
                         return true;
                     }

@@ -1106,7 +1106,7 @@ namespace QuaviZo.booking
 
 
                 // Create an authentication context using the user provided tenant, and clear the token cache
-                sbo.authenticationContext = new AuthenticationContext(string.Format(CultureInfo.InvariantCulture, sbo.aadInstance, sbo.tenant));
+                sbo.authenticationContext = new Microsoft.IdentityModel.Clients.ActiveDirectory.AuthenticationContext(string.Format(CultureInfo.InvariantCulture, sbo.aadInstance, sbo.tenant));
                 // The token cache is cleared so the tokens fetched below come from the credentials
                 // just stored. They are not reused from an earlier tenant or user.
                 sbo.authenticationContext.TokenCache.Clear();

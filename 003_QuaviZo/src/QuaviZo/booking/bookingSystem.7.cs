@@ -50,7 +50,7 @@ namespace QuaviZo.booking
         /// <param name="eventID"></param>
         /// <param name="min"></param>
         /// <param name="arrondi"></param>
-        public void modifieEvent(CalendarService service, string calendarID, string eventID, int min, int arrondi)
+        public void modifieEvent(CalendarService service, string calendarID, string eventID, int min, int arrondi = 0)
         {
             // Rebuilds the end time as the current end plus min minutes, optionally rounded up to
             // a multiple of arrondi. With modeSpecialPost on, a result within 5 minutes of the

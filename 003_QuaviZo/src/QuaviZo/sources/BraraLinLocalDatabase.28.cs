@@ -16,7 +16,6 @@ using Google.Apis.Calendar.v3.Data;
 using EventDateTime = Google.Apis.Calendar.v3.Data.EventDateTime;
 using Event = Google.Apis.Calendar.v3.Data.Event;
 using File = Google.Apis.Drive.v2.Data.File;
-using modelCloud;
 
 namespace QuaviZo.sources
 {

@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Data.SqlServerCe;
 using System.Collections.Generic;
-using readCalenders.sources;
 
 namespace QuaviZo.sources
 {

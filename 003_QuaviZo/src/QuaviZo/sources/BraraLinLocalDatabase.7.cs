@@ -6,7 +6,6 @@ namespace QuaviZo.sources
     using System;
     using System.Data.SqlServerCe;
     using System.Data.SqlClient;
-    using QuaviZo.sources.Controllers;
 
     public partial class BraraLinLocalDatabase
     {

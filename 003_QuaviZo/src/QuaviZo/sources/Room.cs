@@ -2,18 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Web.Http;
-using QuaviZo.Models;
-using QuaviZo.Models.TVTDB;
 using Microsoft.Exchange.WebServices.Data;
 using System.Security.Principal;
 using System.Security.Cryptography;
 using System.IO;
 using System.Web;
 using System.Xml.Serialization;
-using QuaviZo.Controllers;
 using System.Globalization;
 
-using QuaviZo.sources2;
 
 namespace QuaviZo.sources
 {

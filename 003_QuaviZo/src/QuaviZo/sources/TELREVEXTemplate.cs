@@ -111,6 +111,9 @@ namespace QuaviZo.sources
     [Obfuscation(Exclude = true)]
     public class TELREVEXTemplateDefField : INotifyPropertyChanged, IComparable
     {
+        // field kinds whose paths translateHead/translateInvHead rewrite: an image file, a folder of images
+        public const int C_KIND_FILE_IMAGE = 1;
+        public const int C_KIND_DIRECTORY_IMAGE = 2;
         public int type;
 
         public string title;

@@ -22,7 +22,6 @@ using System.Net.Http.Headers;
 using Microsoft.Graph;
 using System.Reflection;
 
-using SharePointForm;
 namespace QuaviZo.sources
 {
   [System.Reflection.Obfuscation(Exclude = true)]

@@ -8,7 +8,6 @@ using System.Xml;
 using System.Reflection;
 using ICSharpCode.SharpZipLib.Zip;
 using Chilkat;
-using sourcesDB;
 using Newtonsoft.Json;
 using Microsoft.IdentityModel.Clients.ActiveDirectory;
 using Microsoft.Graph;

@@ -782,7 +782,7 @@ namespace QuaviZo.sources
     }
     [XmlRoot("TELREVEXAwesomiumParams")]
 	[System.Reflection.ObfuscationAttribute(Exclude = true)]
-    public class TELREVEXAwesomiumParams
+    public class GeneralParams
     {
         public string username = "";
         public string password = "";
@@ -815,7 +815,7 @@ namespace QuaviZo.sources
 
 		public Survey survey;
 		public Cinema cinema;
-        public TELREVEXAwesomiumParams()
+        public GeneralParams()
         {
             com = 0;
             command1 = "";
@@ -904,9 +904,9 @@ namespace QuaviZo.sources
 		/// <summary>
 		/// Returns null when the text cannot be deserialised or is null.
 		/// </summary>
-		public TELREVEXAwesomiumParams loadFromString(string s)
+		public GeneralParams loadFromString(string s)
 		{
-			TELREVEXAwesomiumParams ret = null;
+			GeneralParams ret = null;
 			try
 			{
 				// Text saved without the standard xsi/xsd namespaces gets them added, along with
@@ -916,10 +916,10 @@ namespace QuaviZo.sources
 				{
 					s = s.Replace("<TELREVEXAwesomiumParams>", "<?xml version=\"1.0\" encoding=\"utf-8\"?><TELREVEXAwesomiumParams xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
 				}
-				ret = new TELREVEXAwesomiumParams();
+				ret = new GeneralParams();
 				var formatter = new XmlSerializer(this.GetType());
-				MemoryStream memoryStream = new MemoryStream(TELREVEXAwesomiumParams.StringToUTF8ByteArray(s));
-				ret = (TELREVEXAwesomiumParams)formatter.Deserialize(memoryStream);
+				MemoryStream memoryStream = new MemoryStream(GeneralParams.StringToUTF8ByteArray(s));
+				ret = (GeneralParams)formatter.Deserialize(memoryStream);
 				}
 			catch (Exception ex)
 			{
@@ -930,9 +930,9 @@ namespace QuaviZo.sources
         /// <summary>
         /// Same as loadFromString but reads a file. Returns null on a missing file or bad XML.
         /// </summary>
-        public TELREVEXAwesomiumParams load(string fname)
+        public GeneralParams load(string fname)
         {
-            TELREVEXAwesomiumParams ret = null;
+            GeneralParams ret = null;
             try
             {
                 StreamReader sr = new StreamReader(fname);
@@ -942,11 +942,11 @@ namespace QuaviZo.sources
                 {
                     xmlString = xmlString.Replace("<TELREVEXAwesomiumParams>", "<?xml version=\"1.0\" encoding=\"utf-8\"?><TELREVEXAwesomiumParams xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
                 }
-                ret = new TELREVEXAwesomiumParams();
+                ret = new GeneralParams();
 
                 var formatter = new XmlSerializer(this.GetType());
-                MemoryStream memoryStream = new MemoryStream(TELREVEXAwesomiumParams.StringToUTF8ByteArray(xmlString));
-                ret = (TELREVEXAwesomiumParams)formatter.Deserialize(memoryStream);
+                MemoryStream memoryStream = new MemoryStream(GeneralParams.StringToUTF8ByteArray(xmlString));
+                ret = (GeneralParams)formatter.Deserialize(memoryStream);
             }
             catch (Exception ex)
             {

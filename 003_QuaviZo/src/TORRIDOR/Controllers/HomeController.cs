@@ -210,13 +210,13 @@ namespace TORRIDOR.Controllers
                 }
                 StreamWriter sw;
                 string path = logfile;
-                if (File.Exists(path))
+                if (System.IO.File.Exists(path))
                 {
-                    sw = File.AppendText(path);
+                    sw = System.IO.File.AppendText(path);
                 }
                 else
                 {
-                    sw = File.CreateText(path);
+                    sw = System.IO.File.CreateText(path);
                 }
                 sw.WriteLine(DateTime.Now.ToString() + ":" + mes);
                 sw.Flush();

@@ -20,7 +20,7 @@ namespace TORRIDOR.Models
         /// This list is left out of the XML, so it is not saved and comes back null after loading.
         /// </summary>
         [XmlIgnore]
-        public List<RoomLU> roomLUl;
+        public List<QuaviZo.sources.RoomLU> roomLUl;
         public string rlu = "";
         /// <summary>
         /// Decodes the bytes as UTF-8. A byte order mark at the start stays in the string as

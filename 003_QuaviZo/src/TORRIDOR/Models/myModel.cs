@@ -135,9 +135,9 @@ namespace TORRIDOR.Models
                                 doitBookinPolicy = true;
 
                                 // envoie la requete
-                                PublicClientApplication clientApp = new PublicClientApplication(
-                                    rdv.telrevexSiteParam.TELREVEXKey, "https://login.microsoftonline.com/common", 
-                                    QuaviZo.sources.TokenCacheHelper.GetUserCache());
+                                PublicClientApplication clientApp = (PublicClientApplication)PublicClientApplicationBuilder.Create(
+                                    rdv.telrevexSiteParam.TELREVEXKey).WithAuthority("https://login.microsoftonline.com/common").Build();
+                                QuaviZo.sources.TokenCacheHelper.GetUserCache(clientApp.UserTokenCache);
 
                                 bookinPolicy = Task.Run(() => { return CallGraph(clientApp, path, email); }).Result;
                             }
@@ -308,7 +308,7 @@ namespace TORRIDOR.Models
 
                     try
                     {
-                        authResult = await app.AcquireTokenAsync(scopes);
+                        authResult = await app.AcquireTokenInteractive(scopes).ExecuteAsync();
                     }
                     catch (MsalException msalex)
                     {
@@ -593,8 +593,9 @@ namespace TORRIDOR.Models
                     SessionTokenCache tokenCache = new SessionTokenCache(signInUserId, Current);
                     AjouteDebug(cb_root, "GetAccessToken P3");
 
-                    var authContext = new ConfidentialClientApplication(appId, redirectUri,
-                        new ClientCredential(appSecret), tokenCache.GetMsalCacheInstance(), null);
+                    var authContext = ConfidentialClientApplicationBuilder.Create(appId).WithRedirectUri(redirectUri)
+                        .WithClientSecret(appSecret).Build();
+                    tokenCache.GetMsalCacheInstance(authContext.UserTokenCache);
 
                     AjouteDebug(cb_root, "GetAccessToken P4");
 
@@ -603,7 +604,7 @@ namespace TORRIDOR.Models
                     {
                         AjouteDebug(cb_root, "GetAccessToken P5");
 
-                        var result = authContext.AcquireTokenSilentAsync(scopes, accounts.FirstOrDefault()).Result;
+                        var result = authContext.AcquireTokenSilent(scopes, accounts.FirstOrDefault()).ExecuteAsync().Result;
                         if (result != null)
                         {
                             AjouteDebug(cb_root, "GetAccessToken P6");
