@@ -61,6 +61,88 @@ namespace QuaviZo.Tests
         }
 
         [Test]
+        public void L2_SchedulesLevelsGroupsAndScheduledJobs()
+        {
+            int level = db.ScheduleLevelsAddSubLevel(company, 0, "Lobby screens", "", 0);
+            Assert.AreEqual(level, db.getScheduleLevelsList(company, null).Single(l => l.name == "Lobby screens").compteur);
+
+            var item = new SEItem { MediaItemID = 7, typeSEI = 1, order = 1 };
+            var element = new SElement { SEName = "Morning", _StartTime = new DateTime(1900, 1, 1, 8, 0, 0), _EndTime = new DateTime(1900, 1, 1, 12, 0, 0) };
+            element._seil.Add(item);
+            var permanent = new Schedule { SName = "Permanent", SDay = new DateTime(1900, 1, 1), SLevel = level };
+            permanent.sel.Add(element);
+            int group = db.ScheduleGroupsCreateGroup(new ScheduleGroups { name = "Welcome loop", company_ID = company });
+            var grouped = new SEItem { SEID = -group, MediaItemID = 8, order = 1 };
+            db.effectueModifs(new valiseAModif { sl = new List<Schedule> { permanent }, sei = new List<SEItem> { grouped } }, 0);
+            Assert.IsNull(db.error);
+
+            Schedule s = db.chercheSemaine(new DateTime(1900, 1, 1), level, 1, 1).Single(); // mode 1: the permanent schedule
+            Assert.AreEqual("Permanent", s.SName);
+            SElement e = s.sel.Single();
+            Assert.AreEqual(new DateTime(1900, 1, 1, 12, 0, 0), e._EndTime);
+            Assert.AreEqual(7, e._seil.Single().MediaItemID);
+            Assert.AreEqual("Welcome loop", db.getScheduleGroupsList(company).Single(g => g.compteur == group).name);
+            Assert.AreEqual(8, db.readAllSEItemOfScheduleGroupSQL(group).Single().MediaItemID);
+
+            var job = new ScheduledJobs { name = "Nightly switch", level = level, type = 2, recurType = 1, jobDate = new DateTime(2026, 1, 2, 3, 0, 0), Param1 = "p1" };
+            db.ScheduledJobsAddSQL(job, company);
+            ScheduledJobs j = db.getScheduledJobsList(company).Single();
+            Assert.AreEqual("Nightly switch", j.name);
+            Assert.AreEqual(new DateTime(2026, 1, 2, 3, 0, 0), j.jobDate);
+            Assert.AreEqual("p1", j.Param1);
+        }
+
+        [Test]
+        public void L3_MediasDashboardsMessagesLogsAndIptv()
+        {
+            MediaItems design = db.createMediaItems(0, 0, 0, company, "Lobby design", "lobby.xml", 0, 0);
+            MediaItems template = db.createMediaItems(0, 2, 0, company, "News template", "news.xml", 0, 0);
+            MediaItems media = db.createMediaItems(0, 1, 0, company, "Welcome video", "welcome.mp4", 30, 0);
+            Assert.AreNotEqual(0, media.compteur, db.error);
+            db.setMediaItemsDurationSQL(media.compteur, 45);
+            MediaItems m = db.getMediaItemsListSQL(company, null, 2).Single(); // type 1, as the web site lists them (braralinAccess.getMedias)
+            Assert.AreEqual("welcome.mp4", m.name);
+            Assert.AreEqual("Welcome video", m.title);
+            Assert.AreEqual(45, db.getMediaItemSQL(media.compteur).duration);
+            Assert.AreEqual(design.compteur, db.getMediaItemsListSQL(company, null, 1).Single().compteur); // the list of type n is asked as n + 1
+            Assert.AreEqual("News template", db.getMediaItemsListSQL(company, null, 3).Single().title);
+            Assert.AreEqual(3, db.getMediaItemsList(company, null).Count);
+
+            var dashboard = new TELREVEXDashboard { name = "Reception", Param1 = "layout" };
+            db.TELREVEXDashboardAddSQL(dashboard, company);
+            db.TELREVEXDashboardItemAddSQL(new TELREVEXDashboardItem { dashboard = dashboard.compteur, name = "Clock", order = 1, Param2 = "hh:mm" });
+            Assert.AreEqual("layout", db.getTELREVEXDashboardListSQL(company).Single().Param1);
+            Assert.AreEqual("hh:mm", db.getTELREVEXDashboardItemListSQL(dashboard.compteur).Single().Param2);
+
+            var message = new TELREVEXMessage { name = "Fire drill" };
+            db.TELREVEXMessageAddSQL(message, company);
+            db.TELREVEXMessageItemAddSQL(new TELREVEXMessageItem { dashboard = message.compteur, name = "Line 1", dt = new DateTime(2026, 3, 4, 10, 0, 0), Param1 = "Meet outside" });
+            Assert.AreEqual("Fire drill", db.getTELREVEXMessageListSQL(company).Single().name);
+            TELREVEXMessageItem mi = db.getTELREVEXMessageItemListSQL(message.compteur).Single();
+            Assert.AreEqual("Meet outside", mi.Param1);
+            Assert.AreEqual(new DateTime(2026, 3, 4, 10, 0, 0), mi.dt);
+
+            db.sauveLogsSQL(new logs { type = 3, idElt = media.compteur, idUser = 12, Param1 = "uploaded" }, 12);
+            logs log = db.getlogsSQL(12, 0, 0).Single(); // mode 0: the logs of a user
+            Assert.AreEqual(media.compteur, log.idElt);
+            Assert.AreEqual("uploaded", log.Param1);
+
+            db.TVTIPTVChannelAddSQL(new IPTVChannel { name = "News", number = 2, logo = "news.png" });
+            db.TVTIPTVChannelAddSQL(new IPTVChannel { name = "Arts", number = 1, logo = "arts.png" });
+            List<IPTVChannel> channels = db.getIPTVChannelsListSQL(company);
+            CollectionAssert.AreEqual(new[] { "Arts", "News" }, channels.Select(c => c.name));
+            var group = new IPTVChannelGroup { name = "All" };
+            foreach (IPTVChannel c in channels.OrderBy(c => c.number))
+            {
+                c.url = "http://127.0.0.1/tv/" + c.number;
+                group.IPTVChannels.Add(c);
+            }
+            var tariff = new IPTVTariff { name = "Basic" };
+            tariff.IPTVChannels.Add(group);
+            Assert.AreEqual("#EXTM3U\n#EXTINF:-1,Arts\nhttp://127.0.0.1/tv/1\n#EXTINF:-1,News\nhttp://127.0.0.1/tv/2\n", new IPTVConfig().fabriqueM3u(tariff));
+        }
+
+        [Test]
         public void L4_DeviceRegistrationCappedAtTwoWithoutKey()
         {
             BraraLinEveryWhereDatabase evw = SqlServerFixture.EveryWhere(h);
@@ -72,6 +154,24 @@ namespace QuaviZo.Tests
             Assert.AreEqual("0", evw.insertPlayerPCSQL("code-3", "Player 3", 1, company));
             StringAssert.Contains("too many devices! (2/2)", evw.error);
             Assert.AreEqual("Player 2", evw.getPlayerPC(int.Parse(second)).PCName);
+        }
+
+        [Test]
+        public void L4_KeyThatFailsItsCheckKeepsTheCapOfTwoDevicesOfAllKinds()
+        {
+            BraraLinEveryWhereDatabase evw = SqlServerFixture.EveryWhere(h);
+            Assert.AreEqual("OK changeCompany", evw.changeKeySQL(company, "not a licence key"));
+            Func<int, string, string> register = (type, name) =>
+            {
+                string level = "";
+                bool mustSetIP = false;
+                int lvl = 0;
+                return evw.findDevice(type, name, "", "00:00:00:00:00:01", "127.0.0.1", "1000", ref level, company, "", ref mustSetIP, ref lvl, "", "", "");
+            };
+            Assert.AreNotEqual("0", register(2, "Android 1"), evw.error);
+            Assert.AreNotEqual("0", register(4, "Samsung 1"), evw.error);
+            Assert.AreEqual("0", register(5, "HTML5 1")); // Android, Samsung and HTML5 share the cap
+            StringAssert.Contains("(2/2)", evw.error);
         }
 
         [Test]
