@@ -172,6 +172,10 @@ namespace TORRIDOR.Controllers
                     v.userTenantId = loginInfo.nameidentifier;
                     v.userTELREVEXName = v.telrevexUser.Name;
                     AjouteDebug("user found name=" + v.telrevexUser.Name);
+                    v.modeAdmin = (v.telrevexUser.flag & 1) == 1 || v.telrevexUser.R.rights[41] != 0;
+                    sources.TELREVEXUser ref1 = v.modeAdmin ? v.telrevexUser : v.tvta.getTELREVEXUserFromId(v.telrevexUser.Admin);
+                    v.idBooking = ref1 != null ? ref1.bookingConfigurationNum : 0;
+                    v.m = v.idBooking != 0 ? new myModel("ID:" + v.idBooking, v.localPath, 0) : null;
 
                     return RedirectToAction("Index");
                 }
