@@ -255,7 +255,7 @@ namespace TORRIDOR.Controllers
                 }
 
                 AjouteDebug("TELREVEXBooking P3 v.cb_bookingName=" + v.m.cb_bookingName + " v.idBooking=" + v.idBooking);
-                v.m = new myModel(DateTime.Now, "ID:" + v.idBooking, v.localPath, 0, 0, 0, v.userEmail,0);
+                v.m = new myModel(v.m.rdv != null ? v.m.maDate : DateTime.Now, "ID:" + v.idBooking, v.localPath, v.m.selectedCombo, v.m.visioChecked, v.m.fullDayChecked, v.userEmail, v.m.batimentForSelect - 1);
                 v.cb_bookingName = v.m.cb_bookingName;
                 ViewBag.showMenu = "true";
                 ViewBag.userName = v.userName;

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="TORRIDOR.MvcApplication" Language="C#" %>
