@@ -282,6 +282,34 @@ namespace QuaviZo.Tests
         }
 
         [Test]
+        public void ManagedUserBooksUnderHisAdministratorsConfigurationWithoutAdministering()
+        {
+            HttpClient c = Client();
+            HttpResponseMessage grid = Login(c, "user@example.org", "motdepasse");
+            Assert.AreEqual("/Home/TELREVEXBooking", grid.RequestMessage.RequestUri.AbsolutePath);
+            CollectionAssert.AreEqual(new[] { "Salle 1", "Salle 2" }, Rooms(Text(grid)));
+            StringAssert.DoesNotContain("/Home/utilisateurs", Text(grid));
+            Assert.AreEqual("{\"data\":[]}", Text(Get(c, "/api/utilisateurApi/Orders")));
+        }
+
+        [Test]
+        public void DeletingAUserIDoNotAdministerIsRefused()
+        {
+            HttpClient c = Admin();
+            using (var db = new SqlConnection(sqlConnection))
+            {
+                db.Open();
+                string key = new SqlCommand("SELECT Compteur FROM users WHERE email='admin@example.org'", db).ExecuteScalar().ToString();
+                var delete = new HttpRequestMessage(HttpMethod.Delete, web + "/api/utilisateurApi/DeleteOrder")
+                    { Content = new FormUrlEncodedContent(new Dictionary<string, string> { { "key", key } }) };
+                c.SendAsync(delete).Wait();
+                var count = new SqlCommand("SELECT COUNT(*) FROM users WHERE Compteur=@key", db);
+                count.Parameters.AddWithValue("@key", int.Parse(key));
+                Assert.AreEqual(1, Convert.ToInt32(count.ExecuteScalar()));
+            }
+        }
+
+        [Test]
         public void W11_SettingsPage()
         {
             string page = Text(Get(Admin(), "/Home/parametres"));
