@@ -1167,6 +1167,7 @@ namespace QuaviZo.booking
             if (myTELREVEXHelper.TELREVEX.telrevex.tvto.bufSX2[4] !="")
             addresses.Add(myTELREVEXHelper.TELREVEX.telrevex.tvto.bufSX2[4]);
             addresses.Add("alerts@support.example");
+            envoieMail(addresses, "Cloud:" + myTELREVEXHelper.QuaviZoName + " - incident " + rm.r.name, mess, false);
         }
     }
 }

@@ -445,6 +445,7 @@ namespace QuaviZo.booking
                             belt.lastMail = DateTime.Now;
                             tae.modifs = true;
                             string subject = "Cloud:" + myTELREVEXHelper.QuaviZoName + " - booking errors report";
+                            envoieMail(L, subject, mess, true);
                         }
                     }
                 }
