@@ -31,6 +31,7 @@ namespace QuaviZo.Tests
         public static string GrrConnection, GrrData;
         static Process requea;
         static int requeaPort;
+        static string cwd;
 
         [OneTimeSetUp]
         public void Start()
@@ -72,7 +73,8 @@ namespace QuaviZo.Tests
             Assert.AreEqual(0, grr.ExitCode, "GRR database");
 
             ConfigG = Config(company, "googleConfig", Settings.mode_GOOGLE, "google-token", "", "");
-            ConfigE = Config(company, "exchangeConfig", Settings.mode_EwsExchangeOutLook, "https://127.0.0.1/EWS/Exchange.asmx", "room-e@acme.test", "melusine");
+            ConfigE = Config(company, "exchangeConfig", Settings.mode_EwsExchangeOutLook, "https://127.0.0.1/EWS/Exchange.asmx", "room-e@acme.test", "melusine",
+                "4,acme-tenant¤5,meeting-app¤6,https://127.0.0.1/meeting");   // online meetings: tenant, application, redirect
             ConfigR = Config(company, "requea.xml", Settings.mode_Requea, "http://127.0.0.1:" + requeaPort + "/bookings/acme", "rq", "rqpw");
             ConfigGrr = Config(company, "grrConfig", Settings.mode_GestionRessourceRequea, GrrConnection, "", "");
             BatG = Insert("Site", new Dictionary<string, object> { { "bookingElt", ConfigG }, { "name", "Batiment G" } });
@@ -82,6 +84,7 @@ namespace QuaviZo.Tests
             RoomGrr = Insert("Room", new Dictionary<string, object> { { "site", Insert("Site", new Dictionary<string, object> { { "bookingElt", ConfigGrr }, { "name", "Batiment GRR" } }) }, { "name", "Salle GRR" } });
 
             Stores.Seed();
+            cwd = Environment.CurrentDirectory;
             Engine = QuaviZo.BookingHost.Program.Start(Data, Path.Combine(Root, "log"));
             Assert.IsTrue(Engine.success, "engine start: " + Engine.error + "\n" + Log());
         }
@@ -90,6 +93,7 @@ namespace QuaviZo.Tests
         public void Stop()
         {
             if (Engine != null) Engine.arreteTasks();
+            if (cwd != null) Environment.CurrentDirectory = cwd;
             if (requea != null && !requea.HasExited) { requea.Kill(); requea.WaitForExit(); }
             string pid = Path.Combine(GrrData ?? "", "mariadb.pid");
             if (File.Exists(pid)) Process.Start("kill", File.ReadAllText(pid).Trim()).WaitForExit();
@@ -99,10 +103,10 @@ namespace QuaviZo.Tests
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }
 
-        static int Config(int company, string name, int mode, string url, string user, string password)
+        static int Config(int company, string name, int mode, string url, string user, string password, string param1 = "")
         {
             return Insert("bookingElt", new Dictionary<string, object> { { "company_ID", company }, { "filename", name }, { "mode", mode },
-                { "nbreJours", 3 }, { "url", url }, { "user", user }, { "password", password } });
+                { "nbreJours", 3 }, { "url", url }, { "user", user }, { "password", password }, { "Param1", param1 } });
         }
 
         /// <summary>One row; the columns not given get "" (text) or 0 (numbers) as the administration would write them.</summary>

@@ -228,7 +228,7 @@ namespace QuaviZo.booking
                 string hexIV = "000102030405060708090A0B0C0D0E0F";
                 crypt.SetEncodedIV(hexIV, "hex");
 
-                string hexKey = "YOUR_AES256_KEY_HEX";
+                string hexKey = System.Configuration.ConfigurationManager.AppSettings["meetingKeyHex"];   // shared with the meeting clients
                 crypt.SetEncodedKey(hexKey, "hex");
                 result = crypt.DecryptStringENC(source);
             }
@@ -259,7 +259,7 @@ namespace QuaviZo.booking
                 string hexIV = "000102030405060708090A0B0C0D0E0F";
                 crypt.SetEncodedIV(hexIV, "hex");
 
-                string hexKey = "YOUR_AES256_KEY_HEX";
+                string hexKey = System.Configuration.ConfigurationManager.AppSettings["meetingKeyHex"];   // shared with the meeting clients
                 crypt.SetEncodedKey(hexKey, "hex");
                 result = crypt.EncryptStringENC(source);
             }
