@@ -11,6 +11,7 @@ using System.Threading;
 using NUnit.Framework;
 using QuaviZo.booking;
 using QuaviZo.Helper;
+using QuaviZo.sources;
 
 namespace QuaviZo.Tests
 {
@@ -27,7 +28,7 @@ namespace QuaviZo.Tests
         public static SqlServerStandIn.TdsServer Sql;
         public static string Sqlcs;
         public static SmtpReceiver Smtp;
-        public static int ConfigG, ConfigE, ConfigR, ConfigGrr, RoomG, RoomE, RoomR, RoomGrr, BatG;
+        public static int ConfigG, ConfigE, ConfigR, ConfigGrr, RoomG, RoomG2, RoomG3, RoomE, RoomR, RoomGrr, BatG, BatR;
         public static string GrrConnection, GrrData;
         static Process requea;
         static int requeaPort;
@@ -76,15 +77,27 @@ namespace QuaviZo.Tests
             ConfigE = Config(company, "exchangeConfig", Settings.mode_EwsExchangeOutLook, "https://127.0.0.1/EWS/Exchange.asmx", "room-e@acme.test", "melusine",
                 "4,acme-tenant¤5,meeting-app¤6,https://127.0.0.1/meeting");   // online meetings: tenant, application, redirect
             ConfigR = Config(company, "requea.xml", Settings.mode_Requea, "http://127.0.0.1:" + requeaPort + "/bookings/acme", "rq", "rqpw");
-            ConfigGrr = Config(company, "grrConfig", Settings.mode_GestionRessourceRequea, GrrConnection, "", "");
-            BatG = Insert("Site", new Dictionary<string, object> { { "bookingElt", ConfigG }, { "name", "Batiment G" } });
+            ConfigGrr = Config(company, "grrConfig", Settings.mode_GestionRessourceRequea, GrrConnection, "", "", "", 512);   // Flags1 bit 9: room-changed files
+            // building G: presence sensors (free at once, book at once for 15 min as "Occupé") and room lights on domotic server 7
+            BatG = Insert("Site", new Dictionary<string, object> { { "bookingElt", ConfigG }, { "name", "Batiment G" },
+                { "Param1", "8,7¤12,0¤13,0¤14,2¤16,Occupé¤17,15¤20,1" } });
             RoomG = Insert("Room", new Dictionary<string, object> { { "site", BatG }, { "name", "Salle G" } });
+            RoomG2 = Insert("Room", new Dictionary<string, object> { { "site", BatG }, { "name", "Salle G2" } });
+            RoomG3 = Insert("Room", new Dictionary<string, object> { { "site", BatG }, { "name", "Salle G3" } });
+            Insert("capteurs", new Dictionary<string, object> { { "IEEE", "S-G2" }, { "batID", BatG }, { "roomID", RoomG2 }, { "flags", 2 } });
+            Insert("capteurs", new Dictionary<string, object> { { "IEEE", "S-G3" }, { "batID", BatG }, { "roomID", RoomG3 }, { "flags", 2 } });
+            Insert("capteurs", new Dictionary<string, object> { { "IEEE", "L-G2" }, { "batID", BatG }, { "roomID", RoomG2 }, { "ctype", 1 } });
             RoomE = Insert("Room", new Dictionary<string, object> { { "site", Insert("Site", new Dictionary<string, object> { { "bookingElt", ConfigE }, { "name", "Batiment E" } }) }, { "name", "Salle E" } });
-            RoomR = Insert("Room", new Dictionary<string, object> { { "site", Insert("Site", new Dictionary<string, object> { { "bookingElt", ConfigR }, { "name", "Batiment R" } }) }, { "name", "Salle R" } });
+            BatR = Insert("Site", new Dictionary<string, object> { { "bookingElt", ConfigR }, { "name", "Batiment R" } });
+            RoomR = Insert("Room", new Dictionary<string, object> { { "site", BatR }, { "name", "Salle R" } });
             RoomGrr = Insert("Room", new Dictionary<string, object> { { "site", Insert("Site", new Dictionary<string, object> { { "bookingElt", ConfigGrr }, { "name", "Batiment GRR" } }) }, { "name", "Salle GRR" } });
 
             Stores.Seed();
+            // a booking error reported before the start (TELREVEXBookingErrors writes under the engine's folder)
             cwd = Environment.CurrentDirectory;
+            Directory.CreateDirectory(Path.Combine(Work, "errorJobs"));
+            Environment.CurrentDirectory = Work;
+            TELREVEXBookingErrors.ajouteErreur(ConfigE, 0, RoomE, "Salle E", "mailbox unavailable", 0, "exchangeConfig", "Batiment E");
             Engine = QuaviZo.BookingHost.Program.Start(Data, Path.Combine(Root, "log"));
             Assert.IsTrue(Engine.success, "engine start: " + Engine.error + "\n" + Log());
         }
@@ -103,10 +116,10 @@ namespace QuaviZo.Tests
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }
 
-        static int Config(int company, string name, int mode, string url, string user, string password, string param1 = "")
+        static int Config(int company, string name, int mode, string url, string user, string password, string param1 = "", int flags1 = 0)
         {
             return Insert("bookingElt", new Dictionary<string, object> { { "company_ID", company }, { "filename", name }, { "mode", mode },
-                { "nbreJours", 3 }, { "url", url }, { "user", user }, { "password", password }, { "Param1", param1 } });
+                { "nbreJours", 3 }, { "url", url }, { "user", user }, { "password", password }, { "Param1", param1 }, { "Flags1", flags1 } });
         }
 
         /// <summary>One row; the columns not given get "" (text) or 0 (numbers) as the administration would write them.</summary>
@@ -166,7 +179,7 @@ namespace QuaviZo.Tests
         }
     }
 
-    /// <summary>A minimal SMTP receiver on loopback that keeps each message it is given (envelope and data).</summary>
+    /// <summary>A minimal SMTP receiver on loopback that keeps each message it is given (envelope, headers, decoded text).</summary>
     public class SmtpReceiver
     {
         readonly TcpListener listener;
@@ -199,7 +212,13 @@ namespace QuaviZo.Tests
                     if (cmd.StartsWith("DATA"))
                     {
                         w.WriteLine("354 go on");
-                        while ((line = r.ReadLine()) != null && line != ".") msg.AppendLine(line);
+                        var data = new StringBuilder();
+                        while ((line = r.ReadLine()) != null && line != ".") data.Append(line).Append('\n');
+                        string text = data.ToString();
+                        int body = text.IndexOf("\n\n");
+                        if (body > 0 && text.Substring(0, body).Contains("Content-Transfer-Encoding: base64"))
+                            text = text.Substring(0, body + 2) + Encoding.UTF8.GetString(Convert.FromBase64String(text.Substring(body + 2).Replace("\n", "")));
+                        msg.Append(text);
                         lock (Messages) Messages.Add(msg.ToString());
                         msg.Clear();
                         w.WriteLine("250 queued");

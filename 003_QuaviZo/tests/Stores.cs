@@ -14,7 +14,7 @@ namespace QuaviZo.Tests
     /// <summary>Bookings made in the calendar systems themselves, as their users would, through each one's client.</summary>
     public static class Stores
     {
-        public static DateTime Start = DateTime.Today.AddHours(DateTime.Now.Hour + 1), End = Start.AddHours(1);
+        public static DateTime Start = DateTime.Today.AddHours(DateTime.Now.Hour + 2), End = Start.AddHours(1);
 
         public static void Seed()
         {
@@ -24,7 +24,21 @@ namespace QuaviZo.Tests
             File.WriteAllText(Path.Combine(cal, "calendar.json"), "{\"summary\": \"Salle G\"}");
             Google().Events.Insert(new Event { Summary = "Revue Google", Start = new EventDateTime { DateTime = Start },
                 End = new EventDateTime { DateTime = End } }, "salle-g").Execute();
-            // Exchange: a meeting in the room mailbox's calendar
+            foreach (string room in new[] { "Salle G2", "Salle G3" })
+            {
+                string c = Path.Combine(Environment.GetEnvironmentVariable("GOOGLE_STORE_DIR"), "google-token", "calendars", room.ToLower().Replace(' ', '-'));
+                Directory.CreateDirectory(c);
+                File.WriteAllText(Path.Combine(c, "calendar.json"), "{\"summary\": \"" + room + "\"}");
+            }
+            // a meeting going on in Salle G2 (its sensor will find the room empty)
+            Google().Events.Insert(new Event { Summary = "Réunion fantôme", Start = new EventDateTime { DateTime = DateTime.Now.AddMinutes(-30) },
+                End = new EventDateTime { DateTime = DateTime.Now.AddHours(1) } }, "salle-g2").Execute();
+            // Exchange: a meeting yesterday (statistics) and one today in the room mailbox's calendar
+            Appointment y = new Appointment(Exchange());
+            y.Subject = "Hier";
+            y.Start = DateTime.Today.AddDays(-1).AddHours(10);
+            y.End = y.Start.AddHours(2);
+            y.Save(new FolderId(WellKnownFolderName.Calendar), SendInvitationsMode.SendToNone);
             Appointment a = new Appointment(Exchange());
             a.Subject = "Revue Exchange";
             a.Start = Start;

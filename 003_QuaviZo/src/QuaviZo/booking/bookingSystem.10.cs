@@ -55,7 +55,8 @@ namespace QuaviZo.booking
                 r.tvtr.Add(tvde);
             }
 
-            if (!modeStats && r.notifications && r.connection == null)
+            // notifications marks the subscription as open (closeConnection clears it so that the next read opens it again)
+            if (!modeStats && !r.notifications)
             {
                 r.streamingsubscription = service.SubscribeToStreamingNotifications(new[] { folderId }, EventType.Created, EventType.Modified, EventType.Deleted);
                 r.connection = new StreamingSubscriptionConnection(service, 30);
@@ -64,6 +65,7 @@ namespace QuaviZo.booking
                 r.connection.OnDisconnect += r.OnDisconnect;
                 r.connection.OnSubscriptionError += r.OnError;
                 r.connection.Open();
+                r.notifications = true;
                 r.stateNotify = true;
                 r.lastChangeNotify = DateTime.Now;
             }

@@ -362,6 +362,7 @@ namespace QuaviZo.booking
                         AjouteDebug("cannot work on room name=" + r.name + " , due to WebSocket job");
                         return "";
                     }
+                    gpl = jobsCapteurs(t, bat, r, gpl);
                    
                 }
 

@@ -220,8 +220,6 @@ namespace QuaviZo.booking
 
                                         string crlfOn = "<br/>\r\n";
 
-                                        // The addresses, message and subject are built here, but
-                                        // the shown code only logs the text and sends nothing.
                                         List<string> addresses = getMailAddress(batID);
                                         string mess = "";
                                         mess = mess + "ceci est un mail envoyé de manière automatique par le cloud BraraLin" + crlfOn;
@@ -232,6 +230,7 @@ namespace QuaviZo.booking
                                         AjouteDebugCleode(b.id, "doit envoyer mal pour battery:"+mess);
 
                                         string subj = "Cloud:" + myTELREVEXHelper.QuaviZoName + " - ZMOVE battery report";
+                                        envoieMail(addresses, subj, mess, true);
                                     }
                                 }
 
