@@ -12,14 +12,16 @@ namespace QuaviZo.BookingHost
     /// <summary>
     /// Start of the booking engine: bookingSystem in mode 0 (it loads the configurations and starts its tasks),
     /// run until SIGINT (Ctrl+C) or SIGTERM, then arreteTasks.
-    /// Usage: BookingHost.exe [BraraLinDir [localDir]] (else appSettings BraraLinDir / localDir; localDir holds logBooking.txt).
+    /// Usage: BookingHost.exe [BraraLinDir [localDir]] (else appSettings BraraLinDir / localDir; localDir holds logBooking.txt;
+    /// a relative BraraLinDir is taken from the directory the host is started in).
     /// </summary>
     static class Program
     {
         static int Main(string[] args)
         {
             string dir = args.Length > 0 ? args[0] : ConfigurationManager.AppSettings["BraraLinDir"];
-            string localDir = args.Length > 1 ? args[1] : ConfigurationManager.AppSettings["localDir"] ?? dir;
+            string localDir = args.Length > 1 ? args[1] : ConfigurationManager.AppSettings["localDir"];
+            if (string.IsNullOrEmpty(localDir)) localDir = dir;
             bookingSystem bs = Start(dir, localDir);
             if (!bs.success)
             {
@@ -37,6 +39,8 @@ namespace QuaviZo.BookingHost
         /// <summary>The engine's relative folders (jobsV2, errorJobs) are those it creates under BraraLinDir\prive\dotnet\TELREVEXBooking.</summary>
         internal static bookingSystem Start(string dir, string localDir)
         {
+            dir = Path.GetFullPath(dir);
+            localDir = Path.GetFullPath(localDir);
             string work = Path.Combine(dir, "prive", "dotnet", "TELREVEXBooking");
             Directory.CreateDirectory(work);
             Directory.CreateDirectory(localDir);
