@@ -18,7 +18,7 @@ namespace QuaviZo.Tests
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "M_1.txt"), "4¤" + BookingEngine.RoomR + "," + BookingEngine.BatR + "," + BookingEngine.ConfigR + "¤4¤Radiateur¤¤¤", Encoding.UTF8);
             Assert.IsTrue(BookingEngine.Wait(() => BookingEngine.Smtp.Find("incident Salle R") != null), BookingEngine.Log());
-            StringAssert.Contains("alerts@support.example", BookingEngine.Smtp.Find("incident Salle R"));
+            StringAssert.Contains("Incident Chauffage", BookingEngine.Smtp.Find("incident Salle R"));
             using (var c = new SqlConnection(BookingEngine.Sqlcs))
             {
                 c.Open();

@@ -1103,8 +1103,8 @@ namespace QuaviZo.booking
         }
 
         /// <summary>
-        /// Builds incident text for a room from its category (1 to 6). Only category 4 also fills
-        /// typeIncident and info. Other categories add only the header lines.
+        /// Builds incident text for a room from its category (1 to 6) and mails it. Only category 4 also
+        /// fills typeIncident and info. Other categories add only the header lines.
         /// </summary>
         public void gereMailRessource(ressourceMess rm)
         {
