@@ -94,6 +94,9 @@ namespace QuaviZo.Tests
             { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             psi.EnvironmentVariables["SITE_DIR"] = site;
             psi.EnvironmentVariables["DATA_DIR"] = data;
+            // the site's calendar stores, whatever the engine tests set in this process
+            psi.EnvironmentVariables["GOOGLE_STORE_DIR"] = Path.Combine(data, "google-store");
+            psi.EnvironmentVariables["EWS_STORE_DIR"] = Path.Combine(data, "ews-store");
             foreach (var e in env) psi.EnvironmentVariables[e.Key] = e.Value;
             Process p = Process.Start(psi);
             p.OutputDataReceived += (s, e) => { if (e.Data != null) TestContext.Progress.WriteLine(e.Data); };

@@ -220,8 +220,6 @@ namespace QuaviZo.booking
 
                                         string crlfOn = "<br/>\r\n";
 
-                                        // The addresses, message and subject are built here, but
-                                        // the shown code only logs the text and sends nothing.
                                         List<string> addresses = getMailAddress(batID);
                                         string mess = "";
                                         mess = mess + "ceci est un mail envoyé de manière automatique par le cloud BraraLin" + crlfOn;
@@ -232,6 +230,7 @@ namespace QuaviZo.booking
                                         AjouteDebugCleode(b.id, "doit envoyer mal pour battery:"+mess);
 
                                         string subj = "Cloud:" + myTELREVEXHelper.QuaviZoName + " - ZMOVE battery report";
+                                        envoieMail(addresses, subj, mess, true);
                                     }
                                 }
 
@@ -1104,8 +1103,8 @@ namespace QuaviZo.booking
         }
 
         /// <summary>
-        /// Builds incident text for a room from its category (1 to 6). Only category 4 also fills
-        /// typeIncident and info. Other categories add only the header lines.
+        /// Builds incident text for a room from its category (1 to 6) and mails it. Only category 4 also
+        /// fills typeIncident and info. Other categories add only the header lines.
         /// </summary>
         public void gereMailRessource(ressourceMess rm)
         {
@@ -1167,6 +1166,7 @@ namespace QuaviZo.booking
             if (myTELREVEXHelper.TELREVEX.telrevex.tvto.bufSX2[4] !="")
             addresses.Add(myTELREVEXHelper.TELREVEX.telrevex.tvto.bufSX2[4]);
             addresses.Add("alerts@support.example");
+            envoieMail(addresses, "Cloud:" + myTELREVEXHelper.QuaviZoName + " - incident " + rm.r.name, mess, false);
         }
     }
 }
