@@ -46,7 +46,8 @@ namespace Obtanix.Servlink.Serial
                 return;
 
             // A graceful close of the duplex channel hangs under Mono, so the channel is torn down
-            // with Abort; the service sees the channel close and leaves the session.
+            // with Abort. Mono's service does not see an aborted channel close: call CloseSession
+            // first to hand the port on.
             Abort();
         }
 
