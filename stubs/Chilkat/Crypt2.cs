@@ -1,6 +1,6 @@
 // Stand-in for Chilkat.Crypt2 (Chilkat's commercial crypto library): the members the booking engine calls -
-// AES in CBC mode with PKCS#7 padding (PaddingScheme 0), key and IV set as hex, strings in and out as hex or base64,
-// done with System.Security.Cryptography. A key shorter than KeyLength is padded with zero bytes.
+// AES in CBC mode with PKCS#7 padding (PaddingScheme 0), key, IV and strings in and out as hex, done with
+// System.Security.Cryptography. A key shorter than KeyLength is padded with zero bytes; a failure gives null.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -13,8 +13,7 @@ namespace Chilkat
         public string CipherMode { get; set; } = "cbc";
         public int KeyLength { get; set; } = 128;
         public int PaddingScheme { get; set; }
-        public string EncodingMode { get; set; } = "base64";
-        public string LastErrorText { get; private set; } = "";
+        public string EncodingMode { get; set; } = "hex";
 
         private byte[] key = new byte[0];
         private byte[] iv = new byte[16];
@@ -38,10 +37,10 @@ namespace Chilkat
 
         private byte[] Run(bool encrypt, byte[] input)
         {
+            if (!string.Equals(CryptAlgorithm, "aes", StringComparison.OrdinalIgnoreCase) || !string.Equals(CipherMode, "cbc", StringComparison.OrdinalIgnoreCase) || PaddingScheme != 0)
+                throw new NotSupportedException(CryptAlgorithm + "/" + CipherMode + "/" + PaddingScheme);
             try
             {
-                if (!string.Equals(CryptAlgorithm, "aes", StringComparison.OrdinalIgnoreCase))
-                    throw new NotSupportedException("CryptAlgorithm " + CryptAlgorithm);
                 using (Aes aes = Aes.Create())
                 {
                     byte[] k = new byte[KeyLength / 8];
@@ -51,39 +50,32 @@ namespace Chilkat
                     aes.KeySize = KeyLength;
                     aes.Key = k;
                     aes.IV = v;
-                    aes.Mode = string.Equals(CipherMode, "ecb", StringComparison.OrdinalIgnoreCase) ? System.Security.Cryptography.CipherMode.ECB : System.Security.Cryptography.CipherMode.CBC;
-                    aes.Padding = PaddingScheme == 0 ? PaddingMode.PKCS7 : PaddingMode.Zeros;
+                    aes.Mode = System.Security.Cryptography.CipherMode.CBC;
+                    aes.Padding = PaddingMode.PKCS7;
                     using (ICryptoTransform t = encrypt ? aes.CreateEncryptor() : aes.CreateDecryptor())
                         return t.TransformFinalBlock(input, 0, input.Length);
                 }
             }
-            catch (Exception e)
+            catch (CryptographicException)
             {
-                LastErrorText = e.Message;
                 return null;
             }
         }
 
         private static string Encode(byte[] data, string encoding)
         {
-            if (string.Equals(encoding, "hex", StringComparison.OrdinalIgnoreCase))
-            {
-                StringBuilder sb = new StringBuilder(data.Length * 2);
-                foreach (byte b in data) sb.Append(b.ToString("X2"));
-                return sb.ToString();
-            }
-            return Convert.ToBase64String(data);
+            StringBuilder sb = new StringBuilder(data.Length * 2);
+            foreach (byte b in data) sb.Append(b.ToString("X2"));
+            return sb.ToString();
         }
 
-        // null when the text is not valid in the encoding
+        // null when the text is not valid hex
         private static byte[] Decode(string s, string encoding)
         {
             s = (s ?? "").Trim();
+            if (s.Length % 2 != 0) return null;
             try
             {
-                if (!string.Equals(encoding, "hex", StringComparison.OrdinalIgnoreCase))
-                    return Convert.FromBase64String(s);
-                if (s.Length % 2 != 0) return null;
                 byte[] r = new byte[s.Length / 2];
                 for (int i = 0; i < r.Length; i++)
                     r[i] = Convert.ToByte(s.Substring(i * 2, 2), 16);

@@ -64,8 +64,7 @@ namespace Microsoft.Exchange.WebServices.Data
     /// <summary>Properties to load; the store always holds every property of an item, so all are loaded.</summary>
     public sealed class PropertySet
     {
-        public PropertySet(params PropertyDefinitionBase[] additionalProperties) { Properties = additionalProperties.ToList(); }
-        public List<PropertyDefinitionBase> Properties { get; private set; }
+        public PropertySet(params PropertyDefinitionBase[] additionalProperties) { }
     }
 
     public class Folder
@@ -113,13 +112,11 @@ namespace Microsoft.Exchange.WebServices.Data
         internal FindFoldersResults(List<Folder> all, int offset, int pageSize)
         {
             Folders = new Collection<Folder>(all.Skip(offset).Take(pageSize).ToList());
-            TotalCount = all.Count;
             MoreAvailable = offset + Folders.Count < all.Count;
             if (MoreAvailable) NextPageOffset = offset + Folders.Count;
         }
 
         public Collection<Folder> Folders { get; private set; }
-        public int TotalCount { get; private set; }
         public bool MoreAvailable { get; private set; }
         public int? NextPageOffset { get; private set; }
         public IEnumerator<Folder> GetEnumerator() { return Folders.GetEnumerator(); }
@@ -131,15 +128,12 @@ namespace Microsoft.Exchange.WebServices.Data
         public CalendarView(DateTime startDate, DateTime endDate) { StartDate = startDate; EndDate = endDate; }
         public DateTime StartDate { get; set; }
         public DateTime EndDate { get; set; }
-        public int? MaxItemsReturned { get; set; }
     }
 
     public sealed class FindItemsResults<T> : IEnumerable<T>
     {
-        internal FindItemsResults(List<T> items, int total) { Items = new Collection<T>(items); TotalCount = total; MoreAvailable = items.Count < total; }
+        internal FindItemsResults(List<T> items) { Items = new Collection<T>(items); }
         public Collection<T> Items { get; private set; }
-        public int TotalCount { get; private set; }
-        public bool MoreAvailable { get; private set; }
         public IEnumerator<T> GetEnumerator() { return Items.GetEnumerator(); }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }

@@ -14,16 +14,14 @@ namespace Microsoft.Exchange.WebServices.Data
 
     public abstract class NotificationEvent
     {
-        internal NotificationEvent(EventType eventType) { EventType = eventType; TimeStamp = DateTime.Now; }
+        internal NotificationEvent(EventType eventType) { EventType = eventType; }
         public EventType EventType { get; private set; }
-        public DateTime TimeStamp { get; private set; }
     }
 
     public sealed class ItemEvent : NotificationEvent
     {
-        internal ItemEvent(EventType t, ItemId itemId, FolderId parentFolderId) : base(t) { ItemId = itemId; ParentFolderId = parentFolderId; }
+        internal ItemEvent(EventType t, ItemId itemId) : base(t) { ItemId = itemId; }
         public ItemId ItemId { get; private set; }
-        public FolderId ParentFolderId { get; private set; }
     }
 
     public sealed class FolderEvent : NotificationEvent
@@ -53,14 +51,10 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         internal StreamingSubscription(ExchangeService service, List<string> folders, EventType[] eventTypes)
         {
-            Service = service;
             Folders = folders;
             EventTypes = eventTypes;
-            Id = Guid.NewGuid().ToString("N");
         }
 
-        public string Id { get; private set; }
-        public ExchangeService Service { get; private set; }
         internal List<string> Folders { get; private set; }
         internal EventType[] EventTypes { get; private set; }
         internal bool Active = true;
@@ -124,7 +118,7 @@ namespace Microsoft.Exchange.WebServices.Data
         {
             if (!s.Active || !s.EventTypes.Contains(type)) return;
             NotificationEvent ev;
-            if (path.EndsWith(".xml")) ev = new ItemEvent(type, new ItemId(Path.GetFileNameWithoutExtension(path)), new FolderId(Store.UniqueIdOf(folder)));
+            if (path.EndsWith(".xml")) ev = new ItemEvent(type, new ItemId(Path.GetFileNameWithoutExtension(path)));
             else if (Directory.Exists(path) && !path.EndsWith(".files")) ev = new FolderEvent(type, new FolderId(Store.UniqueIdOf(path)));
             else return;
             var h = OnNotificationEvent;

@@ -68,8 +68,7 @@ namespace Microsoft.Exchange.WebServices.Data
 
     public sealed class ImpersonatedUserId
     {
-        public ImpersonatedUserId(ConnectingIdType idType, string id) { IdType = idType; Id = id; }
-        public ConnectingIdType IdType { get; set; }
+        public ImpersonatedUserId(ConnectingIdType idType, string id) { Id = id; }
         public string Id { get; set; }
     }
 
@@ -86,12 +85,10 @@ namespace Microsoft.Exchange.WebServices.Data
         public static implicit operator Mailbox(string address) { return new Mailbox(address); }
     }
 
-    public sealed class ExpandGroupResults : IEnumerable<EmailAddress>
+    public sealed class ExpandGroupResults
     {
         internal ExpandGroupResults(IEnumerable<EmailAddress> members) { Members = new Collection<EmailAddress>(members.ToList()); }
         public Collection<EmailAddress> Members { get; private set; }
-        public IEnumerator<EmailAddress> GetEnumerator() { return Members.GetEnumerator(); }
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public sealed class NameResolution
@@ -112,9 +109,8 @@ namespace Microsoft.Exchange.WebServices.Data
 
     public class ExchangeService
     {
-        public ExchangeService(ExchangeVersion requestedServerVersion) { RequestedServerVersion = requestedServerVersion; }
+        public ExchangeService(ExchangeVersion requestedServerVersion) { }
 
-        public ExchangeVersion RequestedServerVersion { get; private set; }
         public Uri Url { get; set; }
         public ExchangeCredentials Credentials { get; set; }
         public ImpersonatedUserId ImpersonatedUserId { get; set; }
@@ -147,8 +143,7 @@ namespace Microsoft.Exchange.WebServices.Data
                 .Select(f => Appointment.Load(this, f))
                 .Where(a => a.Start < calendarView.EndDate && a.End > calendarView.StartDate)
                 .OrderBy(a => a.Start).ToList();
-            return new FindItemsResults<Appointment>(calendarView.MaxItemsReturned.HasValue
-                ? found.Take(calendarView.MaxItemsReturned.Value).ToList() : found, found.Count);
+            return new FindItemsResults<Appointment>(found);
         }
 
         /// <summary>Members of a distribution group or room list (<root>/_groups/<address>.txt).</summary>

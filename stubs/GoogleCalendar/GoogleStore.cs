@@ -1,7 +1,8 @@
-// Stand-in for the Google Calendar service behind Google.Apis.Calendar.v3: where its data lives.
+// Stand-in for the Google Calendar and Drive services behind Google.Apis.Calendar.v3 and Drive.v2: where their data lives.
 // Local store: the environment variable GOOGLE_STORE_DIR, else the appSetting "GoogleStoreDir", else <temp>/google-store.
 //   <root>/<account>/calendars/<calendar id>/calendar.json   {"summary": "..."} (the id is the summary when absent)
 //   <root>/<account>/calendars/<calendar id>/<event id>.json one event
+//   <root>/<account>/drive/<file id>/<original file name>   one file (Drive)
 // The account is the one the credential was issued for: its refresh token (else its user id).
 using System.Configuration;
 using System.IO;

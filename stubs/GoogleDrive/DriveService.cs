@@ -20,7 +20,7 @@ namespace Google.Apis.Drive.v2
 
         public DriveService(BaseClientService.Initializer initializer)
         {
-            string dir = Path.Combine(GoogleStore.AccountDir(initializer), "drive");
+            string dir = Path.Combine(Calendar.v3.GoogleStore.AccountDir(initializer), "drive");
             Files = new FilesResource(dir);
             HttpClient = new ConfigurableHttpClient(new ConfigurableMessageHandler(new ContentHandler(dir)));
         }
