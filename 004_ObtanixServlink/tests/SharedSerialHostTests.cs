@@ -84,12 +84,14 @@ namespace Obtanix.Servlink.Serial
         }
 
         [Test]
-        public void BusyNumberIsReported()
+        public void BusyNumberAndUnknownLineAreReported()
         {
             var client = Activate(out var events);
             client.OpenTelephoneSession("Stand-in modem", "555-0199");
             events.WaitFor("call Busy");
             events.WaitFor("Debugging Unable to open Stand-in modem: Call was disconnected.");
+            var fault = Assert.Catch<FaultException>(() => client.OpenTelephoneSession("No such modem", "555-0100"));
+            StringAssert.Contains("Unable to access the TAPI Line named No such modem", fault.Message);
             client.CloseSession();
             client.Close();
         }

@@ -1,3 +1,6 @@
+using System;
+using System.Runtime.InteropServices;
+
 namespace Obtanix.Servlink.Telephone {
   /// <summary>
   /// Each member is one bit and may be combined; Unknown is zero.
@@ -60,5 +63,63 @@ namespace Obtanix.Servlink.Telephone {
     Ringback = 32,
     SpecialInfo = 128,
     Unknown = 32768
+  }
+
+  /// <summary>A call on a TapiLine; its state follows TAPI's LINE_CALLSTATE messages.</summary>
+  public sealed class TapiCall {
+    internal TapiCall(TapiLine line, int handle) {
+      _line = line;
+      Handle = handle;
+    }
+
+    public CallState CallState { get; private set; }
+
+    /// <summary>
+    /// The open port of a connected data modem call (comm/datamodem); the caller closes it.
+    /// </summary>
+    public IntPtr GetCommHandle() {
+      var handle = TapiManager.CallWithBuffer("lineGetID",
+        id => NativeMethods.lineGetID(_line.Handle, 0, Handle, LINECALLSELECT_CALL, id, "comm/datamodem"),
+        id => Marshal.ReadIntPtr(id, Marshal.ReadInt32(id, VarStringStringOffset)));
+      if (handle == IntPtr.Zero) {
+        throw new InvalidOperationException("The call has no open data modem port.");
+      }
+      return handle;
+    }
+
+    internal int Handle { get; private set; }
+
+    internal void OnTapiEvent(TapiEvent message, IntPtr param1, IntPtr param2, IntPtr param3) {
+      if (message != TapiEvent.LINE_CALLSTATE) {
+        return;
+      }
+      CallState = (CallState)unchecked((int)param1.ToInt64());
+      _line.OnCallState(CallState);
+      // An idle call is over; its handle goes.
+      if (CallState == CallState.Idle) {
+        _line.Release(this);
+      }
+    }
+
+    internal void DropAndDeallocate() {
+      if (CallState != CallState.Idle) {
+        NativeMethods.lineDrop(Handle, IntPtr.Zero, 0);
+      }
+      NativeMethods.lineDeallocateCall(Handle);
+    }
+
+    const int LINECALLSELECT_CALL = 4;
+    // VARSTRING: dwTotalSize, dwNeededSize, dwUsedSize, dwStringFormat, dwStringSize, dwStringOffset.
+    const int VarStringStringOffset = 20;
+
+    readonly TapiLine _line;
+  }
+
+  public sealed class CallStateEventArgs : EventArgs {
+    internal CallStateEventArgs(CallState callState) {
+      CallState = callState;
+    }
+
+    public CallState CallState { get; private set; }
   }
 }

@@ -8,7 +8,7 @@ namespace Obtanix.Servlink.Telephone {
   /// </summary>
   [StructLayout(LayoutKind.Sequential)]
   internal struct LINEMESSAGE {
-    internal IntPtr hDevice;
+    internal int hDevice;
     internal TapiEvent dwMessageID;
     internal IntPtr dwCallbackInstance;
     internal IntPtr dwParam1;

@@ -1,3 +1,5 @@
+using System;
+
 namespace Obtanix.Servlink.Telephone {
   [System.Flags]
   public enum LineInfoChangeTypes : int {
@@ -38,5 +40,11 @@ namespace Obtanix.Servlink.Telephone {
     None = 0,
     Monitor = 1,
     Owner = 2,
+  }
+
+  /// <summary>A change of a TapiLine reported by TAPI (LINE_LINEDEVSTATE, LINE_CLOSE).</summary>
+  public sealed class LineInfoChangeEventArgs : EventArgs {
+    internal LineInfoChangeEventArgs() {
+    }
   }
 }
