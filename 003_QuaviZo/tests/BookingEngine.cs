@@ -78,16 +78,17 @@ namespace QuaviZo.Tests
                 "4,acme-tenant¤5,meeting-app¤6,https://127.0.0.1/meeting");   // online meetings: tenant, application, redirect
             ConfigR = Config(company, "requea.xml", Settings.mode_Requea, "http://127.0.0.1:" + requeaPort + "/bookings/acme", "rq", "rqpw");
             ConfigGrr = Config(company, "grrConfig", Settings.mode_GestionRessourceRequea, GrrConnection, "", "", "", 512);   // Flags1 bit 9: room-changed files
+            RoomE = Insert("Room", new Dictionary<string, object> { { "site", Insert("Site", new Dictionary<string, object> { { "bookingElt", ConfigE }, { "name", "Batiment E" } }) }, { "name", "Salle E" } });   // first: building ids differ from configuration ids
             // building G: presence sensors (free at once, book at once for 15 min as "Occupé") and room lights on domotic server 7
             BatG = Insert("Site", new Dictionary<string, object> { { "bookingElt", ConfigG }, { "name", "Batiment G" },
                 { "Param1", "8,7¤12,0¤13,0¤14,2¤16,Occupé¤17,15¤20,1" } });
             RoomG = Insert("Room", new Dictionary<string, object> { { "site", BatG }, { "name", "Salle G" } });
             RoomG2 = Insert("Room", new Dictionary<string, object> { { "site", BatG }, { "name", "Salle G2" } });
             RoomG3 = Insert("Room", new Dictionary<string, object> { { "site", BatG }, { "name", "Salle G3" } });
+            Insert("users", new Dictionary<string, object> { { "Name", "Gestion G" }, { "email", "gestion-g@acme.test" }, { "company_ID", company }, { "bookingConfigurationNum", ConfigG } });
             Insert("capteurs", new Dictionary<string, object> { { "IEEE", "S-G2" }, { "batID", BatG }, { "roomID", RoomG2 }, { "flags", 2 } });
             Insert("capteurs", new Dictionary<string, object> { { "IEEE", "S-G3" }, { "batID", BatG }, { "roomID", RoomG3 }, { "flags", 2 } });
             Insert("capteurs", new Dictionary<string, object> { { "IEEE", "L-G2" }, { "batID", BatG }, { "roomID", RoomG2 }, { "ctype", 1 } });
-            RoomE = Insert("Room", new Dictionary<string, object> { { "site", Insert("Site", new Dictionary<string, object> { { "bookingElt", ConfigE }, { "name", "Batiment E" } }) }, { "name", "Salle E" } });
             BatR = Insert("Site", new Dictionary<string, object> { { "bookingElt", ConfigR }, { "name", "Batiment R" } });
             RoomR = Insert("Room", new Dictionary<string, object> { { "site", BatR }, { "name", "Salle R" } });
             RoomGrr = Insert("Room", new Dictionary<string, object> { { "site", Insert("Site", new Dictionary<string, object> { { "bookingElt", ConfigGrr }, { "name", "Batiment GRR" } }) }, { "name", "Salle GRR" } });

@@ -7,15 +7,15 @@ using QuaviZo.sources;
 
 namespace QuaviZo.Tests
 {
-    /// <summary>B6/B7: presence sensor files Cleode\files\F_*.txt free and book rooms; light commands and room-changed marks.</summary>
+    /// <summary>B6/B7: presence sensor files Cleode\files\F_*.txt free and book rooms and report low batteries; light commands and room-changed marks.</summary>
     [TestFixture]
     public class SensorTest
     {
-        static void SensorFile(string ieee, int occupancy)
+        static void SensorFile(string ieee, int value, int command = 3)
         {
             string dir = Path.Combine(BookingEngine.Work, "Cleode", "files");
             Directory.CreateDirectory(dir);
-            string line = BookingEngine.BatG + "," + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + ",3," + occupancy + "," + ieee;
+            string line = BookingEngine.BatG + "," + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + "," + command + "," + value + "," + ieee;
             File.WriteAllText(Path.Combine(dir, "F_" + Guid.NewGuid().ToString("N") + ".txt"), line + "!", Encoding.UTF8);
         }
 
@@ -33,6 +33,14 @@ namespace QuaviZo.Tests
             SensorFile("S-G3", 1);
             Assert.IsTrue(BookingEngine.Wait(() => Stores.Google().Events.List("salle-g3").Execute().Items
                 .Any(e => e.Summary == "Occupé" && e.Start.DateTime <= DateTime.Now && e.End.DateTime > DateTime.Now)), BookingEngine.Log());
+        }
+
+        [Test]
+        public void ALowBatteryIsMailedToTheConfigurationsUsers()
+        {
+            SensorFile("B-G", 20, 2);   // command 2: battery reading, under the alarm level
+            Assert.IsTrue(BookingEngine.Wait(() => BookingEngine.Smtp.Find("IEEE=B-G battery") != null), BookingEngine.Log());
+            StringAssert.Contains("RCPT TO:<gestion-g@acme.test>", BookingEngine.Smtp.Find("IEEE=B-G battery"));
         }
 
         [Test]

@@ -193,6 +193,8 @@ namespace QuaviZo.Tests
             HttpClient c = Client();
             HttpResponseMessage form = Get(c, "/Home/MicrosoftLogin?type=Google");
             Assert.AreEqual("/signin-google", form.RequestMessage.RequestUri.AbsolutePath);
+            for (int i = 0; i < 20; i++)   // every request reaches the form, none is taken by MVC routing
+                StringAssert.Contains("sign-in (local stand-in)", Text(Get(c, "/signin-google")));
             HttpResponseMessage back = c.PostAsync(form.RequestMessage.RequestUri, new FormUrlEncodedContent(new Dictionary<string, string>
                 { { "name", "Alice Admin" }, { "email", "admin@example.org" } })).Result;
             Assert.AreEqual("/", back.RequestMessage.RequestUri.AbsolutePath);

@@ -82,7 +82,8 @@ namespace Google.Apis.Calendar.v3
         {
             body.Updated = DateTime.Now;
             if (body.Status == null) body.Status = "confirmed";
-            File.WriteAllText(file, JsonConvert.SerializeObject(body, Formatting.Indented));
+            // times keep their offset as the service keeps them: a time without one is the caller's local time
+            File.WriteAllText(file, JsonConvert.SerializeObject(body, Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Local }));
             return body;
         }
 

@@ -261,14 +261,21 @@ namespace SqlServerStandIn
                 return;
             }
             var values = new Dictionary<string, object>();
-            string sql = null;
+            string sql = null, declared = null;
             for (int i = 0; p < m.Length; i++)
             {
                 string name = Encoding.Unicode.GetString(m, p + 1, m[p] * 2);
                 p += 1 + m[p] * 2 + 1; // name, status flags
+                if (i > 1 && (m[p - 1] & 0x02) != 0) // "default value": how SqlClient sends a parameter whose Value is null (DBNull.Value is a NULL)
+                {
+                    Error(8178, "The parameterized query '" + declared + sql + "' expects the parameter '" + name + "', which was not supplied.");
+                    Done(0xFE, 0x02, 0, -1);
+                    return;
+                }
                 object v = ReadValue(m, ref p);
                 if (i == 0) sql = (string)v;
-                else if (i > 1) values["@" + name.TrimStart('@').ToLowerInvariant()] = v;
+                else if (i == 1) declared = (string)v;
+                else values["@" + name.TrimStart('@').ToLowerInvariant()] = v;
             }
             Batch(sql, values, true);
         }

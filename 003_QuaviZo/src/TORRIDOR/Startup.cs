@@ -1,4 +1,5 @@
 using Microsoft.Owin;
+using Microsoft.Owin.Extensions;
 using Microsoft.Owin.Security;
 using Microsoft.Owin.Security.Cookies;
 using Owin;
@@ -26,6 +27,8 @@ namespace TORRIDOR
             // the "Google" and "Microsoft" challenges of HomeController.MicrosoftLogin
             app.UseSignInStandIn("Google");
             app.UseSignInStandIn("Microsoft");
+            // at their own stage, before MVC routing sees "signin-google" (else, under Mono, some requests get 404)
+            app.UseStageMarker(PipelineStage.Authenticate);
         }
     }
 }

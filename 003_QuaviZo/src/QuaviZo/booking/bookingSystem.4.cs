@@ -220,7 +220,7 @@ namespace QuaviZo.booking
 
                                         string crlfOn = "<br/>\r\n";
 
-                                        List<string> addresses = getMailAddress(batID);
+                                        List<string> addresses = getMailAddress(b.bookingElt);
                                         string mess = "";
                                         mess = mess + "ceci est un mail envoyé de manière automatique par le cloud BraraLin" + crlfOn;
                                         if (theRoom != null)

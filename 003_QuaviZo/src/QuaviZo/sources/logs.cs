@@ -11,7 +11,7 @@ namespace QuaviZo.sources
         public int idUser;
         public int type;
         public DateTime dt;
-        public string Param1;
-        public string Param2;
+        public string Param1 = "";
+        public string Param2 = "";
     }
 }

@@ -10,12 +10,12 @@ namespace QuaviZo.sources
         public int ownerId;
         public int ownerType;
         public int Type;
-        public string Name;
-        public string Param1;
-        public string Param2;
-        public string Param3;
-        public string Param4;
-        public string Param5;
+        public string Name = "";
+        public string Param1 = "";
+        public string Param2 = "";
+        public string Param3 = "";
+        public string Param4 = "";
+        public string Param5 = "";
         public int Flags;
         [System.Xml.Serialization.XmlIgnore]
         public bool modifs;
@@ -34,15 +34,15 @@ namespace QuaviZo.sources
         public int idBElt;
         public int categorie;
         public int Type;
-        public string Name;
-        public string Param1;
-        public string Param2;
-        public string Param3;
-        public string Param4;
-        public string Param5;
+        public string Name = "";
+        public string Param1 = "";
+        public string Param2 = "";
+        public string Param3 = "";
+        public string Param4 = "";
+        public string Param5 = "";
         public DateTime dt;
-        public string typeIncident;
-        public string info;
+        public string typeIncident = "";
+        public string info = "";
         [System.Xml.Serialization.XmlIgnore]
         public TELREVEXBookingElt t;
         [System.Xml.Serialization.XmlIgnore]
