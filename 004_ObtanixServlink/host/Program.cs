@@ -23,8 +23,7 @@ namespace Obtanix.Servlink.Serial
                 }
                 catch (System.Net.Sockets.SocketException e)
                 {
-                    // Under Mono activation cannot see a running host by its process name and
-                    // starts another; the endpoint is served already, so this one leaves.
+                    // The endpoint is served already (by a host started by hand), so this one leaves.
                     Console.Error.WriteLine("SharedSerialHost: " + e.Message);
                     return;
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -24,11 +25,10 @@ namespace Obtanix.Servlink.Serial
         {
             _device = new DeviceStandIn("--window 2");
             _modem = new DeviceStandIn("--number 5550100");
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            Environment.SetEnvironmentVariable("SERVLINK_SERIAL_TCP_PORT", ((IPEndPoint)listener.LocalEndpoint).Port.ToString());
-            listener.Stop();
+            Environment.SetEnvironmentVariable("SERVLINK_SERIAL_TCP_PORT", FreePort());
             Environment.SetEnvironmentVariable("SERVLINK_TAPI_LINES", "Stand-in modem=" + _modem.PortName);
+            // A small nursery makes the host collect garbage, and run finalizers, within moments.
+            Environment.SetEnvironmentVariable("MONO_GC_PARAMS", "nursery-size=256k");
             _earlierHosts = HostIds();
         }
 
@@ -44,14 +44,41 @@ namespace Obtanix.Servlink.Serial
         [Test]
         public void OpensASessionAndExchangesMessagesThroughTheHost()
         {
-            var client = Activate(out var events);
-            client.OpenSession(_device.PortName, new[] { 19200, 9600 });
-            events.WaitFor("baud 9600");
-            events.WaitFor("connected True 2");
-            client.ExchangeMessages(1, new byte[] { 1, 2, 3 }, 1f, 3, 250);
-            events.WaitFor("reply 1 01-02-03");
-            client.CloseSession();
-            client.Close();
+            using (var client = Activate(out var events))
+            {
+                client.OpenSession(_device.PortName, new[] { 19200, 9600 });
+                events.WaitFor("baud 9600");
+                events.WaitFor("connected True 2");
+                client.ExchangeMessages(1, new byte[] { 1, 2, 3 }, 1f, 3, 250);
+                events.WaitFor("reply 1 01-02-03");
+                client.CloseSession();
+            }
+        }
+
+        [Test]
+        public void FindsAHostStartedByHand()
+        {
+            var port = Environment.GetEnvironmentVariable("SERVLINK_SERIAL_TCP_PORT");
+            Environment.SetEnvironmentVariable("SERVLINK_SERIAL_TCP_PORT", FreePort());
+            var host = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(TestContext.CurrentContext.TestDirectory, "SharedSerialHost.exe") + "\"")
+            {
+                UseShellExecute = false, RedirectStandardOutput = true
+            });
+            var trace = new StringWriter();
+            var listener = new TextWriterTraceListener(trace);
+            try
+            {
+                StringAssert.StartsWith("SharedSerialHost listening", host.StandardOutput.ReadLine());
+                Trace.Listeners.Add(listener);
+                Activate(out _).Close();
+                StringAssert.DoesNotContain("Starting", trace.ToString());
+            }
+            finally
+            {
+                Trace.Listeners.Remove(listener);
+                host.Kill();
+                Environment.SetEnvironmentVariable("SERVLINK_SERIAL_TCP_PORT", port);
+            }
         }
 
         [Test]
@@ -84,13 +111,33 @@ namespace Obtanix.Servlink.Serial
         }
 
         [Test]
-        public void BusyNumberIsReported()
+        public void MistakenDialsAreReportedAndTheHostLivesOn()
         {
             var client = Activate(out var events);
+            Assert.That(() => client.OpenTelephoneSession("Stand-in modem", ""),
+                Throws.InstanceOf<FaultException>().With.Message.EqualTo("Can't connect without a phone number"));
+            Assert.That(() => client.OpenTelephoneSession("No such line", "555-0100"),
+                Throws.InstanceOf<FaultException>().With.Message.StartsWith("Unable to access the TAPI Line named No such line."));
             client.OpenTelephoneSession("Stand-in modem", "555-0199");
             events.WaitFor("call Busy");
             events.WaitFor("Debugging Unable to open Stand-in modem: Call was disconnected.");
             client.CloseSession();
+            client.Close();
+        }
+
+        [Test]
+        public void DialsLoseNoNotification()
+        {
+            var client = Activate(out var events, new InlineInvoke());
+            for (var dial = 1; dial <= 10; dial++)
+            {
+                client.OpenTelephoneSession("Stand-in modem", "555-0100");
+                events.WaitFor("connected True", dial);
+                client.CloseSession();
+            }
+            var oneDial = new[] { "Debugging Dialtone", "call Dialtone", "Debugging Dialing", "call Dialing", "Debugging Proceeding",
+                "call Proceeding", "Debugging Connected", "Debugging Telephone modems connected", "call Connected", "connected True 4" };
+            CollectionAssert.AreEqual(Enumerable.Repeat(oneDial, 10).SelectMany(lines => lines), events.Lines);
             client.Close();
         }
 
@@ -104,9 +151,9 @@ namespace Obtanix.Servlink.Serial
             client.Close();
         }
 
-        static SharedSerialClient Activate(out ClientEvents events)
+        static SharedSerialClient Activate(out ClientEvents events, ISynchronizeInvoke synchronizingObject = null)
         {
-            var client = SharedSerialHostActivation.ActivateHostSync(null);
+            var client = SharedSerialHostActivation.ActivateHostSync(synchronizingObject);
             Assert.IsNotNull(client, "host activation failed");
             var lines = events = new ClientEvents();
             client.Connected += (isOwner, count, inBytes, outBytes) => lines.Add("connected " + isOwner + " " + count);
@@ -119,20 +166,45 @@ namespace Obtanix.Servlink.Serial
             return client;
         }
 
-        /// <summary>Under Mono the host's process name is the runtime's, so its command line is read.</summary>
+        /// <summary>
+        /// Hosts on this fixture's port, not other worktrees': under Mono the host's process name is the runtime's, so its
+        /// command line and environment are read.
+        /// </summary>
         static int[] HostIds() => Directory.GetDirectories("/proc").Select(d => Path.GetFileName(d)).Where(d => d.All(char.IsDigit))
-            .Where(d => { try { return File.ReadAllText("/proc/" + d + "/cmdline").Contains("SharedSerialHost.exe"); } catch (IOException) { return false; } })
+            .Where(d => { try { return File.ReadAllText("/proc/" + d + "/cmdline").Contains("SharedSerialHost.exe")
+                && File.ReadAllText("/proc/" + d + "/environ").Contains("SERVLINK_SERIAL_TCP_PORT=" + Environment.GetEnvironmentVariable("SERVLINK_SERIAL_TCP_PORT") + "\0"); }
+                catch (IOException) { return false; } })
             .Select(int.Parse).ToArray();
+
+        static string FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>Runs client events at once on the thread that received them, in their order.</summary>
+        sealed class InlineInvoke : ISynchronizeInvoke
+        {
+            public bool InvokeRequired => false;
+            public IAsyncResult BeginInvoke(Delegate method, object[] args) { method.DynamicInvoke(args); return null; }
+            public object EndInvoke(IAsyncResult result) => null;
+            public object Invoke(Delegate method, object[] args) => method.DynamicInvoke(args);
+        }
 
         /// <summary>Callbacks arrive on pool tasks in no set order, so lines are found, not taken.</summary>
         sealed class ClientEvents
         {
             public void Add(string line) => _lines.Enqueue(line);
 
-            public void WaitFor(string prefix)
+            public IEnumerable<string> Lines => _lines;
+
+            public void WaitFor(string prefix, int count = 1)
             {
                 var deadline = DateTime.Now.AddSeconds(15);
-                while (!_lines.Any(line => line.StartsWith(prefix)))
+                while (_lines.Count(line => line.StartsWith(prefix)) < count)
                 {
                     if (DateTime.Now > deadline)
                         Assert.Fail("Timed out waiting for \"" + prefix + "\"; got: " + string.Join(" | ", _lines));

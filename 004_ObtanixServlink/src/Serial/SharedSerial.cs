@@ -20,15 +20,20 @@ namespace Obtanix.Servlink.Serial
             // Captured on the creating thread so channel events, which fire on other threads, can
             // run CloseSession in the same context.
             _synchronizationContext = SynchronizationContext.Current;
+            // Mono's service channel raises neither Faulted nor Closed, not even when the receive
+            // timeout passes, so a client not heard from within that timeout is dropped here.
+            _receiveTimer.Elapsed += ChannelBecameUnusable;
             Trace.WriteLine(GetType().Name + " created");
         }
 
         public void HeartBeat ()
         {
+            Heard();
         }
 
         public void OpenSession (string portName,int[] baudRates)
         {
+            Heard();
             // The callback is set before opening because AddObserver may report Connected at once;
             // it is cleared again on failure.
             _callback = OperationContext.Current.GetCallbackChannel<ISharedSerialCallback>();
@@ -68,6 +73,7 @@ namespace Obtanix.Servlink.Serial
 
         public void OpenTelephoneSession (string lineName,string telephoneNumber)
         {
+            Heard();
             _callback = OperationContext.Current.GetCallbackChannel<ISharedSerialCallback>();
 
             try
@@ -116,6 +122,7 @@ namespace Obtanix.Servlink.Serial
 
         public void ReconnectSession ()
         {
+            Heard();
             if (_session == null)
                 return;
 
@@ -128,6 +135,7 @@ namespace Obtanix.Servlink.Serial
         public void ExchangeMessages (ushort exchangeId,byte[] requestMessage,float maxResponseSeconds
                                      ,byte maxRetryCount,ushort priority)
         {
+            Heard();
             EnsureConnected();
 
             // An ID can be reused only after its reply has been delivered or it has been aborted.
@@ -148,6 +156,7 @@ namespace Obtanix.Servlink.Serial
 
         public void AbortMessageExchanges (ushort[] exchangeIds)
         {
+            Heard();
             // Exchange IDs remain recorded while the session is not connected; SessionReconnecting
             // clears them.
             if (_session == null || !_session.IsConnected)
@@ -171,6 +180,12 @@ namespace Obtanix.Servlink.Serial
         void ChannelBecameUnusable (object sender,EventArgs e)
         {
             _synchronizationContext.Post(s => CloseSession(),null);
+        }
+
+        void Heard ()
+        {
+            _receiveTimer.Stop();
+            _receiveTimer.Start();
         }
 
         void OwnershipAcquired ()
@@ -238,7 +253,9 @@ namespace Obtanix.Servlink.Serial
         /// </summary>
         void InvokeCallbackAsynch (Action action)
         {
-            Task.Run(() =>
+            // Chained on one task per client, so notifications keep their order and never race to
+            // open the callback channel (Mono opens it on first use and refuses a second opening).
+            _callbacks = _callbacks.ContinueWith(previous =>
             {
                 try
                 {
@@ -269,11 +286,14 @@ namespace Obtanix.Servlink.Serial
         }
 
         ISharedSerialCallback _callback;
+        Task _callbacks = Task.FromResult(0);
         bool _isOwner;
         Session _session;
 
         static SharedSessions _sharedSessions = new SharedSessions();
         readonly SynchronizationContext _synchronizationContext;
+        readonly System.Timers.Timer _receiveTimer =
+            new System.Timers.Timer(EndpointConfiguration.CreateBinding().ReceiveTimeout.TotalMilliseconds) { AutoReset = false };
         readonly Dictionary<ushort,MessageExchange> _exchangesById = new Dictionary<ushort,MessageExchange>();
     }
 }

@@ -11,7 +11,7 @@ namespace Obtanix.Servlink.Serial
     /// Duplex client of the local service. A 5-second heartbeat keeps the session alive
     /// when the client is idle.
     /// </summary>
-    public class SharedSerialClient : DuplexClientBase<ISharedSerial> 
+    public class SharedSerialClient : DuplexClientBase<ISharedSerial>, IDisposable
     {
         /// <summary>
         /// With a null synchronizing object, callback events run on thread pool tasks rather than
@@ -46,9 +46,15 @@ namespace Obtanix.Servlink.Serial
                 return;
 
             // A graceful close of the duplex channel hangs under Mono, so the channel is torn down
-            // with Abort. Mono's service does not see an aborted channel close: call CloseSession
-            // first to hand the port on.
+            // with Abort. Mono's service does not see an aborted channel close: without a
+            // CloseSession first, the port is handed on only after the receive timeout.
             Abort();
+        }
+
+        // ClientBase's Dispose calls its own Close, which hangs under Mono.
+        void IDisposable.Dispose ()
+        {
+            Close();
         }
 
         public void OpenSession (string portName,int[] baudRates)

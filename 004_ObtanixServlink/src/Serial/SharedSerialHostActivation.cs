@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
@@ -125,7 +126,28 @@ namespace Obtanix.Servlink.Serial {
       if (hostProcesses.Length == 0 || hostProcesses[0].HasExited) {
         hostProcesses = Process.GetProcessesByName("SharedSerialHost.vshost");
       }
-      return hostProcesses.Length != 0 && !hostProcesses[0].HasExited;
+      return hostProcesses.Length != 0 && !hostProcesses[0].HasExited || MonoHostIsRunning();
+    }
+
+    /// <summary>
+    /// Under Mono the host's process is the runtime's, so the host is the process whose command
+    /// line names the host program and whose port setting (8731 when unset) is this one's.
+    /// </summary>
+    private static bool MonoHostIsRunning()
+    {
+      const string portSetting = "SERVLINK_SERIAL_TCP_PORT=";
+      var port = portSetting + new Uri(EndpointConfiguration.AddressString).Port;
+      foreach (var process in Directory.Exists("/proc") ? Process.GetProcesses() : new Process[0]) {
+        try {
+          if (File.ReadAllText("/proc/" + process.Id + "/cmdline").Split('\0').Any(a => Path.GetFileName(a) == HostProgramName)
+            && (File.ReadAllText("/proc/" + process.Id + "/environ").Split('\0').FirstOrDefault(v => v.StartsWith(portSetting)) ?? portSetting + "8731") == port) {
+            return true;
+          }
+        }
+        catch (IOException) { }
+        catch (UnauthorizedAccessException) { }
+      }
+      return false;
     }
 
     private static void StartHost()

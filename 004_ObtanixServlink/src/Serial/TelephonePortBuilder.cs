@@ -50,7 +50,8 @@ namespace Obtanix.Servlink.Serial
         public void Dispose()
         {
             CloseLine();
-            _tapi.Shutdown();
+            // Null when the constructor threw before creating it (no phone number).
+            _tapi?.Shutdown();
             // Finalizer suppressed before the flag is set; the finalizer also checks the flag, so
             // Dispose runs once at most by that route.
             GC.SuppressFinalize(this);
