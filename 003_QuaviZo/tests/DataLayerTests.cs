@@ -111,7 +111,9 @@ namespace QuaviZo.Tests
             var dashboard = new TELREVEXDashboard { name = "Reception", Param1 = "layout" };
             db.TELREVEXDashboardAddSQL(dashboard, company);
             db.TELREVEXDashboardItemAddSQL(new TELREVEXDashboardItem { dashboard = dashboard.compteur, name = "Clock", order = 1, Param2 = "hh:mm" });
-            Assert.AreEqual("layout", db.getTELREVEXDashboardListSQL(company).Single().Param1);
+            dashboard.Param1 = "grid";
+            db.TELREVEXDashboardUpdate(dashboard);
+            Assert.AreEqual("grid", db.getTELREVEXDashboardListSQL(company).Single().Param1);
             Assert.AreEqual("hh:mm", db.getTELREVEXDashboardItemListSQL(dashboard.compteur).Single().Param2);
 
             var message = new TELREVEXMessage { name = "Fire drill" };
@@ -126,6 +128,16 @@ namespace QuaviZo.Tests
             logs log = db.getlogsSQL(12, 0, 0).Single(); // mode 0: the logs of a user
             Assert.AreEqual(media.compteur, log.idElt);
             Assert.AreEqual("uploaded", log.Param1);
+
+            string templates = System.IO.Path.Combine(h.TELREVEX.BraraLinDir, "TVTSTemplate");
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(templates, "news"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(templates, "clock.xml"), "<t/>");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(templates, "news", "ticker.xml"), "<t/>");
+            CollectionAssert.AreEqual(new[] { "clock" }, db.chercheTVTSTemplate(h.TELREVEX.BraraLinDir));
+            var tree = new List<TemplateListElement>();
+            int id = 1;
+            db.chercheTVTSTemplate2(templates, ref tree, 0, ref id);
+            CollectionAssert.AreEqual(new[] { "news", "ticker", "clock" }, tree.Select(t => t.name));
 
             db.TVTIPTVChannelAddSQL(new IPTVChannel { name = "News", number = 2, logo = "news.png" });
             db.TVTIPTVChannelAddSQL(new IPTVChannel { name = "Arts", number = 1, logo = "arts.png" });

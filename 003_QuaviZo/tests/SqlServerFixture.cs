@@ -116,6 +116,22 @@ namespace QuaviZo.Tests
             Assert.AreEqual(h.TELREVEX.myCompanyID.ToString(), evw.ConnectSQL(h.myTELREVEXOptions.serverPassword, h.myTELREVEXOptions.serverCompany), evw.error);
             return evw;
         }
+
+        /// <summary>
+        /// The device-registration database in a catalog of its own, made as the README makes it: schema.sql, the
+        /// company and options rows through the data layer, then chargeOptions and ConnectSQL (its definition upgrade).
+        /// </summary>
+        public static BraraLinEveryWhereDatabase DeviceDatabase(helper h)
+        {
+            var cs = new SqlConnectionStringBuilder(h.TELREVEX.telrevexEVW.myConnectionString) { InitialCatalog = CreateDatabase() }.ConnectionString;
+            var setup = new BraraLinLocalDatabase(h.TELREVEX, cs, "setup");
+            setup.CompaniesAddNewCompanySQL(h.myTELREVEXOptions.serverCompany, h.myTELREVEXOptions.serverPassword);
+            setup.CreateOptions(1, 0);
+            var evw = new BraraLinEveryWhereDatabase(2, cs);
+            Assert.IsTrue(evw.chargeOptions(), evw.error);
+            Assert.AreEqual("1", evw.ConnectSQL(h.myTELREVEXOptions.serverPassword, h.myTELREVEXOptions.serverCompany), evw.error);
+            return evw;
+        }
     }
 
     /// <summary>Stops the stand-in once the tests of this namespace have run.</summary>

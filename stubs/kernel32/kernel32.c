@@ -1,9 +1,11 @@
-/* Stand-in for the few kernel32.dll calls that Obtanix.Utility makes (HiResTimer, Win32LibraryHandle),
-   for Mono on Linux: the timer calls read clock_gettime, the library calls go to dlopen, dlsym and dlclose.
-   Mapped to "kernel32.dll" and "Kernel32" by Obtanix.Utility.dll.config. */
+/* Stand-in for the few kernel32.dll calls that Obtanix.Utility makes (HiResTimer, Win32LibraryHandle) and QuaviZo's
+   GetShortPathName, for Mono on Linux: the timer calls read clock_gettime, the library calls go to dlopen, dlsym and
+   dlclose, and a path is its own short form. Mapped to "kernel32.dll" and "Kernel32" by Obtanix.Utility.dll.config and
+   QuaviZo.dll.config. */
 #include <dlfcn.h>
 #include <stdint.h>
 #include <stdlib.h>
+#include <string.h>
 #include <time.h>
 
 int QueryPerformanceCounter(int64_t *count)
@@ -66,4 +68,15 @@ void *GetProcAddress(void *module, const char *name)
 int FreeLibrary(void *module)
 {
     return dlclose(module) == 0;
+}
+
+/* GetShortPathName (CharSet.Auto: UTF-8 strings under Mono): the path is copied as it is. As in Win32, the length copied
+   without the terminating null, or the size needed with it when the buffer is too small. */
+int GetShortPathName(const char *path, char *shortPath, int length)
+{
+    int needed = (int)strlen(path);
+    if (needed >= length)
+        return needed + 1;
+    memcpy(shortPath, path, needed + 1);
+    return needed;
 }

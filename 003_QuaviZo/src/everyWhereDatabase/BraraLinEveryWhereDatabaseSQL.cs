@@ -82,6 +82,7 @@ namespace everyWhereDatabase
                     {
                         int ID = 0;
                         if (!MR.IsDBNull(0)) ID = MR.GetInt32(0);
+                        MR.Close();
 
                         if (ID != 0)
                         {
@@ -98,6 +99,7 @@ namespace everyWhereDatabase
                     }
                     else
                     {
+                        MR.Close();
                         req = "INSERT INTO Besat([idMEI],[idSEI],[nbreP],[nbreR]) VALUES (";
                         req += "'" + idME + "',";
                         req += "'" + idSEI + "',";
@@ -275,6 +277,7 @@ namespace everyWhereDatabase
                         }
                     }
 
+                    MR.Close();
                     req = "SELECT * FROM Besat WHERE ((Besat.idSEI)=0);";
                     myCommand = new SqlCommand(req);
                     myCommand.Connection = myConnection;
@@ -537,7 +540,7 @@ namespace everyWhereDatabase
 
                     SqlCommand myCommand = new SqlCommand(req);
 
-                    myCommand.Parameters.Add("@braralinLocalDir", SqlDbType.NVarChar, 50).Value = tvto.braralinLocalDir;
+                    myCommand.Parameters.Add("@braralinLocalDir", SqlDbType.NVarChar, 255).Value = tvto.braralinLocalDir;
 
                     for (i = 0; i < tvto.optionsNumber; i++)
                     {

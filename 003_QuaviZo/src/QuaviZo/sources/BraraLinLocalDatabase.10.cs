@@ -829,6 +829,7 @@ namespace QuaviZo.sources
                     TELREVEXDashboardUpdateCE(user);
                     break;
                 case 2:
+                    TELREVEXDashboardUpdateSQL(user);
                     break;
             }
         }

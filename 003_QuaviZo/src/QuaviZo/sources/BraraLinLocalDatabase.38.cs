@@ -538,7 +538,7 @@ namespace QuaviZo.sources
                         query = "SELECT * FROM logs WHERE (((logs.idUser)=@id));"; break;
                     case 1:
                         // Mode 1 matches one log row on its id and its type.
-                        query = "SELECT * FROM logs WHERE (((logs.id)=@id) AND ((logs.type)=@type));"; break;
+                        query = "SELECT * FROM logs WHERE (((logs.compteur)=@id) AND ((logs.type)=@type));"; break;
                     case 2:
                         // Mode 2 returns all logs that have a user, skipping those with idUser 0.
                         query = "SELECT * FROM logs WHERE (logs.idUser<>0);"; break;
@@ -701,7 +701,7 @@ namespace QuaviZo.sources
                     case 0:
                         query = "DELETE FROM logs WHERE (((logs.idUser)=@id));"; break;
                     case 1:
-                        query = "DELETE FROM logs WHERE (((logs.id)=@id) AND ((logs.type)=@type));"; break;
+                        query = "DELETE FROM logs WHERE (((logs.compteur)=@id) AND ((logs.type)=@type));"; break;
                     case 2:
                         // This statement takes no parameters; the two added below are simply not
                         // referenced.

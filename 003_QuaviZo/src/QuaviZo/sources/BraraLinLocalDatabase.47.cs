@@ -748,8 +748,8 @@ namespace QuaviZo.sources
                     myQuery = myQuery + "((JournalModif.[IDMachine])<>" + IDMachine + ") AND ";
                     myQuery = myQuery + "((JournalModif.[type])=" + type + ") AND ";
                     myQuery = myQuery + "((JournalModif.[numID])=" + numID + ") AND ";
-                    myQuery = myQuery + "(((JournalModif.[done])=0)) OR ";
-                    myQuery = myQuery + "(((JournalModif.[unlockDate])>@maDate) AND ((JournalModif.[done])=1) ));";
+                    myQuery = myQuery + "((((JournalModif.[done])=0)) OR ";
+                    myQuery = myQuery + "(((JournalModif.[unlockDate])>@maDate) AND ((JournalModif.[done])=1) )));";
                     SqlCommand myCommand = new SqlCommand(myQuery);
                     myCommand.Connection = myConnection;
                     // dt is the caller's reference time. Finished rows count only when they were

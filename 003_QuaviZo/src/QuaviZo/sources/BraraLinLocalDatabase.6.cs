@@ -909,9 +909,8 @@ namespace QuaviZo.sources
                 string[] myFiles = Directory.GetFiles(TemplateDir, "*.xml");
                 foreach (string elt in myFiles)
                 {
-                    // Only backslash is used as the path separator. Just the last extension is
-                    // removed, so "a.b.xml" gives "a.b".
-                    string name = elt.Substring(elt.LastIndexOf('\\') + 1);
+                    // Just the last extension is removed, so "a.b.xml" gives "a.b".
+                    string name = elt.Substring(elt.LastIndexOfAny(new[] { '\\', '/' }) + 1);
                     int index = name.LastIndexOf('.');
                     if (index != -1)
                     {
@@ -943,7 +942,7 @@ namespace QuaviZo.sources
                 string[] myDirs = Directory.GetDirectories(dir);
                 foreach (string elt in myDirs)
                 {
-                    string name = elt.Substring(elt.LastIndexOf('\\') + 1);
+                    string name = elt.Substring(elt.LastIndexOfAny(new[] { '\\', '/' }) + 1);
                     // Folders named temp, in any case, are skipped along with everything inside
                     // them.
                     if (!name.Equals("temp", StringComparison.InvariantCultureIgnoreCase))
@@ -962,7 +961,7 @@ namespace QuaviZo.sources
                 string[] myFiles = Directory.GetFiles(dir, "*.xml");
                 foreach (string elt in myFiles)
                 {
-                    string name = elt.Substring(elt.LastIndexOf('\\') + 1);
+                    string name = elt.Substring(elt.LastIndexOfAny(new[] { '\\', '/' }) + 1);
                     int index = name.LastIndexOf('.');
                     if (index != -1)
                     {
