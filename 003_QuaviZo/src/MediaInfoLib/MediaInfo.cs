@@ -24,8 +24,9 @@ namespace MediaInfoLib
 
         /// <summary>
         /// The parameters the program asks for by number, in the numbering of MediaInfo 0.7 (the version it checks for),
-        /// by name: later versions number them otherwise. Names the library renamed since (Resolution, Title/More) are
-        /// given as it answers them now.
+        /// by name: later versions number them otherwise. Where the 0.7 lists leave a number open, the name follows the
+        /// program's use (durations parsed as hh:mm:ss.mmm, sizes stripped of "pixels", the same caption for the same
+        /// kind of value). Names the library renamed since (Resolution, Title/More) are given as it answers them now.
         /// </summary>
         static readonly System.Collections.Generic.Dictionary<StreamKind, string[]> Named07 = new System.Collections.Generic.Dictionary<StreamKind, string[]>
         {
