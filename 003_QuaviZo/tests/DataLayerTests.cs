@@ -157,7 +157,7 @@ namespace QuaviZo.Tests
         [Test]
         public void L4_DeviceRegistrationCappedAtTwoWithoutKey()
         {
-            BraraLinEveryWhereDatabase evw = SqlServerFixture.EveryWhere(h);
+            BraraLinEveryWhereDatabase evw = SqlServerFixture.DeviceDatabase(h);
             string first = evw.insertPlayerPCSQL("code-1", "Player 1", 1, company);
             string second = evw.insertPlayerPCSQL("code-2", "Player 2", 1, company);
             Assert.AreNotEqual("0", first, evw.error);
@@ -171,7 +171,7 @@ namespace QuaviZo.Tests
         [Test]
         public void L4_KeyThatFailsItsCheckKeepsTheCapOfTwoDevicesOfAllKinds()
         {
-            BraraLinEveryWhereDatabase evw = SqlServerFixture.EveryWhere(h);
+            BraraLinEveryWhereDatabase evw = SqlServerFixture.DeviceDatabase(h);
             Assert.AreEqual("OK changeCompany", evw.changeKeySQL(company, "not a licence key"));
             Func<int, string, string> register = (type, name) =>
             {

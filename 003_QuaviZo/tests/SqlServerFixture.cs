@@ -108,15 +108,6 @@ namespace QuaviZo.Tests
             return h;
         }
 
-        /// <summary>The device-registration database on the same connection, loaded and signed in as the company.</summary>
-        public static BraraLinEveryWhereDatabase EveryWhere(helper h)
-        {
-            var evw = new BraraLinEveryWhereDatabase(h.TELREVEX.typeDB, h.TELREVEX.telrevexEVW.myConnectionString);
-            Assert.IsTrue(evw.chargeOptions(), evw.error);
-            Assert.AreEqual(h.TELREVEX.myCompanyID.ToString(), evw.ConnectSQL(h.myTELREVEXOptions.serverPassword, h.myTELREVEXOptions.serverCompany), evw.error);
-            return evw;
-        }
-
         /// <summary>
         /// The device-registration database in a catalog of its own, made as the README makes it: schema.sql, the
         /// company and options rows through the data layer, then chargeOptions and ConnectSQL (its definition upgrade).
