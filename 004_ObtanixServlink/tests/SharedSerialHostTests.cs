@@ -111,6 +111,22 @@ namespace Obtanix.Servlink.Serial
         }
 
         [Test]
+        public void ReconnectsOverTheCallAfterALinkFailure()
+        {
+            var client = Activate(out var events);
+            client.OpenTelephoneSession("Stand-in modem", "555-0100");
+            events.WaitFor("connected True");
+            _modem.Command("drop 2");
+            client.ExchangeMessages(7, new byte[] { 7 }, 1f, 1, 250);
+            events.WaitFor("reconnecting");
+            events.WaitFor("connected True", 2);
+            client.ExchangeMessages(8, new byte[] { 8 }, 1f, 3, 250);
+            events.WaitFor("reply 8 08");
+            client.CloseSession();
+            client.Close();
+        }
+
+        [Test]
         public void MistakenDialsAreReportedAndTheHostLivesOn()
         {
             var client = Activate(out var events);

@@ -29,15 +29,22 @@ namespace Obtanix.Servlink.Serial
 
         public void CreateConnection(Action<Connection> connectionCreated)
         {
-            Abort();
+            // The channel builder is not aborted: it cancels its own earlier request, and a
+            // telephone builder keeps its open line and connected call for the new channel.
+            CloseChannel();
             _connectionCreated = connectionCreated;
             _channelBuilder.CreateChannel(ChannelCreated, ChannelFailed);
         }
 
         public void Abort()
         {
-            _connectTimer.Stop();
             _channelBuilder.Abort();
+            CloseChannel();
+        }
+
+        void CloseChannel()
+        {
+            _connectTimer.Stop();
             _connectionCreated = null;
             if (_channel != null)
             {
