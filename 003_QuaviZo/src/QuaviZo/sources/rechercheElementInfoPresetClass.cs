@@ -23,8 +23,8 @@ namespace QuaviZo.sources
 
         /// <summary>
         /// Builds the line in the order metArgument reads it. Example:
-        /// 3,0,-1,2,0,news,5/3/2024,0,-1,0. Commas inside _textToSearch are not escaped, so such
-        /// text moves every later field one place on reading.
+        /// 3,0,-1,2,0,news,5/3/2024,0,-1,0. Commas inside _textToSearch are not escaped; on reading,
+        /// the extra fields of a line longer than ten fields are joined back into the text.
         /// </summary>
         public string faitArgument()
         {
@@ -116,6 +116,13 @@ namespace QuaviZo.sources
                             //  textToSearch
                             string s = getSubArgument(param, numEnCours, n);
                             numEnCours = numEnCours + 1;
+                            // A line with more than ten fields has commas in its text: the text
+                            // runs up to the four fields that follow it.
+                            while (n > 10 && numEnCours < n - 4)
+                            {
+                                s = s + "," + getSubArgument(param, numEnCours, n);
+                                numEnCours = numEnCours + 1;
+                            }
                             // Text is taken as it is, even when empty, so an empty field clears
                             // the search text.
                             _textToSearch = s;
