@@ -5,7 +5,7 @@ namespace QuaviZo.sources
 {
     /// <summary>
     /// Office 365 token cache kept in the file CacheFilePath (prive\dotNET\TELREVEXBooking\token_&lt;idBElt&gt;.txt,
-    /// bookingSystem.5.cs): GetUserCache binds an application's user cache to the file, read before each
+    /// bookingSystem.MessagesAndErrors.cs): GetUserCache binds an application's user cache to the file, read before each
     /// access and written back when MSAL changed it.
     /// </summary>
     public static class TokenCacheHelper
