@@ -5,7 +5,7 @@ using System.Data.SqlClient;
 namespace QuaviZo.sources
 {
     /// <summary>
-    /// SQL Server forms of the information-record calls (the SQL Server Compact forms are in .3.cs and .4.cs):
+    /// SQL Server forms of the information-record calls (the SQL Server Compact forms are in .CategoriesAndIDRecordsCE.cs and .IDWindowsCEAndCategoriesSQL.cs):
     /// same tables, same order of work, values passed as parameters.
     /// </summary>
     public partial class BraraLinLocalDatabase
