@@ -24,7 +24,7 @@ namespace QuaviZo.sources
         /// Holds the parameters. On load its VALUE0, VALUE1... tags are renamed to VALUE, and on
         /// save they are numbered again from num.
         /// </summary>
-        public XLMCommandPart VALUES;	// parametres de commande ou parametres du compsant piloté
+        public XMLCommandPart VALUES;	// parametres de commande ou parametres du compsant piloté
         public XMLCommand () {}
 
         // chargement de la commande

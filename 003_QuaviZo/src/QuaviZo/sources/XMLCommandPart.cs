@@ -8,7 +8,7 @@ namespace QuaviZo.sources
     /// which XMLCommand.load renames to VALUE inside an Items wrapper and save numbers again from num.
     /// </summary>
     [System.Reflection.Obfuscation(Exclude = true)]
-    public class XLMCommandPart
+    public class XMLCommandPart
     {
         public string DURATION;
         [XmlArray("Items"), XmlArrayItem("VALUE")]
