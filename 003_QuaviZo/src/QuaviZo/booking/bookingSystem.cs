@@ -868,15 +868,15 @@ namespace QuaviZo.booking
                                                     // same id, that room replaces the earlier match.
                                                     for (int j = 0; j < t.Batiments.Count; j++)
                                                     {
-                                                        Batiment basil = t.Batiments[j];
+                                                        Batiment bat = t.Batiments[j];
 
-                                                        if ( basil.Rooms != null && basil.Rooms.Count > 0)
+                                                        if ( bat.Rooms != null && bat.Rooms.Count > 0)
                                                         {
-                                                            for (int l = 0; l < basil.Rooms.Count; l++)
+                                                            for (int l = 0; l < bat.Rooms.Count; l++)
                                                             {
-                                                                if (basil.Rooms[l].id == gp.var4)
+                                                                if (bat.Rooms[l].id == gp.var4)
                                                                 {
-                                                                    findedRoom = basil.Rooms[l];
+                                                                    findedRoom = bat.Rooms[l];
                                                                     break;
                                                                 }
 

@@ -1033,11 +1033,11 @@ namespace QuaviZo.sources
                     myCommand.Dispose();
                 }
             }
-            catch (Exception meercc)
+            catch (Exception e)
             {
                 // On failure the error is recorded, and whatever was found before the exception is
                 // returned.
-                error = meercc.Message;
+                error = e.Message;
             }
             return mySchedule;
         }

@@ -162,12 +162,12 @@ namespace QuaviZo.sources
 
                         message += "ID=" + ID + "\r\n";
 
-                        DateTime jettime = DateTime.Now;
+                        DateTime now = DateTime.Now;
                         System.Globalization.CultureInfo frCulture = new System.Globalization.CultureInfo("fr-FR");
                         // The stamp is a day-first date plus the current culture's short time, for
                         // example "05/03/2024 14:07". findServeur1CE compares this exact string,
                         // so both must be built in the same format.
-                        dts = jettime.ToString("dd/MM/yyyy", frCulture) + " " + jettime.ToShortTimeString();
+                        dts = now.ToString("dd/MM/yyyy", frCulture) + " " + now.ToShortTimeString();
 
                         // dts is concatenated into the SQL text. The URL value goes through a
                         // parameter.

@@ -943,9 +943,9 @@ namespace QuaviZo.sources
             if (lie != 0)
                 sa = addArgument(sa, 8, lie.ToString());
             // mode de liaison
-            int wwdivers = modeLiaison * 100 + numModeLiaison;
-            if (wwdivers != 0)
-                sa = addArgument(sa, 9, wwdivers.ToString());
+            int wliaison = modeLiaison * 100 + numModeLiaison;
+            if (wliaison != 0)
+                sa = addArgument(sa, 9, wliaison.ToString());
             // droits fins
             if (_seRightL.Count != 0)
             {

@@ -91,10 +91,10 @@ namespace QuaviZo.sources
             }
             try
             {
-                StreamWriter stringwriterk = File.CreateText(filename);
-                stringwriterk.Write(XmlizedString);
-                stringwriterk.Close();
-                stringwriterk.Dispose();
+                StreamWriter writer = File.CreateText(filename);
+                writer.Write(XmlizedString);
+                writer.Close();
+                writer.Dispose();
             }
             catch (Exception e)
             {
@@ -117,9 +117,9 @@ namespace QuaviZo.sources
                                                       "<XMLTVIconList xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
                 }
                 printParams = new XMLTVIconList();
-                System.Xml.Serialization.XmlSerializer xmlhideraser = new System.Xml.Serialization.XmlSerializer(this.GetType());
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(this.GetType());
                 System.IO.MemoryStream mem = new System.IO.MemoryStream(StringToUTF8ByteArray(s));
-                printParams = (XMLTVIconList)xmlhideraser.Deserialize(mem);
+                printParams = (XMLTVIconList)serializer.Deserialize(mem);
             }
             catch (Exception)
             {
@@ -145,9 +145,9 @@ namespace QuaviZo.sources
                                                       "<XMLTVIconList xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
                 }
                 printParams = new XMLTVIconList();
-                System.Xml.Serialization.XmlSerializer xmlhideraser = new System.Xml.Serialization.XmlSerializer(this.GetType());
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(this.GetType());
                 System.IO.MemoryStream mem = new System.IO.MemoryStream(StringToUTF8ByteArray(content));
-                printParams = (XMLTVIconList)xmlhideraser.Deserialize(mem);
+                printParams = (XMLTVIconList)serializer.Deserialize(mem);
             }
             catch (Exception)
             {

@@ -90,10 +90,10 @@ namespace QuaviZo.sources
             }
             try
             {
-                StreamWriter stringwriterk = File.CreateText(filename);
-                stringwriterk.Write(XmlizedString);
-                stringwriterk.Close();
-                stringwriterk.Dispose();
+                StreamWriter writer = File.CreateText(filename);
+                writer.Write(XmlizedString);
+                writer.Close();
+                writer.Dispose();
             }
             catch (Exception e)
             {
@@ -119,9 +119,9 @@ namespace QuaviZo.sources
                                                       "<ClientFinal1 xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
                 }
                 printParams = new ClientFinal1();
-                System.Xml.Serialization.XmlSerializer xmlhideraser = new System.Xml.Serialization.XmlSerializer(this.GetType());
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(this.GetType());
                 System.IO.MemoryStream mem = new System.IO.MemoryStream(StringToUTF8ByteArray(s));
-                printParams = (ClientFinal1)xmlhideraser.Deserialize(mem);
+                printParams = (ClientFinal1)serializer.Deserialize(mem);
             }
             catch (Exception)
             {
@@ -148,9 +148,9 @@ namespace QuaviZo.sources
                                                       "<ClientFinal1 xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
                 }
                 printParams = new ClientFinal1();
-                System.Xml.Serialization.XmlSerializer xmlhideraser = new System.Xml.Serialization.XmlSerializer(this.GetType());
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(this.GetType());
                 System.IO.MemoryStream mem = new System.IO.MemoryStream(StringToUTF8ByteArray(content));
-                printParams = (ClientFinal1)xmlhideraser.Deserialize(mem);
+                printParams = (ClientFinal1)serializer.Deserialize(mem);
             }
             catch (Exception)
             {

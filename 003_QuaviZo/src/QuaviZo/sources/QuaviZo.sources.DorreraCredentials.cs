@@ -81,10 +81,10 @@ namespace QuaviZo.sources
             }
             try
             {
-                StreamWriter stringwriterk = File.CreateText(filename);
-                stringwriterk.Write(XmlizedString);
-                stringwriterk.Close();
-                stringwriterk.Dispose();
+                StreamWriter writer = File.CreateText(filename);
+                writer.Write(XmlizedString);
+                writer.Close();
+                writer.Dispose();
             }
             catch (Exception e)
             {
@@ -108,9 +108,9 @@ namespace QuaviZo.sources
                                                       "<HeadDorreraCredentials xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
                 }
                 printParams = new HeadDorreraCredentials();
-                System.Xml.Serialization.XmlSerializer xmlhideraser = new System.Xml.Serialization.XmlSerializer(this.GetType());
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(this.GetType());
                 System.IO.MemoryStream mem = new System.IO.MemoryStream(StringToUTF8ByteArray(s));
-                printParams = (HeadDorreraCredentials)xmlhideraser.Deserialize(mem);
+                printParams = (HeadDorreraCredentials)serializer.Deserialize(mem);
             }
             catch (Exception)
             {
@@ -137,9 +137,9 @@ namespace QuaviZo.sources
                                                       "<HeadDorreraCredentials xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
                 }
                 printParams = new HeadDorreraCredentials();
-                System.Xml.Serialization.XmlSerializer xmlhideraser = new System.Xml.Serialization.XmlSerializer(this.GetType());
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(this.GetType());
                 System.IO.MemoryStream mem = new System.IO.MemoryStream(StringToUTF8ByteArray(content));
-                printParams = (HeadDorreraCredentials)xmlhideraser.Deserialize(mem);
+                printParams = (HeadDorreraCredentials)serializer.Deserialize(mem);
             }
             catch (Exception)
             {

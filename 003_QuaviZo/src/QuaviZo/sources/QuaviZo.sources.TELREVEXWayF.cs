@@ -103,10 +103,10 @@ namespace QuaviZo.sources
             }
             try
             {
-                StreamWriter stringwriterk = File.CreateText(filename);
-                stringwriterk.Write(XmlizedString);
-                stringwriterk.Close();
-                stringwriterk.Dispose();
+                StreamWriter writer = File.CreateText(filename);
+                writer.Write(XmlizedString);
+                writer.Close();
+                writer.Dispose();
             }
             catch (Exception e)
             {
@@ -131,9 +131,9 @@ namespace QuaviZo.sources
                                                       "<TELREVEXWayF xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
                 }
                 printParams = new TELREVEXWayF();
-                System.Xml.Serialization.XmlSerializer xmlhideraser = new System.Xml.Serialization.XmlSerializer(this.GetType());
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(this.GetType());
                 System.IO.MemoryStream mem = new System.IO.MemoryStream(StringToUTF8ByteArray(s));
-                printParams = (TELREVEXWayF)xmlhideraser.Deserialize(mem);
+                printParams = (TELREVEXWayF)serializer.Deserialize(mem);
             }
             catch (Exception)
             {
@@ -160,9 +160,9 @@ namespace QuaviZo.sources
                                                       "<TELREVEXWayF xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
                 }
                 printParams = new TELREVEXWayF();
-                System.Xml.Serialization.XmlSerializer xmlhideraser = new System.Xml.Serialization.XmlSerializer(this.GetType());
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(this.GetType());
                 System.IO.MemoryStream mem = new System.IO.MemoryStream(StringToUTF8ByteArray(content));
-                printParams = (TELREVEXWayF)xmlhideraser.Deserialize(mem);
+                printParams = (TELREVEXWayF)serializer.Deserialize(mem);
             }
             catch (Exception)
             {

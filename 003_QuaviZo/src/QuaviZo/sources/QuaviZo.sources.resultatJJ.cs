@@ -85,10 +85,10 @@ namespace QuaviZo.sources
             }
             try
             {
-                StreamWriter stringwriterk = File.CreateText(filename);
-                stringwriterk.Write(XmlizedString);
-                stringwriterk.Close();
-                stringwriterk.Dispose();
+                StreamWriter writer = File.CreateText(filename);
+                writer.Write(XmlizedString);
+                writer.Close();
+                writer.Dispose();
             }
             catch (Exception e)
             {
@@ -113,9 +113,9 @@ namespace QuaviZo.sources
                                                       "<resultatJJ xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
                 }
                 printParams = new resultatJJ();
-                System.Xml.Serialization.XmlSerializer xmlhideraser = new System.Xml.Serialization.XmlSerializer(this.GetType());
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(this.GetType());
                 System.IO.MemoryStream mem = new System.IO.MemoryStream(StringToUTF8ByteArray(s));
-                printParams = (resultatJJ)xmlhideraser.Deserialize(mem);
+                printParams = (resultatJJ)serializer.Deserialize(mem);
             }
             catch (Exception)
             {
@@ -141,9 +141,9 @@ namespace QuaviZo.sources
                                                       "<resultatJJ xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
                 }
                 printParams = new resultatJJ();
-                System.Xml.Serialization.XmlSerializer xmlhideraser = new System.Xml.Serialization.XmlSerializer(this.GetType());
+                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(this.GetType());
                 System.IO.MemoryStream mem = new System.IO.MemoryStream(StringToUTF8ByteArray(content));
-                printParams = (resultatJJ)xmlhideraser.Deserialize(mem);
+                printParams = (resultatJJ)serializer.Deserialize(mem);
             }
             catch (Exception)
             {

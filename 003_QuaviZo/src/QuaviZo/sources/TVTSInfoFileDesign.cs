@@ -368,18 +368,18 @@ namespace QuaviZo.sources
                 }
                 TELREVEXBookingErrors tt = new TELREVEXBookingErrors();
 
-                TELREVEXBookingErrorElt tttt = new TELREVEXBookingErrorElt();
-                tttt.idBElt = idBElt1;
-                tttt.idBat = idBat1;
-                tttt.idRoom = idRoom1;
-                tttt.error = message;
-                tttt.type = typeError;
-                tttt.name = name;
-                tttt.BEltName = BEltName;
-                tttt.BatName = BatName;
-                tttt.dt = DateTime.Now;
+                TELREVEXBookingErrorElt errorElt = new TELREVEXBookingErrorElt();
+                errorElt.idBElt = idBElt1;
+                errorElt.idBat = idBat1;
+                errorElt.idRoom = idRoom1;
+                errorElt.error = message;
+                errorElt.type = typeError;
+                errorElt.name = name;
+                errorElt.BEltName = BEltName;
+                errorElt.BatName = BatName;
+                errorElt.dt = DateTime.Now;
 
-                tt.Elts.Add(tttt);
+                tt.Elts.Add(errorElt);
 
                 DateTime suj = DateTime.Now;
 
