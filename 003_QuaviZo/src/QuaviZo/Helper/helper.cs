@@ -148,9 +148,9 @@ namespace QuaviZo.Helper
             }
         }
 
-        public bool getBitFromValue(int val, int numByte)
+        public bool getBitFromValue(int val, int numBit)
         {
-            return (val & (1 << numByte)) != 0;
+            return (val & (1 << numBit)) != 0;
         }
 
         /// <summary>A stored password (CryptorEngine's form; "" and the "melusine" mark pass through).</summary>

@@ -633,13 +633,13 @@ namespace QuaviZo.booking
         }
 
         /// <summary>
-        /// Tests bit numByte counted from zero (a mask of 1 &lt;&lt; numByte), not a byte; e.g.
-        /// val=6, numByte=1 gives mask 2, so true. A numByte of 32 or more wraps, because C# masks
+        /// Tests bit numBit counted from zero (a mask of 1 &lt;&lt; numBit); e.g.
+        /// val=6, numBit=1 gives mask 2, so true. A numBit of 32 or more wraps, because C# masks
         /// int shift counts to five bits.
         /// </summary>
-        public bool getBitFromValue(int val, int numByte)
+        public bool getBitFromValue(int val, int numBit)
         {
-            int pow = 1 << (numByte);
+            int pow = 1 << (numBit);
             if ((val & pow) != 0)
             {
                 return true;

@@ -671,9 +671,9 @@ namespace QuaviZo.sources
         }
 
         //***********************************************************************
-        public bool getBitFromValue(int val, int numByte)
+        public bool getBitFromValue(int val, int numBit)
         {
-            int mask = 1 << numByte;
+            int mask = 1 << numBit;
             if ((val & mask) != 0)
             {
                 return true;

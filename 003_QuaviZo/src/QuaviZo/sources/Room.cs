@@ -496,11 +496,11 @@ namespace QuaviZo.sources
             return ri;
         }
         /// <summary>
-        /// Despite its name, numByte is a bit index: 0 tests value 1, 3 tests value 8.
+        /// numBit is a bit index: 0 tests value 1, 3 tests value 8.
         /// </summary>
-        public bool getBitFromValue(int val, int numByte)
+        public bool getBitFromValue(int val, int numBit)
         {
-            int bit = 1 << numByte;
+            int bit = 1 << numBit;
             if ((val & bit) != 0)
             {
                 return true;
