@@ -106,7 +106,7 @@ namespace TORRIDOR.Models
             return false;
         }
 
-        public Room getFroomFromRoomID(int id)
+        public Room getRoomFromRoomID(int id)
         {
             TELREVEXBookingElt t = null; Batiment bat = null; Room r = null;
             trouve(id, ref t, ref bat, ref r);
@@ -116,7 +116,7 @@ namespace TORRIDOR.Models
         /// <summary>The room with the events of its file (misc\booking\&lt;id&gt;.xml, or &lt;id&gt;_full.xml when full).</summary>
         Room chargeRoom(int roomId, bool full)
         {
-            Room r = getFroomFromRoomID(roomId);
+            Room r = getRoomFromRoomID(roomId);
             if (r == null)
                 return null;
             string f = bookingDir + "\\" + roomId + "_full.xml";

@@ -251,10 +251,10 @@ namespace TORRIDOR.Models
 
 
 
-        public Room getFroomFromRoomID(int id)
+        public Room getRoomFromRoomID(int id)
         {
             ThreadWorker cache = ThreadWorker.Instance;
-            return cache.getFroomFromRoomID(id);
+            return cache.getRoomFromRoomID(id);
         }
 
         public TELREVEXBookingElt getTELREVEXBookingElt(int id)
