@@ -8,7 +8,7 @@ using QuaviZo.sources;
 namespace QuaviZo.Tests
 {
     /// <summary>
-    /// B1: BookingHost started as the README starts it, a program of its own on a copy of the shipped data folder (with
+    /// BookingHost started as the README starts it, a program of its own on a copy of the shipped data folder (with
     /// one Google configuration of one room) in a time zone at UTC-2, books through a job file, then stops on SIGTERM.
     /// </summary>
     [TestFixture]
@@ -34,7 +34,7 @@ namespace QuaviZo.Tests
             try
             {
                 Assert.AreEqual("booking engine started", host.StandardOutput.ReadLine());
-                // job 5: a booking tomorrow 10:00-11:00 (the engine's local time) in the room's Google calendar
+                // a booking job (kind 5 in command3): tomorrow 10:00-11:00 (the engine's local time) in the room's Google calendar
                 DateTime day = DateTime.Today.AddDays(1);
                 new GeneralParams { command1 = elt.idBElt.ToString(), command2 = "Salle H", command3 = "5", command4 = day.ToString("dd/MM/yyyy") + " 10:00",
                     command5 = day.ToString("dd/MM/yyyy") + " 11:00", command6 = "Revue" }

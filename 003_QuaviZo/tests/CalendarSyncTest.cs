@@ -3,7 +3,7 @@ using NUnit.Framework;
 
 namespace QuaviZo.Tests
 {
-    /// <summary>B1/B2: the started engine reads each room's calendar system and writes what the web site reads.</summary>
+    /// <summary>The started engine reads each room's calendar system and writes what the web site reads.</summary>
     [TestFixture]
     public class CalendarSyncTest
     {

@@ -10,7 +10,7 @@ using QuaviZo.sources;
 
 namespace QuaviZo.Tests
 {
-    /// <summary>Jobs L6-L10 of the data layer, each on a database of its own on the stand-in.</summary>
+    /// <summary>The data layer's record fields and lists, change journal and media details, licences and sites, clean-up and reset, and device-registration database, each on a database of its own on the stand-in.</summary>
     [TestFixture]
     public class DataLayerJobsTests
     {
@@ -47,7 +47,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void L6_RecordFieldsListsValuesSearchAndMediaDetails()
+        public void RecordFieldsListsValuesSearchAndMediaDetails()
         {
             db.sauveIDRensFieldWindow(new valiseAModifIDRensDef { vAL = new List<valiseAModifIDRens> {
                 new valiseAModifIDRens { Action = 1, nomsChamp = "Title", typeChamp = 0, ordreChamp = 1 },
@@ -88,7 +88,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void L7_JournalEncodeJobsDurationsAndSizes()
+        public void JournalEncodeJobsDurationsAndSizes()
         {
             DateTime since = DateTime.Now.AddSeconds(-1);
             int open = db.signaleChangementPourMediaItem(2, 10, 2, "bob"); // machine 2 edits media 10
@@ -127,7 +127,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void L8_LicencesLanguagesFloorsSitesAndProfiles()
+        public void LicencesLanguagesFloorsSitesAndProfiles()
         {
             var licence = new TELREVEXLicence { level = 4 };
             foreach (string n in new[] { "Screens", "Rooms" })
@@ -161,7 +161,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void L9_ChecksLogCleanUpResetAndCompanyDelete()
+        public void ChecksLogCleanUpResetAndCompanyDelete()
         {
             helper own = SqlServerFixture.NewDatabase(); // reset empties whole tables
             BraraLinLocalDatabase d = own.TELREVEX.telrevexEVW;
@@ -201,7 +201,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void L10_DeviceRegistrationDatabaseOfItsOwn()
+        public void DeviceRegistrationDatabaseOfItsOwn()
         {
             BraraLinEveryWhereDatabase evw = SqlServerFixture.DeviceDatabase(h);
             Assert.AreEqual("0", evw.ConnectSQL("wrong", h.myTELREVEXOptions.serverCompany));

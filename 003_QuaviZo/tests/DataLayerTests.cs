@@ -11,7 +11,7 @@ using QuaviZo.sources;
 
 namespace QuaviZo.Tests
 {
-    /// <summary>Jobs L1-L5 of the data layer, each through BraraLinLocalDatabase / BraraLinEveryWhereDatabase on the stand-in.</summary>
+    /// <summary>The data layer's users and sites, schedules, media and logs, device registration and definition upgrade, each through BraraLinLocalDatabase / BraraLinEveryWhereDatabase on the stand-in.</summary>
     [TestFixture]
     public class DataLayerTests
     {
@@ -31,7 +31,7 @@ namespace QuaviZo.Tests
             string.Concat(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(s)).Select(b => b.ToString("x2")));
 
         [Test]
-        public void L1_UsersRightsCompanySitesRoomsSensors()
+        public void UsersRightsCompanySitesRoomsSensors()
         {
             var admin = new TELREVEXUser { Name = "Admin", email = "admin@site.example", Password = Sha256("secret"), rightString = "41,1", flag = 1, bookingConfigurationNum = 3 };
             db.TELREVEXUserAddSQL(admin, company);
@@ -61,7 +61,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void L2_SchedulesLevelsGroupsAndScheduledJobs()
+        public void SchedulesLevelsGroupsAndScheduledJobs()
         {
             int level = db.ScheduleLevelsAddSubLevel(company, 0, "Lobby screens", "", 0);
             Assert.AreEqual(level, db.getScheduleLevelsList(company, null).Single(l => l.name == "Lobby screens").compteur);
@@ -93,7 +93,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void L3_MediasDashboardsMessagesLogsAndIptv()
+        public void MediasDashboardsMessagesLogsAndIptv()
         {
             MediaItems design = db.createMediaItems(0, 0, 0, company, "Lobby design", "lobby.xml", 0, 0);
             MediaItems template = db.createMediaItems(0, 2, 0, company, "News template", "news.xml", 0, 0);
@@ -155,7 +155,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void L4_DeviceRegistrationCappedAtTwoWithoutKey()
+        public void DeviceRegistrationCappedAtTwoWithoutKey()
         {
             BraraLinEveryWhereDatabase evw = SqlServerFixture.DeviceDatabase(h);
             string first = evw.insertPlayerPCSQL("code-1", "Player 1", 1, company);
@@ -169,7 +169,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void L4_KeyThatFailsItsCheckKeepsTheCapOfTwoDevicesOfAllKinds()
+        public void KeyThatFailsItsCheckKeepsTheCapOfTwoDevicesOfAllKinds()
         {
             BraraLinEveryWhereDatabase evw = SqlServerFixture.DeviceDatabase(h);
             Assert.AreEqual("OK changeCompany", evw.changeKeySQL(company, "not a licence key"));
@@ -187,7 +187,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void L5_DefinitionUpgradeOnEmptyDatabase()
+        public void DefinitionUpgradeOnEmptyDatabase()
         {
             string name = SqlServerFixture.CreateDatabase();
             string dir = SqlServerFixture.DataFolder(name);

@@ -7,7 +7,7 @@ using QuaviZo.sources;
 
 namespace QuaviZo.Tests
 {
-    /// <summary>B9/B10: incident message files are stored and mailed; the booking-error report is mailed at most once a day.</summary>
+    /// <summary>Incident message files are stored and mailed; the booking-error report is mailed at most once a day.</summary>
     [TestFixture]
     public class MailTest
     {

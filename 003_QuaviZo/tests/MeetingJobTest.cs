@@ -4,7 +4,7 @@ using QuaviZo.sources;
 
 namespace QuaviZo.Tests
 {
-    /// <summary>B5: a meeting job file (encrypted sign-in) gets its answer file through the online meeting service.</summary>
+    /// <summary>A meeting job file (encrypted sign-in) gets its answer file through the online meeting service.</summary>
     [TestFixture]
     public class MeetingJobTest
     {

@@ -8,7 +8,7 @@ using QuaviZo.sources;
 
 namespace QuaviZo.Tests
 {
-    /// <summary>B8: a Google notification file and an Exchange streaming notification make the engine read the room again.</summary>
+    /// <summary>A Google notification file and an Exchange streaming notification make the engine read the room again.</summary>
     [TestFixture]
     public class NotificationTest
     {

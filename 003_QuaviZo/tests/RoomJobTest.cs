@@ -8,7 +8,7 @@ using QuaviZo.sources;
 
 namespace QuaviZo.Tests
 {
-    /// <summary>B3/B4: room job files jobsV2\config_&lt;roomId&gt;_* change the event in the room's calendar system.</summary>
+    /// <summary>Room job files jobsV2\config_&lt;roomId&gt;_* change the event in the room's calendar system.</summary>
     [TestFixture]
     public class RoomJobTest
     {

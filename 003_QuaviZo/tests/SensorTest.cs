@@ -7,7 +7,7 @@ using QuaviZo.sources;
 
 namespace QuaviZo.Tests
 {
-    /// <summary>B6/B7: presence sensor files Cleode\files\F_*.txt free and book rooms and report low batteries; light commands and room-changed marks.</summary>
+    /// <summary>Presence sensor files Cleode\files\F_*.txt free and book rooms and report low batteries; light commands and room-changed marks.</summary>
     [TestFixture]
     public class SensorTest
     {

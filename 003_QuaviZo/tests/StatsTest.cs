@@ -7,7 +7,7 @@ using QuaviZo.sources;
 
 namespace QuaviZo.Tests
 {
-    /// <summary>B11/B12: room usage statistics of past days; booking confirmations carried into the room's file.</summary>
+    /// <summary>Room usage statistics of past days; booking confirmations carried into the room's file.</summary>
     [TestFixture]
     public class StatsTest
     {

@@ -13,7 +13,7 @@ using NUnit.Framework;
 namespace QuaviZo.Tests
 {
     /// <summary>
-    /// The web site's jobs W1-W13 over HTTP, on the site started as the README starts it (003_QuaviZo/start-web.sh:
+    /// The web site's pages and actions over HTTP, on the site started as the README starts it (003_QuaviZo/start-web.sh:
     /// SQL Server stand-in, fastcgi-mono-server4, nginx) on free loopback ports, with a copy of the built site and of the
     /// data folder, and local accounts made as the README makes them (add-account.sh): an administrator of the booking
     /// configuration "demo" (rooms "Salle 1", 8 places with visio, and "Salle 2", 20 places, on Google calendars kept
@@ -168,7 +168,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void W01_LandingPageOffersTheLogins()
+        public void LandingPageOffersTheLogins()
         {
             string page = Text(Get(Client(), "/"));
             StringAssert.Contains("/Home/MicrosoftLogin?type=Google", page);
@@ -177,7 +177,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void W02_LocalLoginOpensTheBookingGridAndRefusesAWrongPassword()
+        public void LocalLoginOpensTheBookingGridAndRefusesAWrongPassword()
         {
             HttpResponseMessage ok = Login(Client(), "admin@example.org", "secret");
             Assert.AreEqual("/Home/TELREVEXBooking", ok.RequestMessage.RequestUri.AbsolutePath);
@@ -188,7 +188,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void W03_ProviderLoginSignsInTheUserOfThatAddress()
+        public void ProviderLoginSignsInTheUserOfThatAddress()
         {
             HttpClient c = Client();
             HttpResponseMessage form = Get(c, "/Home/MicrosoftLogin?type=Google");
@@ -204,7 +204,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void W04_SignOutEndsTheSession()
+        public void SignOutEndsTheSession()
         {
             HttpClient c = Admin();
             Assert.AreEqual("/", Get(c, "/Home/SignOut").RequestMessage.RequestUri.AbsolutePath);
@@ -212,7 +212,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void W05_BookingGridShowsTheDayAndFilters()
+        public void BookingGridShowsTheDayAndFilters()
         {
             HttpClient c = Admin();
             DateTime day = DateTime.Today.AddDays(2);
@@ -229,7 +229,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void W06_RoomCalendarShowsARecurringBooking()
+        public void RoomCalendarShowsARecurringBooking()
         {
             HttpClient c = Admin();
             DateTime day = DateTime.Today.AddDays(3);
@@ -241,7 +241,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void W07_BookingReachesTheRoomsCalendar()
+        public void BookingReachesTheRoomsCalendar()
         {
             HttpClient c = Admin();
             DateTime day = DateTime.Today.AddDays(1);
@@ -252,7 +252,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void W08_DeletedBookingLeavesTheRoomsCalendar()
+        public void DeletedBookingLeavesTheRoomsCalendar()
         {
             HttpClient c = Admin();
             DateTime day = DateTime.Today.AddDays(1);
@@ -264,7 +264,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void W09_ListsTheUsersIAdminister()
+        public void ListsTheUsersIAdminister()
         {
             HttpClient c = Admin();
             StringAssert.Contains("api/utilisateurApi/", Text(Get(c, "/Home/utilisateurs")));
@@ -274,7 +274,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void W10_DeletesAUserIAdminister()
+        public void DeletesAUserIAdminister()
         {
             AddAccount("leaving@example.org", "aurevoir", "admin@example.org");
             HttpClient c = Admin();
@@ -315,7 +315,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void W11_SettingsPage()
+        public void SettingsPageShowsTheUserAsAdministrator()
         {
             string page = Text(Get(Admin(), "/Home/parametres"));
             StringAssert.Contains("<span id=\"user\">admin@example.org</span>", page);
@@ -323,7 +323,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void W12_NotableUnitsMoveAndClear()
+        public void NotableUnitsMoveAndClear()
         {
             HttpClient c = Admin();
             var ids = new List<int>();
@@ -351,7 +351,7 @@ namespace QuaviZo.Tests
         }
 
         [Test]
-        public void W13_LocaleScript()
+        public void LocaleScriptLoadsTheFrenchCldrData()
         {
             string script = Text(Get(Client(), "/Home/CldrData"));
             StringAssert.StartsWith("Globalize.load(", script);
