@@ -347,8 +347,7 @@ namespace SqlServerStandIn
             long mark = output.Length;
             try
             {
-                List<string> statements = SqlRewriter.Split(sql);
-                foreach (string t in statements)
+                foreach (string t in SqlRewriter.Split(sql))
                 {
                     mark = output.Length;
                     Match m;
