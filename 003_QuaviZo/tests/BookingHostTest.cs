@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using NUnit.Framework;
+using QuaviZo.booking;
 using QuaviZo.Helper;
 using QuaviZo.sources;
 
@@ -19,7 +20,7 @@ namespace QuaviZo.Tests
         {
             helper h = SqlServerFixture.NewDatabase();
             string dir = h.BraraLinDir, log = Path.Combine(dir, "log");
-            var elt = new TELREVEXBookingElt { filename = "host", mode = 0, nbreJours = 3, url = "host-token", Flags1 = 131 };
+            var elt = new TELREVEXBookingElt { filename = "host", mode = Settings.mode_GOOGLE, nbreJours = 3, url = "host-token", Flags1 = 131 };
             var building = new Batiment { name = "Batiment H" };
             building.Rooms.Add(new Room { name = "Salle H", calendarName = "Salle H" });
             elt.Batiments.Add(building);

@@ -6,6 +6,7 @@ using System.Security.Cryptography;
 using System.Text;
 using everyWhereDatabase;
 using NUnit.Framework;
+using QuaviZo.booking;
 using QuaviZo.Helper;
 using QuaviZo.sources;
 
@@ -44,7 +45,7 @@ namespace QuaviZo.Tests
             Assert.IsTrue(h.verifieHash("secret", read.Password));
             Assert.AreEqual(1, db.getTELREVEXUserList(company, false).Count(u => u.email == admin.email));
 
-            var elt = new TELREVEXBookingElt { filename = "Head office", mode = 1 };
+            var elt = new TELREVEXBookingElt { filename = "Head office", mode = Settings.mode_EwsExchangeOutLook };
             var bat = new Batiment { name = "Building A" };
             bat.Rooms.Add(new Room { name = "Room 1", capacity = 8 });
             elt.Batiments.Add(bat);

@@ -118,7 +118,7 @@ namespace QuaviZo.Tests
             var setup = new BraraLinLocalDatabase(h.TELREVEX, cs, "setup");
             setup.CompaniesAddNewCompanySQL(h.myTELREVEXOptions.serverCompany, h.myTELREVEXOptions.serverPassword);
             setup.CreateOptions(1, 0);
-            var evw = new BraraLinEveryWhereDatabase(2, cs);
+            var evw = new BraraLinEveryWhereDatabase(BraraLinTypeDatabase.eOleDSQLServer, cs);
             Assert.IsTrue(evw.chargeOptions(), evw.error);
             Assert.AreEqual("1", evw.ConnectSQL(h.myTELREVEXOptions.serverPassword, h.myTELREVEXOptions.serverCompany), evw.error);
             return evw;

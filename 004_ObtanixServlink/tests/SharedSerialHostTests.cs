@@ -49,7 +49,7 @@ namespace Obtanix.Servlink.Serial
                 client.OpenSession(_device.PortName, new[] { 19200, 9600 });
                 events.WaitFor("baud 9600");
                 events.WaitFor("connected True 2");
-                client.ExchangeMessages(1, new byte[] { 1, 2, 3 }, 1f, 3, 250);
+                client.ExchangeMessages(1, new byte[] { 1, 2, 3 }, 1f, 3, Session.DefaultPriority);
                 events.WaitFor("reply 1 01-02-03");
                 client.CloseSession();
             }
@@ -104,7 +104,7 @@ namespace Obtanix.Servlink.Serial
             events.WaitFor("call Dialing");
             events.WaitFor("call Connected");
             events.WaitFor("connected True");
-            client.ExchangeMessages(7, new byte[] { 7, 8 }, 1f, 3, 250);
+            client.ExchangeMessages(7, new byte[] { 7, 8 }, 1f, 3, Session.DefaultPriority);
             events.WaitFor("reply 7 07-08");
             client.CloseSession();
             client.Close();
@@ -117,10 +117,10 @@ namespace Obtanix.Servlink.Serial
             client.OpenTelephoneSession("Stand-in modem", "555-0100");
             events.WaitFor("connected True");
             _modem.Command("drop 2");
-            client.ExchangeMessages(7, new byte[] { 7 }, 1f, 1, 250);
+            client.ExchangeMessages(7, new byte[] { 7 }, 1f, 1, Session.DefaultPriority);
             events.WaitFor("reconnecting");
             events.WaitFor("connected True", 2);
-            client.ExchangeMessages(8, new byte[] { 8 }, 1f, 3, 250);
+            client.ExchangeMessages(8, new byte[] { 8 }, 1f, 3, Session.DefaultPriority);
             events.WaitFor("reply 8 08");
             client.CloseSession();
             client.Close();
@@ -163,7 +163,7 @@ namespace Obtanix.Servlink.Serial
             var client = Activate(out var events);
             client.OpenSession("/dev/no-such-port", new[] { 9600 });
             events.WaitFor("Debugging Unable to open /dev/no-such-port");
-            Assert.Catch<FaultException>(() => client.ExchangeMessages(1, new byte[] { 1 }, 1f, 3, 250));
+            Assert.Catch<FaultException>(() => client.ExchangeMessages(1, new byte[] { 1 }, 1f, 3, Session.DefaultPriority));
             client.Close();
         }
 
