@@ -25,7 +25,7 @@ namespace Obtanix.Servlink.Serial
         {
             _device = new DeviceStandIn("--window 2");
             _modem = new DeviceStandIn("--number 5550100");
-            Environment.SetEnvironmentVariable("SERVLINK_SERIAL_TCP_PORT", FreePort());
+            Environment.SetEnvironmentVariable(EndpointConfiguration.PortSetting, FreePort());
             Environment.SetEnvironmentVariable("SERVLINK_TAPI_LINES", "Stand-in modem=" + _modem.PortName);
             // A small nursery makes the host collect garbage, and run finalizers, within moments.
             Environment.SetEnvironmentVariable("MONO_GC_PARAMS", "nursery-size=256k");
@@ -58,8 +58,8 @@ namespace Obtanix.Servlink.Serial
         [Test]
         public void FindsAHostStartedByHand()
         {
-            var port = Environment.GetEnvironmentVariable("SERVLINK_SERIAL_TCP_PORT");
-            Environment.SetEnvironmentVariable("SERVLINK_SERIAL_TCP_PORT", FreePort());
+            var port = Environment.GetEnvironmentVariable(EndpointConfiguration.PortSetting);
+            Environment.SetEnvironmentVariable(EndpointConfiguration.PortSetting, FreePort());
             var host = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(TestContext.CurrentContext.TestDirectory, "SharedSerialHost.exe") + "\"")
             {
                 UseShellExecute = false, RedirectStandardOutput = true
@@ -77,7 +77,7 @@ namespace Obtanix.Servlink.Serial
             {
                 Trace.Listeners.Remove(listener);
                 host.Kill();
-                Environment.SetEnvironmentVariable("SERVLINK_SERIAL_TCP_PORT", port);
+                Environment.SetEnvironmentVariable(EndpointConfiguration.PortSetting, port);
             }
         }
 
@@ -188,7 +188,7 @@ namespace Obtanix.Servlink.Serial
         /// </summary>
         static int[] HostIds() => Directory.GetDirectories("/proc").Select(d => Path.GetFileName(d)).Where(d => d.All(char.IsDigit))
             .Where(d => { try { return File.ReadAllText("/proc/" + d + "/cmdline").Contains("SharedSerialHost.exe")
-                && File.ReadAllText("/proc/" + d + "/environ").Contains("SERVLINK_SERIAL_TCP_PORT=" + Environment.GetEnvironmentVariable("SERVLINK_SERIAL_TCP_PORT") + "\0"); }
+                && File.ReadAllText("/proc/" + d + "/environ").Contains(EndpointConfiguration.PortSetting + "=" + Environment.GetEnvironmentVariable(EndpointConfiguration.PortSetting) + "\0"); }
                 catch (IOException) { return false; } })
             .Select(int.Parse).ToArray();
 

@@ -10,8 +10,11 @@ namespace Obtanix.Servlink.Serial
     /// </summary>
     public static class EndpointConfiguration
     {
+        internal const string PortSetting = "SERVLINK_SERIAL_TCP_PORT";
+        internal const string DefaultPort = "8731";
+
         public static string AddressString =>
-            "net.tcp://localhost:" + (Environment.GetEnvironmentVariable("SERVLINK_SERIAL_TCP_PORT") ?? "8731") + "/ServlinkSerial";
+            "net.tcp://localhost:" + (Environment.GetEnvironmentVariable(PortSetting) ?? DefaultPort) + "/ServlinkSerial";
         
         public static Binding CreateBinding(TimeSpan openTimeout)
         {

@@ -135,12 +135,12 @@ namespace Obtanix.Servlink.Serial {
     /// </summary>
     private static bool MonoHostIsRunning()
     {
-      const string portSetting = "SERVLINK_SERIAL_TCP_PORT=";
+      const string portSetting = EndpointConfiguration.PortSetting + "=";
       var port = portSetting + new Uri(EndpointConfiguration.AddressString).Port;
       foreach (var process in Directory.Exists("/proc") ? Process.GetProcesses() : new Process[0]) {
         try {
           if (File.ReadAllText("/proc/" + process.Id + "/cmdline").Split('\0').Any(a => Path.GetFileName(a) == HostProgramName)
-            && (File.ReadAllText("/proc/" + process.Id + "/environ").Split('\0').FirstOrDefault(v => v.StartsWith(portSetting)) ?? portSetting + "8731") == port) {
+            && (File.ReadAllText("/proc/" + process.Id + "/environ").Split('\0').FirstOrDefault(v => v.StartsWith(portSetting)) ?? portSetting + EndpointConfiguration.DefaultPort) == port) {
             return true;
           }
         }
