@@ -23,8 +23,8 @@ namespace Obtanix.Servlink.Serial
             return new SharedSerialClient(callbackObj,openTime);
         }
 
-        SharedSerialClient (CallbackObject callbackObj,TimeSpan openTimoutTime)
-            : base(callbackObj,EndpointConfiguration.CreateBinding(openTimoutTime),new EndpointAddress(EndpointConfiguration.AddressString))
+        SharedSerialClient (CallbackObject callbackObj,TimeSpan openTimeout)
+            : base(callbackObj,EndpointConfiguration.CreateBinding(openTimeout),new EndpointAddress(EndpointConfiguration.AddressString))
         {
             _callbackObj = callbackObj;
             _heartBeatTimer.Elapsed += _heartBeatTimer_Elapsed;
