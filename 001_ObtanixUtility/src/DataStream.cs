@@ -277,7 +277,9 @@ namespace Obtanix.Utility
 
             bool equal = true;
 
-            // Compares from each stream's current position, then rewinds both to zero.
+            // Compares both streams from the start, then rewinds both to zero.
+            _encodedStream.Position = 0;
+            that._encodedStream.Position = 0;
             for (int i = 0; i < _encodedStream.Length; i++)
             {
                 if (_encodedStream.ReadByte() != that._encodedStream.ReadByte())

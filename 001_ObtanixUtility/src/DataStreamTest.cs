@@ -225,6 +225,17 @@ namespace Obtanix.Utility
         }
 
         [Test]
+        public void TestEqualsComparesWrittenContent()
+        {
+            var otherStream = new MemoryStream();
+            var otherData = new DataStream(otherStream, false, true);
+
+            _outputData.WriteUInt16(1);
+            otherData.WriteUInt16(2);
+            Assert.IsFalse(_outputData.Equals(otherData));
+        }
+
+        [Test]
         public void TestWriteStringASCII()
         {
             VerifyWriteString(Encoding.ASCII);
