@@ -185,10 +185,10 @@ namespace Obtanix.Utility
             {
                 // Only Begin is offset; Current and End positions are already relative to the
                 // wrapped stream.
-                return _stream.Seek(offset + SizeOfFormatInfo, origin); 
+                return _stream.Seek(offset + SizeOfFormatInfo, origin) - SizeOfFormatInfo; 
             }
 
-            return _stream.Seek(offset, origin);
+            return _stream.Seek(offset, origin) - SizeOfFormatInfo;
         }
 
         public override void SetLength(long value)
