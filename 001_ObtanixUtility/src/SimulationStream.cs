@@ -177,6 +177,7 @@ namespace Obtanix.Utility
                 {
                     // Resets both cursors, discarding unread data; with emptyOnFlush false, Flush
                     // does nothing.
+                    base.SetLength(0);
                     Position = 0;
                     _writePosition = 0;
                     _readPosition = 0;

@@ -52,6 +52,18 @@ namespace Obtanix.Utility
             closer.Join();
         }
 
+        [Test]
+        public void SimulationStreamFlushDiscardsBytesWrittenBeforeIt()
+        {
+            var pipe = new SimulationStream("pipe", true);
+            pipe.Write(new byte[] { 1, 2, 3 });
+            pipe.Flush();
+            pipe.Write(new byte[] { 9 });
+            var buffer = new byte[4];
+            Assert.AreEqual(1, pipe.Read(buffer, 0, 4));
+            Assert.AreEqual(9, buffer[0]);
+        }
+
         private sealed class InlineSynchronizeInvoke : ISynchronizeInvoke
         {
             public int Calls;
