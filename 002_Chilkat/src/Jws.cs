@@ -240,6 +240,7 @@ namespace Chilkat {
                     unsafe
                     {
                         void *tmp = m_impl;
+                        m_impl = null;
                         if (tmp != null)
                         {
                             chilkatNative._ck_decRefCount(tmp);
