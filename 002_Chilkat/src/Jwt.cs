@@ -145,6 +145,7 @@ namespace Chilkat {
                         void *tmp = m_impl;
                         if (tmp != null)
                         {
+                            m_impl = null;
                             chilkatNative._ck_decRefCount(tmp);
                         }
                     }
