@@ -170,11 +170,13 @@ namespace Chilkat {
 		[HandleProcessCorruptedStateExceptions]
 		unsafe protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
 		{
+			if (m_impl == null) { return; }
 			if (A_0) {
 			ChilkatModule.ClsStringTable_Dispose(m_impl);
 			} else {
 			ChilkatModule.ClsStringTable_Dispose(m_impl);
 			}
+			m_impl = null;
 		}
 
 		/// <summary>
