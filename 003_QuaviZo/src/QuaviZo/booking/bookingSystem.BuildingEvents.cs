@@ -203,6 +203,7 @@ namespace QuaviZo.booking
                 {
                     string mess = "getMeetingJobsV2 error=" + e.Message;
                     AjouteDebug(mess);
+                    error = error + mess;
                 }
             }
         }
