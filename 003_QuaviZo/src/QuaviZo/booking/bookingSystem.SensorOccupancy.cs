@@ -384,13 +384,12 @@ namespace QuaviZo.booking
                                                         bool ilibre = false;
                                                         int morereservation = 5;
                                                         // With a following event, extension is allowed when
-                                                        // that event starts no earlier than five minutes
-                                                        // before now. With no following event, it is always
-                                                        // allowed. The extra 5 minutes are not checked
-                                                        // against the next start beyond this.
+                                                        // that event starts no earlier than the extended
+                                                        // end of the current event. With no following event,
+                                                        // it is always allowed.
                                                         if (j < r.tvtr.Count - 1)
                                                         {
-                                                            maintenant = maintenant.AddMinutes(-5);
+                                                            maintenant = telrevex.endTime.AddMinutes(morereservation);
                                                             if (r.tvtr[j + 1].startTime != zerot)
                                                                 if (r.tvtr[j + 1].startTime >= maintenant)
                                                                 {
