@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
@@ -31,6 +32,25 @@ namespace QuaviZo.Tests
                         return r.Read() && r.GetInt32(0) == 600 && r.GetInt32(1) == 720;
                 }
             }, 120), BookingEngine.Log());
+        }
+
+        [Test]
+        public void MeetingOverSeveralDaysCountsEachOfItsDays()
+        {
+            // 10:00 to midnight two days later: the first day from 600, then the two next days whole
+            DateTime d = DateTime.Today.AddDays(-10);
+            Room r = new Room { id = 9901 };
+            r.tvtr.Add(new TELREVEXRoomEvent { startTime = d.AddHours(10), endTime = d.AddDays(3) });
+            BookingEngine.Engine.traiteStats(r, d);
+            var days = new List<string>();
+            using (var c = new SqlConnection(BookingEngine.Sqlcs))
+            {
+                c.Open();
+                using (var q = new SqlCommand("SELECT startDate, hdeb, hfin FROM roomStats WHERE roomID = 9901 ORDER BY startDate", c).ExecuteReader())
+                    while (q.Read())
+                        days.Add(q.GetDateTime(0).Date.Subtract(d).Days + " " + q.GetInt32(1) + "-" + q.GetInt32(2));
+            }
+            CollectionAssert.AreEqual(new[] { "0 600-1440", "1 0-1440", "2 0-1440" }, days, BookingEngine.Log());
         }
 
         [Test]

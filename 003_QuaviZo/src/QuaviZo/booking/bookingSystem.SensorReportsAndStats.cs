@@ -439,10 +439,19 @@ namespace QuaviZo.booking
                 string[] fileEntries = Directory.GetFiles(myTELREVEXHelper.TELREVEX.BraraLinLocalDirectory + @"\prive\dotnet\TELREVEXBooking\Cleode\files", "F_*.txt");
                 foreach (string fileName in fileEntries)
                 {
-                    StreamReader sr = new StreamReader(fileName);
-                    string com = sr.ReadToEnd();
-                    sr.Close();
-                    sr.Dispose();
+                    string com;
+                    try
+                    {
+                        StreamReader sr = new StreamReader(fileName);
+                        com = sr.ReadToEnd();
+                        sr.Close();
+                        sr.Dispose();
+                    }
+                    catch (Exception ex)
+                    {
+                        AjouteDebug("traiteCleodeFiles read Exception: " + ex.Message);
+                        continue;
+                    }
                     aSupprimer.Add(fileName);
                     // Files are deleted even if processing one of their reports failed; the
                     // reports are not retried.
@@ -736,11 +745,11 @@ namespace QuaviZo.booking
                                 {
                                     DateTime st = new DateTime(rel.startTime.Year, rel.startTime.Month, rel.startTime.Day);
                                     DateTime nd = new DateTime(rel.endTime.Year, rel.endTime.Month, rel.endTime.Day);
-                                    // An event ending exactly at midnight counts as a single day.
+                                    // An event ending exactly at midnight ends on the previous day.
                                     // Example: 22:00 to 00:00 the next day gives one record, 1320
                                     // to 1440.
                                     if (nd == rel.endTime)
-                                        st = nd;
+                                        nd = nd.AddDays(-1);
                                     if (st == nd)
                                     {
                                         RoomStat rs = new RoomStat();
@@ -797,7 +806,7 @@ namespace QuaviZo.booking
                                         //fait le dernier jour incomplet
                                         rs = new RoomStat();
                                         rs.roomID = r.id;
-                                        nextDay = new DateTime(rel.startTime.Year, rel.startTime.Month, rel.startTime.Day);
+                                        nextDay = nd;
                                         rs.startDate = nextDay;
                                         rs.endDate = rel.endTime;
                                         rs.hdeb = 0;
