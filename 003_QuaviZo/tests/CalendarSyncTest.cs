@@ -18,6 +18,14 @@ namespace QuaviZo.Tests
         }
 
         [Test]
+        public void CancelledGoogleMeetingIsLeftOut()
+        {
+            string file = BookingEngine.BookingFile(BookingEngine.RoomG);
+            Assert.IsTrue(BookingEngine.Wait(() => File.Exists(file) && File.ReadAllText(file).Contains("Revue Google")), BookingEngine.Log());
+            StringAssert.DoesNotContain("Revue annulée", File.ReadAllText(file));
+        }
+
+        [Test]
         public void RequeaBookingsAreWrittenUnderTheConfigurationName()
         {
             string file = Path.Combine(BookingEngine.Data, "misc", "booking", "requea.xml");

@@ -24,6 +24,8 @@ namespace QuaviZo.Tests
             File.WriteAllText(Path.Combine(cal, "calendar.json"), "{\"summary\": \"Salle G\"}");
             Google().Events.Insert(new Event { Summary = "Revue Google", Start = new EventDateTime { DateTime = Start },
                 End = new EventDateTime { DateTime = End } }, "salle-g").Execute();
+            Google().Events.Insert(new Event { Summary = "Revue annulée", Status = "cancelled", Start = new EventDateTime { DateTime = End },
+                End = new EventDateTime { DateTime = End.AddHours(1) } }, "salle-g").Execute();
             foreach (string room in new[] { "Salle G2", "Salle G3" })
             {
                 string c = Path.Combine(Environment.GetEnvironmentVariable("GOOGLE_STORE_DIR"), "google-token", "calendars", room.ToLower().Replace(' ', '-'));

@@ -768,7 +768,7 @@ namespace QuaviZo.booking
 
                 if (res.Status != null)
                 {
-                    if (res.Status.Contains("event.canceled") == false)
+                    if (res.Status.Contains("cancelled") == false)
                     {
                         // est-ce hors plage ?
                         int see = 0;
@@ -1080,7 +1080,7 @@ namespace QuaviZo.booking
                     String myStatus = res.Status;
 
                     AjouteDebug(" res.Status=" + res.Status);
-                    if (myStatus.Contains("event.canceled") == false)
+                    if (myStatus.Contains("cancelled") == false)
                     {
                         AjouteDebug(" res.Summary=" + res.Summary);
 
