@@ -154,8 +154,10 @@ namespace QuaviZo.booking
 
                         // the description holds the list fields as <div><b>name:</b> value</div>
                         node = item.SelectSingleNode("description");
-                        // An item without a description throws here. The outer catch logs it and
-                        // recordset1.xml is not written for the whole feed.
+                        // An item without a description has no fields to extract and is kept as
+                        // it is.
+                        if (node == null)
+                            continue;
                         string text = node.InnerText;
 
                         // Example: "<div><b>Room:</b> A12</div>" gives the element Room with text
