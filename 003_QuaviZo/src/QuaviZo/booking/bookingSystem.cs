@@ -987,9 +987,7 @@ namespace QuaviZo.booking
 
                                                         t1 = gp.var3;
                                                         // The end is used only when it is after the start.
-                                                        // Otherwise the end is day plus one hour, where day
-                                                        // is midnight of the parsed date or the current time
-                                                        // when no date was given.
+                                                        // Otherwise the end is one hour after the start.
                                                         if (t1!=0 && t1 > gp.var2 ) 
                                                         {
                                                             DateTime pt1 = day;
@@ -998,7 +996,7 @@ namespace QuaviZo.booking
                                                         else
                                                         {
 
-                                                            appointment.End = day.AddHours(1);
+                                                            appointment.End = appointment.Start.AddHours(1);
                                                         }
 
                                                     }
