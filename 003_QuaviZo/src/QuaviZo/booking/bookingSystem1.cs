@@ -486,9 +486,10 @@ namespace QuaviZo.booking
 					streamWriter.Flush();
 					streamWriter.Close();
 				}
-				var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-				StreamReader sr = new StreamReader(httpResponse.GetResponseStream());
-				string content = sr.ReadToEnd();
+				string content;
+				using (var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+				using (StreamReader sr = new StreamReader(httpResponse.GetResponseStream()))
+					content = sr.ReadToEnd();
 
 				if (content != null && content != "")
 				{
