@@ -105,6 +105,7 @@ namespace QuaviZo.booking
             catch (Exception e)
             {
                 Console.WriteLine("error:" + e.Message.ToString());
+                throw;
             }
             return;
         }
@@ -163,6 +164,7 @@ namespace QuaviZo.booking
             {
                 // Handle exception
                 Console.WriteLine("error: " + e.Message.ToString());
+                throw;
             }
             return;
         }
