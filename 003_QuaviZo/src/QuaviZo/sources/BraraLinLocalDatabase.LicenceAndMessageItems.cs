@@ -381,9 +381,8 @@ namespace QuaviZo.sources
                             connection.Open();
                             // This SELECT * is read by position: Compteur, dashboard, type, mid,
                             // order, name, Param1 to Param5, then dt at index 11. The order column
-                            // name is written unbracketed in ORDER BY, while the writes below put
-                            // it in brackets.
-                            OleDbCommand sqlSelect = new OleDbCommand("SELECT * FROM MMessageItems WHERE ((MMessageItems.dashboard)=" + dashboard + ") ORDER BY MMessageItems.order DESC;");
+                            // name is written in brackets in ORDER BY, as in the writes below.
+                            OleDbCommand sqlSelect = new OleDbCommand("SELECT * FROM MMessageItems WHERE ((MMessageItems.dashboard)=" + dashboard + ") ORDER BY MMessageItems.[order] DESC;");
                             sqlSelect.Connection = connection;
                             OleDbDataReader reader = sqlSelect.ExecuteReader();
 
