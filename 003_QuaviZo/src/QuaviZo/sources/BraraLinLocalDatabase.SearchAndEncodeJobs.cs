@@ -494,8 +494,9 @@ namespace QuaviZo.sources
                                     else
                                     {
                                         // An id that no sorting criterion touched gets an entry
-                                        // with only its id set. Its columns array is left null.
+                                        // with only its id set. Its columns array has one empty slot per criterion.
                                         RechercheElementRes newR = new RechercheElementRes();
+                                        newR.columns = new RechercheElementResColumn[myQueryL.Count];
                                         newR.id = resL[k];
                                         mySR.Add(newR);
                                     }
@@ -1169,12 +1170,12 @@ namespace QuaviZo.sources
                             myQuery = myQuery + "((JournalModif.[IDMachine])<>" + IDMachine.ToString() + ") AND ";
                             myQuery = myQuery + "((JournalModif.[type])=" + type.ToString() + ") AND ";
                             myQuery = myQuery + "((JournalModif.[numID])=" + numID.ToString() + ") AND ";
-                            myQuery = myQuery + "(((JournalModif.[done])=0)) OR ";
+                            myQuery = myQuery + "((((JournalModif.[done])=0)) OR ";
                             // The date is written as an Access #literal# down to the second. It is
                             // compared with unlockDate, which finChangementPourMediaItem stores in
                             // the same format.
                             String myDate = dt.ToString("yyyy-MM-dd HH:mm:ss");
-                            myQuery = myQuery + "(((JournalModif.[unlockDate])>#" + myDate + "#) AND ((JournalModif.[done])=1) ));";
+                            myQuery = myQuery + "(((JournalModif.[unlockDate])>#" + myDate + "#) AND ((JournalModif.[done])=1) )));";
                             OleDbCommand myCommand = new OleDbCommand(myQuery);
                             myCommand.Connection = myConnection;
                             OleDbDataReader myReader = myCommand.ExecuteReader();
