@@ -518,7 +518,8 @@ namespace QuaviZo.sources
               myCmd.Dispose();
             }else
             {
-              // No compteur is supplied here, so the database assigns it.
+              // No compteur is supplied here, so the database assigns it and @@Identity reads it back.
+              returnVal = 0;
               SQL = "INSERT INTO Serveurs([Company],[key1]) VALUES (";
               SQL=SQL+"?,";
               SQL=SQL+"?);";
@@ -546,6 +547,9 @@ namespace QuaviZo.sources
           }
           myCmd.Connection = myConnection;
               myCmd.ExecuteNonQuery();
+              myCmd.CommandText = "Select @@Identity";
+              myCmd.Parameters.Clear();
+              returnVal = Convert.ToInt32(myCmd.ExecuteScalar());
               myCmd.Dispose();
             }
         }
