@@ -51,6 +51,8 @@ namespace QuaviZo.sources
 
                 if (bufModif == 1)
                 {
+                    try
+                    {
                     commandText = "UPDATE mainOptions SET mainOptions.[bufMemo1]=?;";
                     OleDbCommand commande1 = new OleDbCommand(commandText);
                     commande1.Parameters.Add("@bufMemo1", OleDbType.Char, 255).Value = "";
@@ -63,6 +65,11 @@ namespace QuaviZo.sources
                     commande2.Connection = myConnection;
                     commande2.ExecuteNonQuery();
                     commande2.Dispose();
+                    }
+                    catch (Exception ex)
+                    {
+                        TELREVEX.AjouteDebug("updateDatabaseDefinition bufMemo1 error:" + ex.Message);
+                    }
 
                     createField(ref myConnection, "Companies", "key", "Memo");
                     createField(ref myConnection, "MediaItems", "company_ID", "Long");
