@@ -189,7 +189,7 @@ namespace QuaviZo.sources
                     myQuery = new SqlCeCommand(buffer);
                     // braralinLocalDir is declared with a size of 50. Longer text is limited by
                     // this declared size.
-                    myQuery.Parameters.Add("@braralinLocalDir", System.Data.SqlDbType.NVarChar, 50).Value = tvto.braralinLocalDir;
+                    myQuery.Parameters.Add("@braralinLocalDir", System.Data.SqlDbType.NVarChar, 255).Value = tvto.braralinLocalDir;
                     for (i = 0; i < tvto.optionsNumber; i++)
                     {
                         string nomchamp = "@bufSX" + (i + 1);
@@ -574,7 +574,7 @@ namespace QuaviZo.sources
                             }
                         }
                         else
-                            mySchedule.Add(null);
+                            for (int i = 0; i < Math.Max(dayNumber, 1); i++) mySchedule.Add(null);
                     }
                     else if (mode == 2)
                     {
@@ -726,7 +726,7 @@ namespace QuaviZo.sources
                      myConnection.Open();
                      SqlCeDataReader myReader2 =
                         new SqlCeCommand(
-                    @"SELECT TOP 1 Schedules.* FROM Schedules WHERE (((Schedules.SDay)='" + date1 + "') AND ((Schedules.SLevel)=" + levelID.ToString() + ") );", myConnection).ExecuteReader();
+                    @"SELECT TOP 1 Schedules.* FROM Schedules WHERE (((Schedules.SDay)='" + date1.ToString("yyyy-MM-dd") + "') AND ((Schedules.SLevel)=" + levelID.ToString() + ") );", myConnection).ExecuteReader();
 
                      if (myReader2.Read())
                      {
