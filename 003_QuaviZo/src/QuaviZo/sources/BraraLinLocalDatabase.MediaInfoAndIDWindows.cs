@@ -52,7 +52,6 @@ namespace QuaviZo.sources
                         imageFilTypes.Add("gif");
                         imageFilTypes.Add("tiff");
                         imageFilTypes.Add("swf");
-                        imageFilTypes.Add("flv");
                         imageFilTypes.Add("fla");
                         imageFilTypes.Add("xls");
                         imageFilTypes.Add("xlsx");
@@ -208,7 +207,6 @@ namespace QuaviZo.sources
                         imageFilTypes.Add("gif");
                         imageFilTypes.Add("tiff");
                         imageFilTypes.Add("swf");
-                        imageFilTypes.Add("flv");
                         imageFilTypes.Add("fla");
                         imageFilTypes.Add("xls");
                         imageFilTypes.Add("xlsx");
@@ -638,8 +636,9 @@ namespace QuaviZo.sources
                       vireIDRensFieldWindow(ref myConnection, vl.oldTypeChamp, vl.CompteurNomsChamps);
                   break;
               case 1:                    // add item 
-                  // An insert does not write paramSEI, even though the update sets it.
-                  string s1 = "INSERT INTO RensFields([nomChamp],[typeChamp],[ordreChamp],[typeCategorieID]) VALUES (?,";
+                  // An insert writes paramSEI as the update does.
+                  string s1 = "INSERT INTO RensFields([nomChamp],[paramSEI],[typeChamp],[ordreChamp],[typeCategorieID]) VALUES (?,";
+                  s1 += "?,";
                   s1 += "?,";
                   s1 += "?,";
                   s1 += "?);";
@@ -654,6 +653,16 @@ namespace QuaviZo.sources
                       int sl = vl.nomsChamp.Length;
                       ++sl;
                       sqlCommand.Parameters.Add("@nomChamp", OleDbType.Char, sl * 2).Value = vl.nomsChamp;
+                  }
+                  if (vl.paramSEI == null || vl.paramSEI == "")
+                  {
+                      sqlCommand.Parameters.Add("@paramSEI", OleDbType.Char, 255).Value = "";
+                  }
+                  else
+                  {
+                      int sl = vl.paramSEI.Length;
+                      ++sl;
+                      sqlCommand.Parameters.Add("@paramSEI", OleDbType.Char, sl * 2).Value = vl.paramSEI;
                   }
                   sqlCommand.Parameters.AddWithValue("@typeChamp", (object)vl.typeChamp ?? "");
                   sqlCommand.Parameters.AddWithValue("@ordreChamp", (object)vl.ordreChamp ?? "");
