@@ -122,7 +122,7 @@ namespace QuaviZo.sources
                         // Name and Password are bound as empty strings, never null. Groupe,
                         // startingLevelTemplates1b and headLevelTemplates1b fall back to ""
                         // through "??". email, info and startingLevelTemplates1 are bound as they
-                        // are.
+                        // are, with null stored as NULL.
                         if (user.Name == null)
                         {
                             user.Name = "";
@@ -137,8 +137,8 @@ namespace QuaviZo.sources
                             dbCommand2.Parameters.Add("@Name", System.Data.SqlDbType.NVarChar, 50).Value = user.Name;
                             dbCommand2.Parameters.Add("@Password", System.Data.SqlDbType.NVarChar, 50).Value = user.Password;
                             dbCommand2.Parameters.AddWithValue("@Groupe", (object)user.Groupe ?? "");
-                            dbCommand2.Parameters.Add("@email", System.Data.SqlDbType.NVarChar, 50).Value = user.email; ;
-                            dbCommand2.Parameters.Add("@info", System.Data.SqlDbType.NVarChar, 512).Value = user.info;
+                            dbCommand2.Parameters.Add("@email", System.Data.SqlDbType.NVarChar, 50).Value = (object)user.email ?? DBNull.Value; ;
+                            dbCommand2.Parameters.Add("@info", System.Data.SqlDbType.NVarChar, 512).Value = (object)user.info ?? DBNull.Value;
                             if (user.rightString == null || user.rightString == "")
                             {
                                 dbCommand2.Parameters.Add("@rightString", System.Data.SqlDbType.NVarChar, 50).Value = "";
@@ -152,7 +152,7 @@ namespace QuaviZo.sources
 
                                 dbCommand2.Parameters.Add("@rightString", System.Data.SqlDbType.NVarChar, len * 2).Value = user.rightString;
                             }
-                            dbCommand2.Parameters.Add("@startingLevelTemplates1", System.Data.SqlDbType.NVarChar, 255).Value = user.startingLevelTemplates1;
+                            dbCommand2.Parameters.Add("@startingLevelTemplates1", System.Data.SqlDbType.NVarChar, 255).Value = (object)user.startingLevelTemplates1 ?? DBNull.Value;
                             dbCommand2.Parameters.AddWithValue("@startingLevelTemplates1b", (object)user.startingLevelTemplates1b ?? "");
                             dbCommand2.Parameters.AddWithValue("@headLevelTemplates1b", (object)user.headLevelTemplates1b ?? "");
                             dbCommand2.Connection = myConnection;
