@@ -59,16 +59,15 @@ namespace QuaviZo.sources
                                 sqlStatement += "?,";
                                 sqlStatement += "'" + dt + "');";
                                 SqlCeCommand MyCommand2 = new SqlCeCommand(sqlStatement);
-                                // On insert the text values are declared with a size of 255, while
-                                // the update path below declares 4000. A longer value can
-                                // therefore be written by an update but not the same way by an
-                                // insert.
+                                // On insert the name is declared with a size of 255 and the
+                                // parameters with 4000, the same sizes as the update path below,
+                                // so an insert and an update store the same values.
                                 MyCommand2.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = user.name;
-                                MyCommand2.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = user.Param1;
-                                MyCommand2.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = user.Param2;
-                                MyCommand2.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = user.Param3;
-                                MyCommand2.Parameters.Add("@Param4", SqlDbType.NVarChar, 255).Value = user.Param4;
-                                MyCommand2.Parameters.Add("@Param5", SqlDbType.NVarChar, 255).Value = user.Param5;
+                                MyCommand2.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
+                                MyCommand2.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
+                                MyCommand2.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
+                                MyCommand2.Parameters.Add("@Param4", SqlDbType.NVarChar, 4000).Value = user.Param4;
+                                MyCommand2.Parameters.Add("@Param5", SqlDbType.NVarChar, 4000).Value = user.Param5;
                                 MyCommand2.Connection = myConnection;
                                 MyCommand2.ExecuteNonQuery();
 
@@ -313,11 +312,11 @@ namespace QuaviZo.sources
                     sqlStatement += "'" + dt + "');";
                     SqlCeCommand MyCommand2 = new SqlCeCommand(sqlStatement);
                     MyCommand2.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = user.name;
-                    MyCommand2.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = user.Param1;
-                    MyCommand2.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = user.Param2;
-                    MyCommand2.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = user.Param3;
-                    MyCommand2.Parameters.Add("@Param4", SqlDbType.NVarChar, 255).Value = user.Param4;
-                    MyCommand2.Parameters.Add("@Param5", SqlDbType.NVarChar, 255).Value = user.Param5;
+                    MyCommand2.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
+                    MyCommand2.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
+                    MyCommand2.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
+                    MyCommand2.Parameters.Add("@Param4", SqlDbType.NVarChar, 4000).Value = user.Param4;
+                    MyCommand2.Parameters.Add("@Param5", SqlDbType.NVarChar, 4000).Value = user.Param5;
                     MyCommand2.Connection = myConnection;
                     MyCommand2.ExecuteNonQuery();
 
@@ -383,11 +382,11 @@ namespace QuaviZo.sources
                         sqlStatement += "'" + dt + "');";
                         SqlCeCommand MyCommand2 = new SqlCeCommand(sqlStatement);
                         MyCommand2.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = user.name;
-                        MyCommand2.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = user.Param1;
-                        MyCommand2.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = user.Param2;
-                        MyCommand2.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = user.Param3;
-                        MyCommand2.Parameters.Add("@Param4", SqlDbType.NVarChar, 255).Value = user.Param4;
-                        MyCommand2.Parameters.Add("@Param5", SqlDbType.NVarChar, 255).Value = user.Param5;
+                        MyCommand2.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
+                        MyCommand2.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
+                        MyCommand2.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
+                        MyCommand2.Parameters.Add("@Param4", SqlDbType.NVarChar, 4000).Value = user.Param4;
+                        MyCommand2.Parameters.Add("@Param5", SqlDbType.NVarChar, 4000).Value = user.Param5;
                         MyCommand2.Connection = myConnection;
                         MyCommand2.ExecuteNonQuery();
 
@@ -748,11 +747,11 @@ namespace QuaviZo.sources
                     SqlCeCommand MyCommand2 = new SqlCeCommand(sqlStatement);
                     MyCommand2.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = user.name;
                     MyCommand2.Parameters.Add("@Bdds", SqlDbType.NVarChar, 255).Value = user.Bdds;
-                    MyCommand2.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = user.Param1;
-                    MyCommand2.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = user.Param2;
-                    MyCommand2.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = user.Param3;
-                    MyCommand2.Parameters.Add("@Param4", SqlDbType.NVarChar, 255).Value = user.Param4;
-                    MyCommand2.Parameters.Add("@Param5", SqlDbType.NVarChar, 255).Value = user.Param5;
+                    MyCommand2.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
+                    MyCommand2.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
+                    MyCommand2.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
+                    MyCommand2.Parameters.Add("@Param4", SqlDbType.NVarChar, 4000).Value = user.Param4;
+                    MyCommand2.Parameters.Add("@Param5", SqlDbType.NVarChar, 4000).Value = user.Param5;
                     MyCommand2.Connection = myConnection;
                     MyCommand2.ExecuteNonQuery();
 
