@@ -302,8 +302,8 @@ namespace QuaviZo.sources
         }
         /// <summary>
         /// Registers a server: if a row's Company equals serveurName, its key1 is replaced and
-        /// Problem is reset to '0'. Otherwise a new row is inserted. Returns that row's compteur on
-        /// update, or 0 after an exception.
+        /// Problem is reset to '0'. Otherwise a new row is inserted. Returns the compteur of that row
+        /// or of the inserted one, or 0 after an exception.
         /// </summary>
         public int findServeur2CE(String serveurName, String key)
         {
@@ -381,8 +381,8 @@ namespace QuaviZo.sources
                     }
                     else
                     {
-                        // Insert path: e still holds the compteur of the last row scanned, or 0
-                        // for an empty table. It is returned as is, not the new row's identity.
+                        // Insert path: the new row's identity is read back with @@Identity on the
+                        // same open connection and returned in e.
                         SQL = "INSERT INTO Serveurs([Company],[key1]) VALUES (";
                         SQL = SQL + "?,";
                         SQL = SQL + "?);";
@@ -419,6 +419,9 @@ namespace QuaviZo.sources
 
 
                         cmd.ExecuteNonQuery();
+
+                        cmd.CommandText = "Select @@Identity";
+                        e = System.Convert.ToInt32(cmd.ExecuteScalar());
 
                         cmd.Dispose();
                     }
