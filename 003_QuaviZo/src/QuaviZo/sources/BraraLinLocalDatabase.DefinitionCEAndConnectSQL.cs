@@ -99,6 +99,7 @@ namespace QuaviZo.sources
 			int databaseVersion = 108;
 			int dbv = 0;
 			int ok = 0;
+			string versionSql = "";
 			SqlCeDataReader myReader = myCommand.ExecuteReader();
 			if (myReader.Read())
 			{
@@ -109,14 +110,9 @@ namespace QuaviZo.sources
 					dbv = myReader.GetInt32(1);
 				if (dbv < databaseVersion)
 				{
-					// The version is raised before the schema steps run. If one of them throws,
-					// the stored version already says 108 and the steps are not retried on the
-					// next call.
-					myStringConnect = "UPDATE databaseVersion SET databaseVersion.[version]=" + databaseVersion + ";";
-					SqlCeCommand myCommand2 = new SqlCeCommand(myStringConnect);
-					myCommand2.Connection = myConnection;
-					myCommand2.ExecuteNonQuery();
-					myCommand2.Dispose();
+					// The version is raised after the schema steps run, so if one of them throws
+					// the steps are retried on the next call.
+					versionSql = "UPDATE databaseVersion SET databaseVersion.[version]=" + databaseVersion + ";";
 					ok = 1;
 				}
 			}
@@ -126,10 +122,7 @@ namespace QuaviZo.sources
 				// steps.
 				myStringConnect = "INSERT INTO databaseVersion([version]) VALUES (";
 				myStringConnect = myStringConnect + "\'" + databaseVersion + "\');";
-				SqlCeCommand myCommand3 = new SqlCeCommand(myStringConnect);
-				myCommand3.Connection = myConnection;
-				myCommand3.ExecuteNonQuery();
-				myCommand3.Dispose();
+				versionSql = myStringConnect;
 				ok = 1;
 			}
 			if (ok == 1)
@@ -341,6 +334,11 @@ namespace QuaviZo.sources
 				createFieldCE(ref myConnection, "ScheduleLevels", "masterLevel", "INT");
 
 				createFieldCE(ref myConnection, "users", "bookingConfigurationNum", "INT");
+
+				SqlCeCommand myCommand2 = new SqlCeCommand(versionSql);
+				myCommand2.Connection = myConnection;
+				myCommand2.ExecuteNonQuery();
+				myCommand2.Dispose();
 			}
 		}
 
@@ -457,11 +455,13 @@ namespace QuaviZo.sources
 			bool bl0 = false;
 			try
 			{
-				// This is true whenever the enumeration returns a table, even one with no servers
-				// in it; only an exception gives false.
-				var dataTable = System.Data.Sql.SqlDataSourceEnumerator.Instance.GetDataSources();
-				if (dataTable != null)
+				// This is true only when a connection with the given string can be opened; any
+				// exception gives false.
+				using (SqlConnection connection = new SqlConnection(connectionString))
+				{
+					connection.Open();
 					bl0 = true;
+				}
 			}
 			catch (Exception)
 			{
