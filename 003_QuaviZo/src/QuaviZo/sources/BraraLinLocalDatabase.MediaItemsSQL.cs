@@ -34,7 +34,6 @@ namespace QuaviZo.sources
                         if (user.headLevelDatabase != 0) limiteRestreinte = true;
                         if (user.headLevelTemplates1b != 0) limiteRestreinte = true;
                     }
-                    limiteRestreinte = false;
                     
                     myConnection.Open();
 
