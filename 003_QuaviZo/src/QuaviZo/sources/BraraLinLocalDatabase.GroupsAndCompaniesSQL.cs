@@ -986,6 +986,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 error = e.Message;
+                return false;
             }
             finally
             {
@@ -1000,8 +1001,7 @@ namespace QuaviZo.sources
             // the delete together.
             if (TELREVEX.traceDuration)
             { int tickDif = (Environment.TickCount & int.MaxValue) - tickBefore; TELREVEX.AjouteDebug("CompaniesLevelsDelete suite: duration of SQL: " + tickDif.ToString() + "ms"); };
-            // Returns true even when the cascade throws, because the error is only stored in the
-            // error field.
+            // Returns false when the cascade throws, and the error is stored in the error field.
             return true;
         }
 
