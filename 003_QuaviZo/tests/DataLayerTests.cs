@@ -44,6 +44,10 @@ namespace QuaviZo.Tests
             Assert.AreEqual(3, read.bookingConfigurationNum);
             Assert.IsTrue(h.verifieHash("secret", read.Password));
             Assert.AreEqual(1, db.getTELREVEXUserList(company, false).Count(u => u.email == admin.email));
+            var guest = new TELREVEXUser { Name = "Guest", email = "guest@site.example", info = null, Password = Sha256("guest") };
+            db.TELREVEXUserAddSQL(guest, company);
+            Assert.IsNull(db.error);
+            Assert.AreEqual(guest.Compteur, db.getTELREVEXUserSQL("guest@site.example").Compteur);
 
             var elt = new TELREVEXBookingElt { filename = "Head office", mode = Settings.mode_EwsExchangeOutLook };
             var bat = new Batiment { name = "Building A" };

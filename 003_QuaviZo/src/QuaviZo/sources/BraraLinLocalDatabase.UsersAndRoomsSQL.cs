@@ -318,15 +318,15 @@ namespace QuaviZo.sources
                     SqlCommand myCommand = new SqlCommand(M);
 
                     myCommand.Parameters.Add("@Name", System.Data.SqlDbType.NVarChar, 50).Value = user.Name;
-                    myCommand.Parameters.Add("@param1", System.Data.SqlDbType.NVarChar, 4000).Value = user.param1;
-                    myCommand.Parameters.Add("@param2", System.Data.SqlDbType.NVarChar, 4000).Value = user.param2;
+                    myCommand.Parameters.Add("@param1", System.Data.SqlDbType.NVarChar, 4000).Value = user.param1 ?? "";
+                    myCommand.Parameters.Add("@param2", System.Data.SqlDbType.NVarChar, 4000).Value = user.param2 ?? "";
                     // The param3 column receives the password. It is the column that
                     // getTELREVEXUserSQLOne reads back into Password outside import mode.
-                    myCommand.Parameters.Add("@param3", System.Data.SqlDbType.NVarChar, 4000).Value = user.Password;
-                    myCommand.Parameters.Add("@param4", System.Data.SqlDbType.NVarChar, 4000).Value = user.param4;
-                    myCommand.Parameters.Add("@param5", System.Data.SqlDbType.NVarChar, 4000).Value = user.param5;
-                    myCommand.Parameters.Add("@email", System.Data.SqlDbType.NVarChar, 50).Value = user.email;
-                    myCommand.Parameters.Add("@info", System.Data.SqlDbType.NVarChar, 512).Value = user.info;
+                    myCommand.Parameters.Add("@param3", System.Data.SqlDbType.NVarChar, 4000).Value = user.Password ?? "";
+                    myCommand.Parameters.Add("@param4", System.Data.SqlDbType.NVarChar, 4000).Value = user.param4 ?? "";
+                    myCommand.Parameters.Add("@param5", System.Data.SqlDbType.NVarChar, 4000).Value = user.param5 ?? "";
+                    myCommand.Parameters.Add("@email", System.Data.SqlDbType.NVarChar, 50).Value = user.email ?? "";
+                    myCommand.Parameters.Add("@info", System.Data.SqlDbType.NVarChar, 512).Value = user.info ?? "";
                     // A null or empty rightString is stored as an empty string with size 50, never
                     // as NULL.
                     if (user.rightString == null || user.rightString == "")
@@ -342,7 +342,7 @@ namespace QuaviZo.sources
                         l++;
                         myCommand.Parameters.Add("@rightString", System.Data.SqlDbType.NVarChar, l * 2).Value = user.rightString;
                     }
-                    myCommand.Parameters.Add("@startingLevelTemplates1", System.Data.SqlDbType.NVarChar, 255).Value = user.startingLevelTemplates1;
+                    myCommand.Parameters.Add("@startingLevelTemplates1", System.Data.SqlDbType.NVarChar, 255).Value = user.startingLevelTemplates1 ?? "";
                     myCommand.Connection = myConnection;
                     myCommand.ExecuteNonQuery();
                     myCommand.Dispose();
@@ -475,8 +475,8 @@ namespace QuaviZo.sources
                     SqlCommand myCommand = new SqlCommand(M);
 
                     myCommand.Parameters.Add("@Name", System.Data.SqlDbType.NVarChar, 50).Value = user.Name;
-                    myCommand.Parameters.Add("@email", System.Data.SqlDbType.NVarChar, 50).Value = user.email;
-                    myCommand.Parameters.Add("@info", System.Data.SqlDbType.NVarChar, 512).Value = user.info;
+                    myCommand.Parameters.Add("@email", System.Data.SqlDbType.NVarChar, 50).Value = user.email ?? "";
+                    myCommand.Parameters.Add("@info", System.Data.SqlDbType.NVarChar, 512).Value = user.info ?? "";
                     myCommand.Parameters.Add("@param3", System.Data.SqlDbType.NVarChar, 4000).Value = user.Password;
                     // A null or empty rightString is written as an empty string rather than NULL.
                     if (user.rightString == null || user.rightString == "")
@@ -491,7 +491,7 @@ namespace QuaviZo.sources
                         l++;
                         myCommand.Parameters.Add("@rightString", System.Data.SqlDbType.NVarChar, l * 2).Value = user.rightString;
                     }
-                    myCommand.Parameters.Add("@startingLevelTemplates1", System.Data.SqlDbType.NVarChar, 255).Value = user.startingLevelTemplates1;
+                    myCommand.Parameters.Add("@startingLevelTemplates1", System.Data.SqlDbType.NVarChar, 255).Value = user.startingLevelTemplates1 ?? "";
                     myCommand.Connection = myConnection;
                     myCommand.ExecuteNonQuery();
                     // This runs on the same open command and connection right after the insert, so
@@ -804,18 +804,18 @@ namespace QuaviZo.sources
                 SqlCommand myCommand = new SqlCommand(M);
 
                 myCommand.Parameters.Add("@name", System.Data.SqlDbType.NVarChar, 255).Value = user.name;
-                myCommand.Parameters.Add("@Description", System.Data.SqlDbType.NVarChar, 4000).Value = user.description;
-                myCommand.Parameters.Add("@calendarName", System.Data.SqlDbType.NVarChar, 255).Value = user.calendarName;
-                myCommand.Parameters.Add("@signageName", System.Data.SqlDbType.NVarChar, 255).Value = user.signageName;
-                myCommand.Parameters.Add("@calendarID", System.Data.SqlDbType.NVarChar, 255).Value = user.calendarId;
-                myCommand.Parameters.Add("@user", System.Data.SqlDbType.NVarChar, 255).Value = user.user;
-                myCommand.Parameters.Add("@password", System.Data.SqlDbType.NVarChar, 255).Value = user.password;
-                myCommand.Parameters.Add("@logo", System.Data.SqlDbType.NVarChar, 255).Value = user.logo;
-                myCommand.Parameters.Add("@Param1", System.Data.SqlDbType.NVarChar, 4000).Value = user.Param1;
-                myCommand.Parameters.Add("@Param2", System.Data.SqlDbType.NVarChar, 4000).Value = user.Param2;
-                myCommand.Parameters.Add("@Param3", System.Data.SqlDbType.NVarChar, 4000).Value = user.Param3;
-                myCommand.Parameters.Add("@Param4", System.Data.SqlDbType.NVarChar, 4000).Value = user.Param4;
-                myCommand.Parameters.Add("@Param5", System.Data.SqlDbType.NVarChar, 4000).Value = user.Param5;
+                myCommand.Parameters.Add("@Description", System.Data.SqlDbType.NVarChar, 4000).Value = user.description ?? "";
+                myCommand.Parameters.Add("@calendarName", System.Data.SqlDbType.NVarChar, 255).Value = user.calendarName ?? "";
+                myCommand.Parameters.Add("@signageName", System.Data.SqlDbType.NVarChar, 255).Value = user.signageName ?? "";
+                myCommand.Parameters.Add("@calendarID", System.Data.SqlDbType.NVarChar, 255).Value = user.calendarId ?? "";
+                myCommand.Parameters.Add("@user", System.Data.SqlDbType.NVarChar, 255).Value = user.user ?? "";
+                myCommand.Parameters.Add("@password", System.Data.SqlDbType.NVarChar, 255).Value = user.password ?? "";
+                myCommand.Parameters.Add("@logo", System.Data.SqlDbType.NVarChar, 255).Value = user.logo ?? "";
+                myCommand.Parameters.Add("@Param1", System.Data.SqlDbType.NVarChar, 4000).Value = user.Param1 ?? "";
+                myCommand.Parameters.Add("@Param2", System.Data.SqlDbType.NVarChar, 4000).Value = user.Param2 ?? "";
+                myCommand.Parameters.Add("@Param3", System.Data.SqlDbType.NVarChar, 4000).Value = user.Param3 ?? "";
+                myCommand.Parameters.Add("@Param4", System.Data.SqlDbType.NVarChar, 4000).Value = user.Param4 ?? "";
+                myCommand.Parameters.Add("@Param5", System.Data.SqlDbType.NVarChar, 4000).Value = user.Param5 ?? "";
                 myCommand.Connection = myConnection;
                 myCommand.ExecuteNonQuery();
                 myCommand.Dispose();
