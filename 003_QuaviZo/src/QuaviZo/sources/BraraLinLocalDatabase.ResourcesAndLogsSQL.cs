@@ -337,11 +337,16 @@ namespace QuaviZo.sources
                         {
                             if (myRessource.modifs == true)
                             {
+                                var previousError = error;
+                                error = null;
                                 ressourcesUpdateSQL(myConnection, myRessource);
-                                // The flag is cleared after the update. The inner update catches
-                                // its own errors, so the flag is also cleared when that update
-                                // failed.
-                                myRessource.modifs = false;
+                                // The flag is cleared only when the update succeeded. The inner
+                                // update catches its own errors and records them in error.
+                                if (error == null)
+                                {
+                                    myRessource.modifs = false;
+                                    error = previousError;
+                                }
                             }
                         }
                     }
@@ -380,8 +385,14 @@ namespace QuaviZo.sources
                         {
                             if (myRessource.modifs == true)
                             {
+                                var previousError = error;
+                                error = null;
                                 ressourcesUpdateSQL(myConnection, myRessource);
-                                myRessource.modifs = false;
+                                if (error == null)
+                                {
+                                    myRessource.modifs = false;
+                                    error = previousError;
+                                }
                             }
                         }
                     }
