@@ -508,11 +508,11 @@ namespace QuaviZo.sources
                         BatimentList[i].Rooms = getRoomSQL(BatimentList[i].id, 0);
                         if (BatimentList[i].Rooms != null && BatimentList[i].Rooms.Count > 0)
                         {
-                            // Every room is tagged with the bookingElt argument. In modes other
-                            // than 0 that argument is the site key.
+                            // Every room is tagged with the bookingElt of its site. In modes other
+                            // than 0 the argument is the site key, so it is not used here.
                             for (int k = 0; k < BatimentList[i].Rooms.Count; k++)
                             {
-                                BatimentList[i].Rooms[k].idBElt = bookingElt;
+                                BatimentList[i].Rooms[k].idBElt = BatimentList[i].bookingElt;
                             }
                         }
                         BatimentList[i].Floors = getFloorsSQL(BatimentList[i].id, 0);
