@@ -356,6 +356,10 @@ namespace QuaviZo.sources
                     if (user.idBElt == 0)
                     {
                         TELREVEXBookingEltAddSQL(myConnection, user, company_ID);
+                        if (user.idBElt == 0)
+                        {
+                            return;
+                        }
                         user.modifs = false;
                         // Buildings are added only after the element has its new id, because
                         // BatimentAddAllSQL copies idBElt into each building.
