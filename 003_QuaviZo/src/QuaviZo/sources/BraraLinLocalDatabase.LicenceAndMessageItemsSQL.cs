@@ -49,12 +49,12 @@ namespace QuaviZo.sources
 
                                 SqlCommand myCommand = new SqlCommand(Query1);
                                 myCommand.Parameters.AddWithValue("@level", user.level);
-                                // Inserts limit the text parameters to 255 characters, while the
-                                // update branch below allows 4000 for Param1 to Param3.
+                                // Inserts limit name to 255 characters and, like the update
+                                // branch below, allow 4000 for Param1 to Param3.
                                 myCommand.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = user.name;
-                                myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = user.Param1;
-                                myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = user.Param2;
-                                myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = user.Param3;
+                                myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
+                                myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
+                                myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
                                 myCommand.Connection = myConnection;
                                 myCommand.ExecuteNonQuery();
                                 // This must run on the same open connection, right after the
@@ -301,9 +301,9 @@ namespace QuaviZo.sources
                     SqlCommand myCommand = new SqlCommand(Query1);
                     myCommand.Parameters.AddWithValue("@level", user.level);
                     myCommand.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = user.name;
-                    myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = user.Param1;
-                    myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = user.Param2;
-                    myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = user.Param3;
+                    myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
+                    myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
+                    myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
                     myCommand.Connection = myConnection;
                     myCommand.ExecuteNonQuery();
                     Query1 = "Select @@Identity";
@@ -365,9 +365,9 @@ namespace QuaviZo.sources
                             SqlCommand myCommand = new SqlCommand(Query1);
                             myCommand.Parameters.AddWithValue("@level", user.level);
                             myCommand.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = user.name;
-                            myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = user.Param1;
-                            myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = user.Param2;
-                            myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = user.Param3;
+                            myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
+                            myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
+                            myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
                             myCommand.Connection = myConnection;
                             myCommand.ExecuteNonQuery();
                             Query1 = "Select @@Identity";
@@ -554,8 +554,7 @@ namespace QuaviZo.sources
                         myCommand.Parameters.AddWithValue("@type1", user.type);
                         myCommand.Parameters.AddWithValue("@mid", user.mid);
                         myCommand.Parameters.AddWithValue("@order1", user.order);
-                        // The updates accept up to 4000 characters for each Param, but the insert
-                        // paths declare 255.
+                        // The updates and the inserts accept up to 4000 characters for each Param.
                         myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
                         myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
                         myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
@@ -641,11 +640,11 @@ namespace QuaviZo.sources
                                 myCommand.Parameters.AddWithValue("@order1", user.order);
                                 myCommand.Parameters.Add("@maDate", SqlDbType.DateTime).Value = user.dt;
                                 myCommand.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = user.name;
-                                myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = user.Param1;
-                                myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = user.Param2;
-                                myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = user.Param3;
-                                myCommand.Parameters.Add("@Param4", SqlDbType.NVarChar, 255).Value = user.Param4;
-                                myCommand.Parameters.Add("@Param5", SqlDbType.NVarChar, 255).Value = user.Param5;
+                                myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
+                                myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
+                                myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
+                                myCommand.Parameters.Add("@Param4", SqlDbType.NVarChar, 4000).Value = user.Param4;
+                                myCommand.Parameters.Add("@Param5", SqlDbType.NVarChar, 4000).Value = user.Param5;
                                 myCommand.Connection = myConnection;
                                 myCommand.ExecuteNonQuery();
                                 // @@Identity is read on the same connection directly after the
@@ -901,11 +900,11 @@ namespace QuaviZo.sources
                     myCommand.Parameters.AddWithValue("@order1", user.order);
                     myCommand.Parameters.Add("@maDate", SqlDbType.DateTime).Value = user.dt;
                     myCommand.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = user.name;
-                    myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = user.Param1;
-                    myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = user.Param2;
-                    myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = user.Param3;
-                    myCommand.Parameters.Add("@Param4", SqlDbType.NVarChar, 255).Value = user.Param4;
-                    myCommand.Parameters.Add("@Param5", SqlDbType.NVarChar, 255).Value = user.Param5;
+                    myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
+                    myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
+                    myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
+                    myCommand.Parameters.Add("@Param4", SqlDbType.NVarChar, 4000).Value = user.Param4;
+                    myCommand.Parameters.Add("@Param5", SqlDbType.NVarChar, 4000).Value = user.Param5;
                     myCommand.Connection = myConnection;
                     myCommand.ExecuteNonQuery();
                     Query1 = "Select @@Identity";
@@ -976,11 +975,11 @@ namespace QuaviZo.sources
                             myCommand.Parameters.AddWithValue("@order1", user.order);
                             myCommand.Parameters.Add("@maDate", SqlDbType.DateTime).Value = user.dt;
                             myCommand.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = user.name;
-                            myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = user.Param1;
-                            myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = user.Param2;
-                            myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = user.Param3;
-                            myCommand.Parameters.Add("@Param4", SqlDbType.NVarChar, 255).Value = user.Param4;
-                            myCommand.Parameters.Add("@Param5", SqlDbType.NVarChar, 255).Value = user.Param5;
+                            myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
+                            myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
+                            myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
+                            myCommand.Parameters.Add("@Param4", SqlDbType.NVarChar, 4000).Value = user.Param4;
+                            myCommand.Parameters.Add("@Param5", SqlDbType.NVarChar, 4000).Value = user.Param5;
                             myCommand.Connection = myConnection;
                             myCommand.ExecuteNonQuery();
                             Query1 = "Select @@Identity";
