@@ -292,12 +292,12 @@ namespace QuaviZo.sources {
                     myCommand.Parameters.Add("@Bdds", SqlDbType.NVarChar, 255).Value = user.Bdds;
                     myCommand.Parameters.Add("@level", SqlDbType.Int).Value = user.level;
                     myCommand.Parameters.Add("@dirType", SqlDbType.Int).Value = user.dirType;
-                    // Param1 to Param5 are declared with size 255 here but 4000 in the update.
-                    myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = user.Param1;
-                    myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = user.Param2;
-                    myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = user.Param3;
-                    myCommand.Parameters.Add("@Param4", SqlDbType.NVarChar, 255).Value = user.Param4;
-                    myCommand.Parameters.Add("@Param5", SqlDbType.NVarChar, 255).Value = user.Param5;
+                    // Param1 to Param5 are declared with size 4000, as in the update.
+                    myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
+                    myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
+                    myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
+                    myCommand.Parameters.Add("@Param4", SqlDbType.NVarChar, 4000).Value = user.Param4;
+                    myCommand.Parameters.Add("@Param5", SqlDbType.NVarChar, 4000).Value = user.Param5;
                     myCommand.Connection = myConnection;
                     myCommand.ExecuteNonQuery();
 
