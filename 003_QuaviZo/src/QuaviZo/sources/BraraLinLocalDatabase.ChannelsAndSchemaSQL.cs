@@ -12,8 +12,8 @@ namespace QuaviZo.sources {
 
 		/// <summary>
 		/// Looks up a server by its Company name in Serveurs. If found, it stores the new key and
-		/// sets Problem back to '0'; otherwise it inserts a new row. Returns the compteur read from
-		/// the rows it scanned, or 0 on any error.
+		/// sets Problem back to '0'; otherwise it inserts a new row. Returns the compteur of the
+		/// matching or newly inserted row, or 0 on any error.
 		/// </summary>
 		public int findServeur2SQL( string serveurName, string key)
 		{
@@ -121,6 +121,8 @@ namespace QuaviZo.sources {
 
 						myCommand.Connection = myConnection;
 						myCommand.ExecuteNonQuery();
+						myCommand.CommandText = "Select @@Identity";
+						compteur = Convert.ToInt32(myCommand.ExecuteScalar());
 						myCommand.Dispose();
 					}
 
