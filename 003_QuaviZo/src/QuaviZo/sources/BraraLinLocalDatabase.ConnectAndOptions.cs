@@ -373,7 +373,7 @@ namespace QuaviZo.sources
                     myCommand = new OleDbCommand(sel);
                     // This is the first placeholder in the statement, so it must be the first
                     // parameter added.
-                    myCommand.Parameters.Add("@braralinLocalDir", OleDbType.Char, 50).Value = tvto.braralinLocalDir;
+                    myCommand.Parameters.Add("@braralinLocalDir", OleDbType.Char, 255).Value = tvto.braralinLocalDir;
                     for (int i = 0; i < tvto.optionsNumber; i++)
                     {
                         String param = "@bufSX" + (i + 1);
@@ -732,7 +732,7 @@ namespace QuaviZo.sources
                                         }
                                     }
                                 }
-                                else tmpUpdateSchedule.Add(null);
+                                else for (int i = 0; i < Math.Max(dayNumber, 1); i++) tmpUpdateSchedule.Add(null);
                             }
                             break;
                         case 2:
