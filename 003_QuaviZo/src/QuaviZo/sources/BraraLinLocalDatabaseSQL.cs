@@ -13,8 +13,8 @@ namespace QuaviZo.sources
     public partial class BraraLinLocalDatabase
     {
         /// <summary>
-        /// Reads the stored schema version. If it is below newVersion, or force is set, it writes
-        /// newVersion and then replays the whole list of table and column additions below. Each
+        /// Reads the stored schema version. If it is below newVersion, or force is set, it replays
+        /// the whole list of table and column additions below and then writes newVersion. Each
         /// create call must therefore leave an existing table or column as it is. Errors are not
         /// thrown: they are logged and their message is put in error, so callers must check error.
         /// </summary>
@@ -32,6 +32,7 @@ namespace QuaviZo.sources
                 int oldVersion = 0;
 
                 int update = 0;
+                String versionSql = "";
                 // The reader is closed in both branches before any other command runs on this
                 // connection. Without MARS, a connection allows only one open reader.
                 SqlDataReader sqlReader2 = cmd.ExecuteReader();
@@ -49,31 +50,23 @@ namespace QuaviZo.sources
                     {
                         // No WHERE clause, so every row of databaseVersion gets the new version.
                         mysqlstring = "UPDATE databaseVersion SET databaseVersion.[version]=" + newVersion + ";";
-                        SqlCommand cmd2;
-                        cmd2 = new SqlCommand(mysqlstring);
-                        cmd2.Connection = myConnection;
-                        cmd2.ExecuteNonQuery();
-                        cmd2.Dispose();
+                        versionSql = mysqlstring;
                         update = 1;
                     }
                 }
                 else
                 {
-                    // No row yet: the version is inserted, and the whole list below runs with
-                    // oldVersion still 0.
+                    // No row yet: the whole list below runs with oldVersion still 0, and the
+                    // version is inserted after it.
                     sqlReader2.Close();
                     sqlReader2.Dispose();
                     mysqlstring = "INSERT INTO databaseVersion([version]) VALUES (";
                     mysqlstring = mysqlstring + "'" + newVersion + "');";
-                    SqlCommand cmd2;
-                    cmd2 = new SqlCommand(mysqlstring);
-                    cmd2.Connection = myConnection;
-                    cmd2.ExecuteNonQuery();
-                    cmd2.Dispose();
+                    versionSql = mysqlstring;
                     update = 1;
                 }
-                // The version is already stored at this point. A later run without force does not
-                // replay these steps, even if one of them failed this time.
+                // The version is stored only after every step below succeeds, so a failed run
+                // replays these steps next time.
                 if (update==1)
                 {
                     // oldVersion is logged as 0 when databaseVersion had no row or a NULL version.
@@ -434,6 +427,12 @@ namespace QuaviZo.sources
                     // columns elsewhere.
                     createFieldSQL(ref myConnection, "logs", "Param1", "NVARCHAR(512)");
                     createFieldSQL(ref myConnection, "logs", "Param2", "NVARCHAR(512)");
+
+                    SqlCommand cmd2;
+                    cmd2 = new SqlCommand(versionSql);
+                    cmd2.Connection = myConnection;
+                    cmd2.ExecuteNonQuery();
+                    cmd2.Dispose();
 
                 }
             }
