@@ -518,7 +518,7 @@ namespace QuaviZo.sources
                     if (hbl[j].start > start)
                         break;
                 }
-                if (j == 0 || j == hbl.Count)
+                if (j == hbl.Count)
                     hbl.Add(hb);
                 else
                     hbl.Insert(j, hb);
