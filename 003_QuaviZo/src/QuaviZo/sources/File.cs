@@ -329,11 +329,11 @@ namespace QuaviZo.sources
                 return 0; 
             } 
             
-            // This setter writes id, not the computer type. Type is read from computer.type, or 0
+            // The setter ignores its value. Type is read from computer.type, or 0
             // when there is no computer.
             set 
             { 
-                id = value; 
+                ;
             }
         }
         public string name 
