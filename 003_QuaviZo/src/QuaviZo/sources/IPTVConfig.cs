@@ -71,7 +71,7 @@ namespace QuaviZo.sources
         {
             return
                 from ci in CultureInfo.GetCultures(CultureTypes.SpecificCultures)
-                select new RegionInfo(ci.LCID)
+                select new RegionInfo(ci.Name)
                 into ri
                 group ri by ri.TwoLetterISORegionName into g
                 select new IPTVCountry()
@@ -120,9 +120,9 @@ namespace QuaviZo.sources
         /// <summary>
         /// Creates every folder leading up to filename, one level at a time, and never a folder for
         /// the last segment, which is the file name. For "C:\a\b\f.xml" the root and first folder
-        /// are set aside as "C:\a" and the loop then creates "C:\a\b". For "\\srv\share\d\f.xml"
-        /// the search starts after the leading "\\", so "\\srv\share" is kept whole and only
-        /// "\\srv\share\d" is created.
+        /// are set aside as "C:\a", which is created, and the loop then creates "C:\a\b". For
+        /// "\\srv\share\d\f.xml" the search starts after the leading "\\", so "\\srv\share" is kept
+        /// whole as the first folder and "\\srv\share\d" is then created.
         /// </summary>
         public void creeTousDirectory(string filename)
         {
@@ -146,6 +146,7 @@ namespace QuaviZo.sources
                 {
                     idf = fn.IndexOf(@"\");
                     dir = dir + @"\" + fn.Substring(0, idf);
+                    TELREVEXCreateDirectory(dir);
                     fn = fn.Substring(idf + 1);
                     idf = fn.IndexOf(@"\");
                 }
@@ -596,13 +597,14 @@ namespace QuaviZo.sources
 
         /// <summary>
         /// The XML is built before any folder or file is touched. If serializing fails, xml is ""
-        /// and an empty file is still written.
+        /// and the file is left as it was.
         /// </summary>
         public void save(string filename)
         {
             try
             {
                 string xml = saveToString();
+                if (xml == "") return;
                 creeTousDirectory(filename);
                 StreamWriter streamWriter = File.CreateText(filename);
                 streamWriter.Write(xml);
@@ -831,6 +833,7 @@ namespace QuaviZo.sources
                 {
                     idf = fn.IndexOf(@"\");
                     dir = dir + @"\" + fn.Substring(0, idf);
+                    TELREVEXCreateDirectory(dir);
                     fn = fn.Substring(idf + 1);
                     idf = fn.IndexOf(@"\");
                 }
@@ -910,14 +913,15 @@ namespace QuaviZo.sources
         }
 
         /// <summary>
-        /// The XML is built before the folders are made; a failed serialize still writes an empty
-        /// file.
+        /// The XML is built before the folders are made; a failed serialize leaves the file as it
+        /// was.
         /// </summary>
         public void save(string filename)
         {
             try
             {
                 string xml = saveToString();
+                if (xml == "") return;
                 creeTousDirectory(filename);
                 StreamWriter streamWriter = File.CreateText(filename);
                 streamWriter.Write(xml);
