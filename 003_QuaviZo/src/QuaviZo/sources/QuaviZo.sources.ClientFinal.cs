@@ -69,8 +69,7 @@ namespace QuaviZo.sources
             return res;
         }
         /// <summary>
-        /// If serialization throws, the file is still created or truncated and written with an
-        /// empty string.
+        /// If serialization throws, the file is not created or changed.
         /// </summary>
         public static void SerializeObject(object pObject, String filename)
         {
@@ -87,6 +86,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 Console.WriteLine("error:" + e.Message.ToString());
+                return;
             }
             try
             {
@@ -125,6 +125,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                printParams = null;
             }
             return printParams;
         }
@@ -154,6 +155,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                printParams = null;
             }
             return printParams;
         }
