@@ -61,7 +61,7 @@ namespace QuaviZo.sources
             return res;
         }
         /// <summary>
-        /// The file is created even when serialization fails, and then holds an empty string.
+        /// The file is left untouched when serialization fails.
         /// </summary>
         public static void SerializeObject(object pObject, String filename)
         {
@@ -78,6 +78,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 Console.WriteLine("error:" + e.Message.ToString());
+                return;
             }
             try
             {
@@ -114,6 +115,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                printParams = null;
             }
             return printParams;
         }
@@ -143,6 +145,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                printParams = null;
             }
             return printParams;
         }
