@@ -238,25 +238,25 @@ namespace QuaviZo.sources
 
         //---------------------------------------------
         [System.Xml.Serialization.XmlIgnore]
-        public DateTime mdate0 { get { return mdate[0]; } set { } }
+        public DateTime mdate0 { get { if (numCols > 0) return mdate[0]; else return new DateTime(1900, 1, 1); } set { } }
         [System.Xml.Serialization.XmlIgnore]
-        public DateTime mdate1 { get { return mdate[1]; } set { } }
+        public DateTime mdate1 { get { if (numCols > 1) return mdate[1]; else return new DateTime(1900, 1, 1); } set { } }
         [System.Xml.Serialization.XmlIgnore]
-        public DateTime mdate2 { get { return mdate[2]; } set { } }
+        public DateTime mdate2 { get { if (numCols > 2) return mdate[2]; else return new DateTime(1900, 1, 1); } set { } }
         [System.Xml.Serialization.XmlIgnore]
-        public DateTime mdate3 { get { return mdate[3]; } set { } }
+        public DateTime mdate3 { get { if (numCols > 3) return mdate[3]; else return new DateTime(1900, 1, 1); } set { } }
         [System.Xml.Serialization.XmlIgnore]
-        public DateTime mdate4 { get { return mdate[4]; } set { } }
+        public DateTime mdate4 { get { if (numCols > 4) return mdate[4]; else return new DateTime(1900, 1, 1); } set { } }
         [System.Xml.Serialization.XmlIgnore]
-        public DateTime mdate5 { get { return mdate[5]; } set { } }
+        public DateTime mdate5 { get { if (numCols > 5) return mdate[5]; else return new DateTime(1900, 1, 1); } set { } }
         [System.Xml.Serialization.XmlIgnore]
-        public DateTime mdate6 { get { return mdate[6]; } set { } }
+        public DateTime mdate6 { get { if (numCols > 6) return mdate[6]; else return new DateTime(1900, 1, 1); } set { } }
         [System.Xml.Serialization.XmlIgnore]
-        public DateTime mdate7 { get { return mdate[7]; } set { } }
+        public DateTime mdate7 { get { if (numCols > 7) return mdate[7]; else return new DateTime(1900, 1, 1); } set { } }
         [System.Xml.Serialization.XmlIgnore]
-        public DateTime mdate8 { get { return mdate[8]; } set { } }
+        public DateTime mdate8 { get { if (numCols > 8) return mdate[8]; else return new DateTime(1900, 1, 1); } set { } }
         [System.Xml.Serialization.XmlIgnore]
-        public DateTime mdate9 { get { return mdate[9]; } set { } }
+        public DateTime mdate9 { get { if (numCols > 9) return mdate[9]; else return new DateTime(1900, 1, 1); } set { } }
 
         //------------------------------------
         public void initialiseDatas(int col)
