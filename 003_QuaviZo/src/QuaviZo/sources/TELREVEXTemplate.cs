@@ -445,7 +445,9 @@ namespace QuaviZo.sources
             
             // les attributs
             res.type = this.type;
-            // notVisible and heritage are not copied, so the copy has them false.
+            // notVisible and heritage are copied with the other attributes.
+            res.notVisible = this.notVisible;
+            res.heritage = this.heritage;
             res.title = this.title;
             res.templateNum = this.templateNum;
             res.source = this.source;
