@@ -212,18 +212,20 @@ namespace QuaviZo.sources
                     fields[j].enregs.RemoveAt(l[i]);
                 }
             }
-            // Only the field counts are lowered; the template's own nbreEnreg and curEnreg are
-            // left unchanged here.
+            // The template's nbreEnreg is lowered with the field counts, and curEnreg is moved
+            // back inside the remaining records.
+            nbreEnreg -= l.Count;
             for (int j = 0; j < fields.Count; j++)
             {
                 fields[j].nbreEnreg -= l.Count;
             }
+            if (curEnreg >= nbreEnreg) setCurEnreg(nbreEnreg - 1);
 
         }
 
         /// <summary>
-        /// Maps a path under the fixed c:\braralin root onto the configured directory. Substring(10)
-        /// drops exactly the ten characters of that root. The whole result is lowercased, including
+        /// Maps a path under the fixed c:\braralin root onto the configured directory. Substring(11)
+        /// drops exactly the eleven characters of that root. The whole result is lowercased, including
         /// paths that are not remapped.
         /// </summary>
         public string translate(string source)
@@ -231,7 +233,7 @@ namespace QuaviZo.sources
             source = source.ToLower();
             if (source.StartsWith("c:\\braralin"))
             {
-                return braralinDir + source.Substring(10);
+                return braralinDir + source.Substring(11);
             }
             else
             {
@@ -550,7 +552,7 @@ namespace QuaviZo.sources
 
         /// <summary>
         /// Creates every parent directory of filename, one level at a time. The drive or UNC server
-        /// part and the first folder are taken together and not created themselves; the final
+        /// part and the first folder are taken together, and each folder from there down is created; the final
         /// segment is treated as the file name. A path with no backslash throws in Substring, and
         /// the exception is swallowed.
         /// </summary>
@@ -578,6 +580,7 @@ namespace QuaviZo.sources
                 {
                     n = a.IndexOf("\\");
                     dir = dir + "\\" + a.Substring(0, n);
+                    TELREVEXCreateDirectory(dir);
                     a = a.Substring(n + 1);
                     n = a.IndexOf("\\");
                 }
@@ -634,6 +637,7 @@ namespace QuaviZo.sources
             catch
             {
                 translateHead(tvtdir);
+                throw;
             }
 
         }
