@@ -624,8 +624,8 @@ namespace QuaviZo.sources
                     s = s.Replace("<TELREVEXBookingParam>", "<TELREVEXBookingParam xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">");
                 }
 
-                // This instance is overwritten by the next assignment and only stays null-safe if
-                // Deserialize succeeds; on failure null is returned.
+                // This instance is overwritten by the next assignment; on failure the catch sets
+                // it back to null.
                 toup = new TELREVEXBookingParam();
                 XmlSerializer deserializer = new XmlSerializer(this.GetType());
                 byte[] b = StringToUTF8ByteArray(s);
@@ -636,6 +636,7 @@ namespace QuaviZo.sources
             catch (System.Exception e)
             {
                 System.Console.WriteLine("error: " + e.Message.ToString());
+                toup = null;
             }
             return toup;
         }
@@ -894,9 +895,8 @@ namespace QuaviZo.sources
 
         /// <summary>
         /// Returns true on the first difference it finds and false only when every checked field
-        /// matches. The nested checks are asymmetric: a null p.androidParams or p.windowsParams
-        /// counts as a change when the local one is set, but the reverse case (p set, local null)
-        /// is not checked. p must not be null.
+        /// matches. A nested androidParams or windowsParams that is set on one side and null on the
+        /// other counts as a change. p must not be null.
         /// </summary>
         public bool compare(TELREVEXDeviceParameters p)
         {
@@ -945,14 +945,13 @@ namespace QuaviZo.sources
                 return true;
             }
 
-            // When both sides have no Android, or no Windows, parameters, the result is true,
-            // meaning it is reported as changed.
-            if (p.androidParams == null && androidParams == null)
+            // When only p has Android, or Windows, parameters, it is reported as changed.
+            if (p.androidParams != null && androidParams == null)
             {
                 return true;
             }
 
-            if (p.windowsParams == null && windowsParams == null)
+            if (p.windowsParams != null && windowsParams == null)
             {
                 return true;
             }
