@@ -298,7 +298,7 @@ namespace QuaviZo.sources {
             string ret = res;
             // The first pass only decides whether the heading is needed. The second pass builds
             // the list, so an answer with no text replies adds nothing to the report.
-            if (this.stats.Count > 0) {
+            if (this.stats != null && this.stats.Count > 0) {
                 bool trouve = false;
                 for (int k=0;k<this.stats.Count;k++) {
                     if (bonneQuestion(question, this.stats[k])) {
@@ -720,6 +720,7 @@ namespace QuaviZo.sources {
 
             p.id = this.id;
             p.type = this.type;
+            p.flagAnswer = this.flagAnswer;
             p.snumber = this.snumber;
             p.name = this.name;
 
