@@ -115,8 +115,8 @@ namespace QuaviZo.sources
         }
 
         /// <summary>
-        /// Serialises any object and writes it to filename. The write runs even if serialisation
-        /// failed, so the file is then overwritten with "".
+        /// Serialises any object and writes it to filename. The write is skipped if serialisation
+        /// failed, so the existing file is kept.
         /// </summary>
         public static void SerializeObject(object pObject, string filename)
         {
@@ -134,6 +134,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 Console.WriteLine("error:" + e.Message.ToString());
+                return;
             }
 
             try
