@@ -227,12 +227,8 @@ namespace QuaviZo.sources
                 // avant enregistrement, creation des directory au moins jusque la structure d'accueil
                 creeTousDirectory(filename);
 
-                // CreateText writes UTF-8 even though the text was built with Encoding.Default, so
-                // non-ASCII characters are stored differently from how load reads them.
-                StreamWriter f = System.IO.File.CreateText(filename);
-                f.Write(s);
-                f.Close();
-                f.Dispose();
+                // The file is written with Encoding.Default, the same encoding load reads it with.
+                System.IO.File.WriteAllBytes(filename, StringToByteArray(s));
             }
             catch (Exception) 
             {
@@ -293,10 +289,10 @@ namespace QuaviZo.sources
                 if (pos != -1)
                 {
                     // The segment after the root (a drive's first folder, or a UNC share) is
-                    // appended but not created. Only deeper folders are passed to
-                    // TELREVEXCreateDirectory.
+                    // appended and passed to TELREVEXCreateDirectory, like the deeper folders.
                     pos = s.IndexOf('\\');
                     s2 += "\\" + s.Substring(0,pos);
+                    TELREVEXCreateDirectory(s2);
                     s = s.Substring(pos+1);                            
 
                     pos = s.IndexOf('\\');
