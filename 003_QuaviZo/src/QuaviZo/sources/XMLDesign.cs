@@ -91,9 +91,8 @@ namespace QuaviZo.sources
                 {
                     k = s.IndexOf('\\');
                 }
-                // If there is no backslash, k is -1 and Substring throws here, before the k check
-                // below; the catch then records the error.
-                String path = s.Substring(0, k);
+                // If there is no backslash, k is -1 and there is no folder to create.
+                String path = (k != -1) ? s.Substring(0, k) : s;
                 s = s.Substring(k + 1);
 
 
@@ -101,13 +100,16 @@ namespace QuaviZo.sources
                 // when only f.xml is left.
                 if (k != -1)
                 {
-                    // With a single backslash, as in C:\f.xml, this IndexOf returns -1 and the
-                    // Substring throws; that case ends in error.
+                    // With a single backslash, as in C:\f.xml, this IndexOf returns -1 and there
+                    // is no folder to create.
                     k = s.IndexOf('\\');
-                    path = path + "\\" + s.Substring(0, k);
-                    s = s.Substring(k + 1);
-                    TELREVEXCreateDirectory(path);
-                    k = s.IndexOf('\\');
+                    if (k != -1)
+                    {
+                        path = path + "\\" + s.Substring(0, k);
+                        s = s.Substring(k + 1);
+                        TELREVEXCreateDirectory(path);
+                        k = s.IndexOf('\\');
+                    }
 
                     while (k != -1)
                     {
