@@ -566,9 +566,9 @@ namespace QuaviZo.sources
         if (capteur != 0) Param1 = addArgument(Param1, 7, capteur.ToString());
         if (domoticServerID != 0) Param1 = addArgument(Param1, 8, domoticServerID.ToString());
         // A string containing '¤' would split into a bogus extra item on read-back.
-        if (domoticServerName != "") Param1 = addArgument(Param1, 9, domoticServerName.ToString());
-        if (heartBeatDelay != "") Param1 = addArgument(Param1, 10, heartBeatDelay.ToString());
-        if (occupancyDelay != "") Param1 = addArgument(Param1, 11, occupancyDelay.ToString());
+        if (domoticServerName != "") Param1 = addArgument(Param1, 9, domoticServerName);
+        if (heartBeatDelay != "") Param1 = addArgument(Param1, 10, heartBeatDelay);
+        if (occupancyDelay != "") Param1 = addArgument(Param1, 11, occupancyDelay);
         if (cleodeLiberation != 0) Param1 = addArgument(Param1, 12, cleodeLiberation.ToString());
         if (cleodeReservation != 0) Param1 = addArgument(Param1, 13, cleodeReservation.ToString());
         if (cleodeFlags != 0) Param1 = addArgument(Param1, 14, cleodeFlags.ToString());
