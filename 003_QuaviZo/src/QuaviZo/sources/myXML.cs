@@ -209,7 +209,7 @@ namespace QuaviZo.sources
                                                     xmlWriter.WriteStartElement("SITEM");
                                                     for (int c=0;c<this.fields[k].fields.Count;c++)
                                                     {
-                                                        if (this.fields[k].fields[c].records[b].id != 0)
+                                                        if (this.fields[k].records[a].recordls[b].records[c].id != 0)
                                                         {
                                                             xmlWriter.WriteStartElement(this.fields[k].fields[c].name);
                                                             xmlWriter.WriteAttributeString("id", this.fields[k].records[a].recordls[b].records[c].id.ToString());
@@ -280,13 +280,14 @@ namespace QuaviZo.sources
 
         /// <summary>
         /// Overwrites the file, or creates it, as UTF-8. When serialization failed, the string is
-        /// "" and the file is left empty. The reason is then in error.
+        /// "" and the file is left as it was. The reason is then in error.
         /// </summary>
         public void saveMyXML(string filename)
         {
             try
             {
                 string str = this.saveMyXMLToString(false);
+                if (str == "") return;
                 StreamWriter writer = new StreamWriter(filename, false, Encoding.UTF8);
                 writer.Write(str);
                 writer.Flush();
@@ -773,9 +774,10 @@ namespace QuaviZo.sources
 
                                         }
                                     }
-                                    // Sub-fields are read only when the field's first child node
-                                    // is an sfields element.
-                                    XmlNode sfields = field.ChildNodes[0];
+                                    // Sub-fields are read only when the field has an sfields child
+                                    // element. The type is then the text that precedes it.
+                                    XmlNode sfields = field["sfields"];
+                                    if (sfields != null) f.type = (sfields.PreviousSibling != null) ? sfields.PreviousSibling.InnerText : "";
                                     if (sfields != null && sfields.Name=="sfields")
                                     {
                                         for (int k = 0; k < sfields.ChildNodes.Count; k++)
