@@ -427,7 +427,7 @@ namespace QuaviZo.sources
 						int me, did;
 						dfrom = this.dateFrom;
 						dto = this.dateTo;
-						me = modeE;
+						me = this.mode;
 						did = this.deviceID;
 						// Walks back one day at a time from today to dateFrom. Each step reruns
 						// retraiteFile over a single day, which overwrites dateFrom, dateTo, mode
@@ -470,12 +470,12 @@ namespace QuaviZo.sources
                         }
                         // Restores the caller's window and totals, which the per-day recounts
                         // replaced.
-                        this.retraiteFile(dfrom, dto, me/*mode 2*/, did,this.deviceName);
+                        this.retraiteFile(dfrom, dto, me/*mode*/, did,this.deviceName);
 						break;
 					case 3:
 						dfrom = this.dateFrom;
 						dto = this.dateTo;
-						me = modeE;
+						me = this.mode;
 						did = this.deviceID;
 						dateCur=DateTime.Now;
                         dateCur = new DateTime(dateCur.Year, dateCur.Month, dateCur.Day);
@@ -924,6 +924,7 @@ namespace QuaviZo.sources
 			catch (Exception ex)
 			{
 				Console.WriteLine("error: " + ex.Message.ToString());
+				ret = null;
 			}
 			return ret;
 		}
@@ -951,6 +952,7 @@ namespace QuaviZo.sources
             catch (Exception ex)
             {
                 Console.WriteLine("error: " + ex.Message.ToString());
+                ret = null;
             }
             return ret;
         }
