@@ -100,6 +100,7 @@ namespace QuaviZo.sources
             catch (Exception ex)
             {
                 Console.WriteLine("error: " + ex.Message.ToString());
+                e = null;
             }
 
             return e;
