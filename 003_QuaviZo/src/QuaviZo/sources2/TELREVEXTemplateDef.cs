@@ -386,9 +386,9 @@ namespace QuaviZo.sources2
             }
         }
         /// <summary>
-        /// Creates every directory along the path except the root and the first level below it, and
-        /// treats the last segment as a file name. Example: "c:\a\b\f.xml" creates "c:\a\b" but
-        /// expects "c:\a" to exist already. For "\\srv\share\d\f.xml" it creates "\\srv\share\d".
+        /// Creates every directory along the path except the root, and treats the last segment as a
+        /// file name. Example: "c:\a\b\f.xml" creates "c:\a" and then "c:\a\b". For
+        /// "\\srv\share\d\f.xml" it creates "\\srv\share\d".
         /// </summary>
         public void creeTousDirectory(string filename)
         {
@@ -413,6 +413,7 @@ namespace QuaviZo.sources2
                 {
                     begin = file.IndexOf('\\');
                     name = name + "\\" + file.Substring(0, begin);
+                    TELREVEXCreateDirectory(name);
                     file = file.Substring(begin + 1);
                     begin = file.IndexOf('\\');
                     while (begin != -1)
@@ -459,6 +460,7 @@ namespace QuaviZo.sources2
             catch (Exception e)
             {
                 String error = "fail to save " + filename + " error:" + e.Message;
+                throw;
             }
         }
         /// <summary>
