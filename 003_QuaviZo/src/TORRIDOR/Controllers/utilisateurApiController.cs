@@ -110,13 +110,13 @@ namespace TORRIDOR.Controllers
                         int numAdmin = 0;
                         for (i = 0; i < myTELREVEXUserList.Count; i++)
                         {
-                            // ToLower is called on every row's email and on the session email, so
-                            // a null in either throws here and fails the request. isManagedUser
+                            // A row with no email, or a session with no email, never matches
+                            // here. isManagedUser
                             // checks both for null.
-                            AjouteDebug("compare " + myTELREVEXUserList[i].email.ToLower() + " avec " + v.userEmail.ToLower());
+                            AjouteDebug("compare " + myTELREVEXUserList[i].email + " avec " + v.userEmail);
                             // The first email match wins. For example, if two rows share the
                             // session email, only the earlier row's Compteur is used as numAdmin.
-                            if (myTELREVEXUserList[i].email.ToLower() == v.userEmail.ToLower())
+                            if (myTELREVEXUserList[i].email != null && v.userEmail != null && myTELREVEXUserList[i].email.ToLower() == v.userEmail.ToLower())
                             { 
                                 numAdmin = myTELREVEXUserList[i].Compteur;
                                 AjouteDebug("api: utilisateurs: Orders numAdmin=" + numAdmin + " pour name=" + myTELREVEXUserList[i].Name);
