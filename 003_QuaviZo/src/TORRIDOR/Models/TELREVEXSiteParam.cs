@@ -149,6 +149,7 @@ namespace TORRIDOR.Models
             catch (Exception e)
             {
                 Console.WriteLine("error: " + e.Message.ToString());
+                telrevexSiteParam = null;
             }
             return telrevexSiteParam;
         }
@@ -206,7 +207,7 @@ namespace TORRIDOR.Models
                 else
                 {
                     url = roothttp + "/" + localdir + "/temp/" + text.Substring(0, n) + "_" + text.Substring(n + 1) + ".jpg";
-                    url = roothttp + "/" + localdir + text;
+                    url = roothttp + "/" + localdir + "/" + text;
                 }
                 // Spaces become %20 and backslashes become forward slashes so the path can be used
                 // in a link.
