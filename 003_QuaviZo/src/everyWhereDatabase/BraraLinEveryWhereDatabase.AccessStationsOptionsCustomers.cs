@@ -597,8 +597,8 @@ namespace everyWhereDatabase
 
 					OleDbCommand cmd = new OleDbCommand(sqlCommand);
 
-					// Declared size 50 here, against 255 for the bufSX texts.
-					cmd.Parameters.Add("@braralinLocalDir", OleDbType.Char, 50).Value = tvto.braralinLocalDir;
+					// Declared size 255, as for the bufSX texts.
+					cmd.Parameters.Add("@braralinLocalDir", OleDbType.Char, 255).Value = tvto.braralinLocalDir;
 				
 					for (i=0; i<tvto.optionsNumber; i++)
 					{
