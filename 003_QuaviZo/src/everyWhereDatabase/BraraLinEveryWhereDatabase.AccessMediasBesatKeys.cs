@@ -557,11 +557,12 @@ namespace everyWhereDatabase
                     query = "SELECT * FROM Besat WHERE (((Besat.idMEI)=" + idME.ToString() + ") AND ((Besat.idSEI)=" + idSEI.ToString() + "));";
                     var myCommand = new OleDbCommand(query);
                     myCommand.Connection = myConnection;
-                    var myReader = myCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
+                    var myReader = myCommand.ExecuteReader();
                     if (myReader.Read())
                     {
                         int compteur = 0;
                         if (!myReader.IsDBNull(0)) compteur = myReader.GetInt32(0);
+                        myReader.Close();
                         // A row whose key column is null or 0 cannot be addressed for update. It
                         // is reported through error and nothing is written.
                         if (compteur != 0)
@@ -579,6 +580,7 @@ namespace everyWhereDatabase
                     }
                     else
                     {
+                        myReader.Close();
                         query = "INSERT INTO Besat([idMEI],[idSEI],[nbreP],[nbreR]) VALUES (";
                         query += "'" + idME.ToString() + "',";
                         query += "'" + idSEI.ToString() + "',";
@@ -687,7 +689,7 @@ namespace everyWhereDatabase
                     query = "SELECT * FROM Besat WHERE ((Besat.idSEI)=" + idSEI.ToString() + ");";
                     var myCommand = new OleDbCommand(query);
                     myCommand.Connection = myConnection;
-                    var myReader = myCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
+                    var myReader = myCommand.ExecuteReader();
                     while (myReader.Read())
                     {
                         besatResult b = new besatResult();
@@ -716,6 +718,7 @@ namespace everyWhereDatabase
                         if (found)
                             bes.Add(b);
                     }
+                    myReader.Close();
                     // This second pass runs after the idSEI-specific pass so that specific rows
                     // win. A default row is only added when no entry with the same idME is already
                     // in the list.
