@@ -241,6 +241,7 @@ namespace everyWhereDatabase
             catch (Exception e)
             {
                 error = e.Message;
+                return "not ok";
 
             }
             finally
@@ -1021,6 +1022,7 @@ namespace everyWhereDatabase
 
                         try
                         {
+                            error = "";
                             result = myIntParse(myReader["counterID"].ToString());
                             machineCode1 = myReader["machineCode"].ToString();
 
@@ -1148,7 +1150,7 @@ namespace everyWhereDatabase
 
                                 myCommand = new SqlCeCommand(myQuery);
 
-                                myCommand.Parameters.Add("@S1", SqlDbType.NVarChar, 255).Value = S1;
+                                myCommand.Parameters.Add("@S1", SqlDbType.NVarChar, 255).Value = scheduleLevel;
 
                                 myCommand.Connection = myConnection;
                                 myCommand.ExecuteNonQuery();
