@@ -70,11 +70,6 @@ namespace everyWhereDatabase
                 if (myVersion < lastVersion)
                 {
                     mySQL = "UPDATE databaseVersion SET databaseVersion.[version]=" + lastVersion + ";";
-                    SqlCeCommand myCommand1;
-                    myCommand1 = new SqlCeCommand(mySQL);
-                    myCommand1.Connection = myConnection;
-                    myCommand1.ExecuteNonQuery();
-                    myCommand1.Dispose();
                     updateNeeded = 1;
                 }
             }
@@ -82,11 +77,6 @@ namespace everyWhereDatabase
             {
                 mySQL = "INSERT INTO databaseVersion([version]) VALUES (";
                 mySQL += "'" + lastVersion + "');";
-                SqlCeCommand myCommand1;
-                myCommand1 = new SqlCeCommand(mySQL);
-                myCommand1.Connection = myConnection;
-                myCommand1.ExecuteNonQuery();
-                myCommand1.Dispose();
                 updateNeeded = 1;
             }
             if (updateNeeded == 1)
@@ -147,6 +137,11 @@ namespace everyWhereDatabase
                 createFieldCE(ref myConnection, "BesatLogs", "idSEI", "INT");
                 createFieldCE(ref myConnection, "BesatLogs", "dateDiff", "DATETIME");
                 createFieldCE(ref myConnection, "BesatLogs", "mode", "INT");
+                SqlCeCommand myCommand1;
+                myCommand1 = new SqlCeCommand(mySQL);
+                myCommand1.Connection = myConnection;
+                myCommand1.ExecuteNonQuery();
+                myCommand1.Dispose();
             }
         }
         public bool chargeOptionsSQL()
@@ -321,6 +316,7 @@ namespace everyWhereDatabase
             catch (Exception ex)
             {
                 error = ex.Message;
+                return "not ok";
             }
             finally
             {
@@ -856,6 +852,7 @@ namespace everyWhereDatabase
                     {
                         try
                         {
+                            error = "";
                             result = myIntParse(reader["counterID"].ToString());
                             txt = reader["machineCode"].ToString();
                             try
@@ -974,7 +971,7 @@ namespace everyWhereDatabase
                                 mySQL = "UPDATE Computers SET [S1]=@S1";
                                 mySQL += " WHERE (([counterID])=" + result + ");";
                                 myCommand = new System.Data.SqlClient.SqlCommand(mySQL);
-                                myCommand.Parameters.Add("@S1", System.Data.SqlDbType.NVarChar, 255).Value = bufS1;
+                                myCommand.Parameters.Add("@S1", System.Data.SqlDbType.NVarChar, 255).Value = scheduleLevel ?? "";
                                 myCommand.Connection = myConnection;
                                 myCommand.ExecuteNonQuery();
                                 myCommand.Dispose();
