@@ -99,6 +99,7 @@ namespace everyWhereDatabase
                         try
                         {
 
+                            error = "";
                             found = myIntParse(myReader1["counterID"].ToString());
 
                             machineCode1 = myReader1["machineCode"].ToString();
@@ -200,7 +201,7 @@ namespace everyWhereDatabase
                                 bb = "UPDATE Computers SET [S1]=@newC";
                                 bb = bb + " WHERE (([counterID])=" + found + ");";
                                 myCommand1 = new OleDbCommand(bb);
-                                myCommand1.Parameters.Add("@newC", OleDbType.Char, 255).Value = cacheSize;
+                                myCommand1.Parameters.Add("@newC", OleDbType.Char, 255).Value = scheduleLevel;
                                 myCommand1.Connection = cnn;
                                 myCommand1.ExecuteNonQuery();
                                 myCommand1.Dispose();
