@@ -83,7 +83,16 @@ namespace Obtanix.Servlink.Serial
             }
             // Success is reported on the captured context; the callback field is read only when
             // the post runs.
-            _synchronizationContext.Post(s => _channelCreated(serialStream), null);
+            _synchronizationContext.Post(s =>
+            {
+                Action<IChannel> created = _channelCreated;
+                if (created == null)
+                {
+                    serialStream.Dispose();
+                    return;
+                }
+                created(serialStream);
+            }, null);
         }
 
         private void RetryTimerElapsed(object sender, ElapsedEventArgs e)
