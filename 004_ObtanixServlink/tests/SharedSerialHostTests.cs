@@ -56,6 +56,19 @@ namespace Obtanix.Servlink.Serial
         }
 
         [Test]
+        public void OpeningASessionAgainWithoutClosingStillNotifiesTheClient()
+        {
+            using (var client = Activate(out var events))
+            {
+                client.OpenSession(_device.PortName, new[] { 9600 });
+                events.WaitFor("connected True");
+                client.OpenSession(_device.PortName, new[] { 9600 });
+                events.WaitFor("connected True", 2);
+                client.CloseSession();
+            }
+        }
+
+        [Test]
         public void FindsAHostStartedByHand()
         {
             var port = Environment.GetEnvironmentVariable(EndpointConfiguration.PortSetting);

@@ -43,6 +43,7 @@ namespace Obtanix.Servlink.Serial
                 // Opening again first leaves any current session, so a client holds at most one
                 // shared session.
                 CloseSession();
+                _callback = OperationContext.Current.GetCallbackChannel<ISharedSerialCallback>();
 
                 try
                 {
@@ -79,6 +80,7 @@ namespace Obtanix.Servlink.Serial
             try
             {
                 CloseSession();
+                _callback = OperationContext.Current.GetCallbackChannel<ISharedSerialCallback>();
 
                 try
                 {
