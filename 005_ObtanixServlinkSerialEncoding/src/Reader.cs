@@ -99,6 +99,7 @@ namespace Obtanix.Servlink.Serial.Encoding
             // the listener by ToArray snapshots.
             _calculatedCrc = new Crc();
             _serviceData = new MemoryStream();
+            _isPrecededByEscape = false;
             _state = _controlState;
         }
 

@@ -200,6 +200,25 @@ namespace Obtanix.Servlink.Serial.Encoding
         }
 
         [Test]
+        [Description("Confirm:  An escape pending when a start-of-packet restarts parsing does not carry over to the new packet")]
+        public void TestStartOfPacketAfterEscape()
+        {
+            var packetBytes = new byte[] {
+                0x01, 0x26, 0x10,  // START after ESC in Service Data
+                0x01, 0x26, 0x03, 0x9A, 0x3E,
+            };
+            var listener = new MockListener();
+            var reader = new Reader(listener);
+            SendBytes(reader, packetBytes);
+
+            Assert.AreEqual (2, listener._packetList.Count, "wrong number of packets");
+            Assert.AreEqual (MockListener.PacketType.BadFraming, listener.packet(0)._packetType, "failed START after ESC");
+            Assert.AreEqual (MockListener.PacketType.Message, listener.packet(1)._packetType, "wrong packet type");
+            Assert.AreEqual (6, listener.packet(1)._sequenceNumber, "wrong sequence number");
+            Assert.AreEqual (0, listener.packet(1)._data.Length, "wrong data");
+        }
+
+        [Test]
         [Description("Confirm:  A byte stream with all the stuffed sequences is successfully read.")]
         public void TestUnstuffing()
         {
