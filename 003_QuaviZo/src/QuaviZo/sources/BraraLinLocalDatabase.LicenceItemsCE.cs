@@ -356,9 +356,9 @@ namespace QuaviZo.sources
 
                                 myCommand.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = item.name;
 
-                                myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = item.Param1;
-                                myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = item.Param2;
-                                myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = item.Param3;
+                                myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = item.Param1;
+                                myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = item.Param2;
+                                myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = item.Param3;
 
                                 myCommand.Connection = myConnection;
                                 // execute
@@ -624,9 +624,9 @@ namespace QuaviZo.sources
 
                     myCommand.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = user.name;
 
-                    myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = user.Param1;
-                    myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = user.Param2;
-                    myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = user.Param3;
+                    myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
+                    myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
+                    myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
 
                     myCommand.Connection = myConnection;
                     // execute
@@ -702,9 +702,9 @@ namespace QuaviZo.sources
 
                         myCommand.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = item.name;
 
-                        myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 255).Value = item.Param1;
-                        myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 255).Value = item.Param2;
-                        myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 255).Value = item.Param3;
+                        myCommand.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = item.Param1;
+                        myCommand.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = item.Param2;
+                        myCommand.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = item.Param3;
 
                         myCommand.Connection = myConnection;
                         // execute
