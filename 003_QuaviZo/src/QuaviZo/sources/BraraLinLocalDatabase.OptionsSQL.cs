@@ -162,7 +162,7 @@ namespace QuaviZo.sources
                     myQuery += " mainOptions.[bufMemo1]=@bufMemo1,mainOptions.[bufMemo2]=@bufMemo2 WHERE ((mainOptions.company_ID)=" + company_ID + ");";
 
                     myCommand = new SqlCommand(myQuery);
-                    myCommand.Parameters.Add("@braralinLocalDir", SqlDbType.NVarChar, 50).Value = tvto.braralinLocalDir;
+                    myCommand.Parameters.Add("@braralinLocalDir", SqlDbType.NVarChar, 255).Value = tvto.braralinLocalDir;
                     for (i = 2; i < tvto.optionsNumber; i++)
                     {
                         string st = "@bufSX" + (i + 1);
@@ -547,7 +547,7 @@ namespace QuaviZo.sources
                         }
                         else
                         {
-                            mySchedules.Add(null);
+                            for (int i = 0; i < Math.Max(dayNumber, 1); i++) mySchedules.Add(null);
                         }
                     } //mode 1
                     else if (mode == 2)
