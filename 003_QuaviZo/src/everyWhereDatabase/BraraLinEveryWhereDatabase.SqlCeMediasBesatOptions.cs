@@ -912,7 +912,7 @@ namespace everyWhereDatabase
 
                     // This must be added first to match the first '?'. The bufSX parameters follow
                     // in index order, matching the order of their placeholders.
-                    cmd.Parameters.Add("@braralinLocalDir", System.Data.SqlDbType.NVarChar, 50).Value = tvto.braralinLocalDir;
+                    cmd.Parameters.Add("@braralinLocalDir", System.Data.SqlDbType.NVarChar, 255).Value = tvto.braralinLocalDir;
                     for (i = 0; i < tvto.optionsNumber; i++)
                     {
                         string f = "@bufSX" + (i + 1);
