@@ -160,18 +160,18 @@ namespace QuaviZo.sources
                 SqlCommand cmd = new SqlCommand(requete);
 
                 cmd.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = user.name;
-                cmd.Parameters.Add("@Description", SqlDbType.NVarChar, 4000).Value = user.description;
-                cmd.Parameters.Add("@calendarName", SqlDbType.NVarChar, 255).Value = user.calendarName;
-                cmd.Parameters.Add("@signageName", SqlDbType.NVarChar, 255).Value = user.signageName;
-                cmd.Parameters.Add("@calendarID", SqlDbType.NVarChar, 255).Value = user.calendarId;
-                cmd.Parameters.Add("@user", SqlDbType.NVarChar, 255).Value = user.user;
-                cmd.Parameters.Add("@password", SqlDbType.NVarChar, 255).Value = user.password;
-                cmd.Parameters.Add("@logo", SqlDbType.NVarChar, 255).Value = user.logo;
-                cmd.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
-                cmd.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
-                cmd.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
-                cmd.Parameters.Add("@Param4", SqlDbType.NVarChar, 4000).Value = user.Param4;
-                cmd.Parameters.Add("@Param5", SqlDbType.NVarChar, 4000).Value = user.Param5;
+                cmd.Parameters.Add("@Description", SqlDbType.NVarChar, 4000).Value = user.description ?? "";
+                cmd.Parameters.Add("@calendarName", SqlDbType.NVarChar, 255).Value = user.calendarName ?? "";
+                cmd.Parameters.Add("@signageName", SqlDbType.NVarChar, 255).Value = user.signageName ?? "";
+                cmd.Parameters.Add("@calendarID", SqlDbType.NVarChar, 255).Value = user.calendarId ?? "";
+                cmd.Parameters.Add("@user", SqlDbType.NVarChar, 255).Value = user.user ?? "";
+                cmd.Parameters.Add("@password", SqlDbType.NVarChar, 255).Value = user.password ?? "";
+                cmd.Parameters.Add("@logo", SqlDbType.NVarChar, 255).Value = user.logo ?? "";
+                cmd.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1 ?? "";
+                cmd.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2 ?? "";
+                cmd.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3 ?? "";
+                cmd.Parameters.Add("@Param4", SqlDbType.NVarChar, 4000).Value = user.Param4 ?? "";
+                cmd.Parameters.Add("@Param5", SqlDbType.NVarChar, 4000).Value = user.Param5 ?? "";
                 cmd.Parameters.Add("@lastStat", SqlDbType.DateTime).Value = user.lastStat;
 
                 cmd.Connection = myConnection;
@@ -250,18 +250,18 @@ namespace QuaviZo.sources
                     cmd = new SqlCommand(requete);
 
                     cmd.Parameters.Add("@name", SqlDbType.NVarChar, 255).Value = user.name;
-                    cmd.Parameters.Add("@Description", SqlDbType.NVarChar, 4000).Value = user.description;
-                    cmd.Parameters.Add("@calendarName", SqlDbType.NVarChar, 255).Value = user.calendarName;
-                    cmd.Parameters.Add("@signageName", SqlDbType.NVarChar, 255).Value = user.signageName;
-                    cmd.Parameters.Add("@calendarID", SqlDbType.NVarChar, 255).Value = user.calendarId;
-                    cmd.Parameters.Add("@user", SqlDbType.NVarChar, 255).Value = user.user;
-                    cmd.Parameters.Add("@password", SqlDbType.NVarChar, 255).Value = user.password;
-                    cmd.Parameters.Add("@logo", SqlDbType.NVarChar, 255).Value = user.logo;
-                    cmd.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1;
-                    cmd.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2;
-                    cmd.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3;
-                    cmd.Parameters.Add("@Param4", SqlDbType.NVarChar, 4000).Value = user.Param4;
-                    cmd.Parameters.Add("@Param5", SqlDbType.NVarChar, 4000).Value = user.Param5;
+                    cmd.Parameters.Add("@Description", SqlDbType.NVarChar, 4000).Value = user.description ?? "";
+                    cmd.Parameters.Add("@calendarName", SqlDbType.NVarChar, 255).Value = user.calendarName ?? "";
+                    cmd.Parameters.Add("@signageName", SqlDbType.NVarChar, 255).Value = user.signageName ?? "";
+                    cmd.Parameters.Add("@calendarID", SqlDbType.NVarChar, 255).Value = user.calendarId ?? "";
+                    cmd.Parameters.Add("@user", SqlDbType.NVarChar, 255).Value = user.user ?? "";
+                    cmd.Parameters.Add("@password", SqlDbType.NVarChar, 255).Value = user.password ?? "";
+                    cmd.Parameters.Add("@logo", SqlDbType.NVarChar, 255).Value = user.logo ?? "";
+                    cmd.Parameters.Add("@Param1", SqlDbType.NVarChar, 4000).Value = user.Param1 ?? "";
+                    cmd.Parameters.Add("@Param2", SqlDbType.NVarChar, 4000).Value = user.Param2 ?? "";
+                    cmd.Parameters.Add("@Param3", SqlDbType.NVarChar, 4000).Value = user.Param3 ?? "";
+                    cmd.Parameters.Add("@Param4", SqlDbType.NVarChar, 4000).Value = user.Param4 ?? "";
+                    cmd.Parameters.Add("@Param5", SqlDbType.NVarChar, 4000).Value = user.Param5 ?? "";
                     cmd.Parameters.Add("@lastStat", SqlDbType.DateTime).Value = user.lastStat;
 
                     cmd.Connection = myConnection;
