@@ -294,6 +294,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 error = e.Message;
+                return false;
             }
             finally
             {
@@ -557,13 +558,13 @@ namespace QuaviZo.sources
                     SqlCeCommand command = new SqlCeCommand(req);
                     command.Parameters.Add("@Name", SqlDbType.NVarChar, 50).Value = user.Name;
                     command.Parameters.Add("@Password", SqlDbType.NVarChar, 50).Value = user.Password;
-                    command.Parameters.Add("@param1", SqlDbType.NVarChar, 4000).Value = user.param1;
-                    command.Parameters.Add("@param2", SqlDbType.NVarChar, 4000).Value = user.param2;
-                    command.Parameters.Add("@param3", SqlDbType.NVarChar, 4000).Value = user.param3;
-                    command.Parameters.Add("@param4", SqlDbType.NVarChar, 4000).Value = user.param4;
-                    command.Parameters.Add("@param5", SqlDbType.NVarChar, 4000).Value = user.param5;
-                    command.Parameters.Add("@email", SqlDbType.NVarChar, 50).Value = user.email;
-                    command.Parameters.Add("@info", SqlDbType.NVarChar, 512).Value = user.info;
+                    command.Parameters.Add("@param1", SqlDbType.NVarChar, 4000).Value = user.param1 ?? "";
+                    command.Parameters.Add("@param2", SqlDbType.NVarChar, 4000).Value = user.param2 ?? "";
+                    command.Parameters.Add("@param3", SqlDbType.NVarChar, 4000).Value = user.param3 ?? "";
+                    command.Parameters.Add("@param4", SqlDbType.NVarChar, 4000).Value = user.param4 ?? "";
+                    command.Parameters.Add("@param5", SqlDbType.NVarChar, 4000).Value = user.param5 ?? "";
+                    command.Parameters.Add("@email", SqlDbType.NVarChar, 50).Value = user.email ?? "";
+                    command.Parameters.Add("@info", SqlDbType.NVarChar, 512).Value = user.info ?? "";
                     if ((user.rightString == null) || (user.rightString == ""))
                     {
                         command.Parameters.Add("@rightString", SqlDbType.NVarChar, 50).Value = "";
@@ -574,7 +575,7 @@ namespace QuaviZo.sources
                         t1 = t1 + 1;
                         command.Parameters.Add("@rightString", SqlDbType.NVarChar, t1 * 2).Value = user.rightString;
                     }
-                    command.Parameters.Add("@startingLevelTemplates1", SqlDbType.NVarChar, 255 ).Value = user.startingLevelTemplates1;
+                    command.Parameters.Add("@startingLevelTemplates1", SqlDbType.NVarChar, 255 ).Value = user.startingLevelTemplates1 ?? "";
                     command.Connection = dbConnection;
                     command.ExecuteNonQuery();
                     command.Dispose();
