@@ -114,8 +114,8 @@ namespace QuaviZo.sources {
 		}
 
 		/// <summary>
-		/// Returns false when fewer than two companies exist or the count query fails. It returns
-		/// true even when the delete itself throws; in that case the message is left in error.
+		/// Returns false when fewer than two companies exist or the count query fails. It also
+		/// returns false when the delete itself throws, and the message is left in error.
 		/// </summary>
 		public bool CompaniesLevelsDelete(int id) {
 			if (TELREVEX.typeDB == 1) return CompaniesLevelsDeleteCE(id);
@@ -168,6 +168,7 @@ namespace QuaviZo.sources {
 				}
 			} catch (Exception ex) {
 				error = ex.Message;
+				return false;
 			} finally {
 				if (myConnection != null) {
 					if (myConnection.State == ConnectionState.Open) myConnection.Close();
@@ -431,14 +432,14 @@ namespace QuaviZo.sources {
 					command2.Parameters.Add("@Name", OleDbType.Char, 50).Value = user.Name;
 					command2.Parameters.Add("@Password", OleDbType.Char, 50).Value = user.Password;
 
-					command2.Parameters.Add("@param1", OleDbType.Char, 4000).Value = user.param1;
-					command2.Parameters.Add("@param2", OleDbType.Char, 4000).Value = user.param2;
-					command2.Parameters.Add("@param3", OleDbType.Char, 4000).Value = user.param3;
-					command2.Parameters.Add("@param4", OleDbType.Char, 4000).Value = user.param4;
-					command2.Parameters.Add("@param5", OleDbType.Char, 4000).Value = user.param5;
+					command2.Parameters.Add("@param1", OleDbType.Char, 4000).Value = user.param1 ?? "";
+					command2.Parameters.Add("@param2", OleDbType.Char, 4000).Value = user.param2 ?? "";
+					command2.Parameters.Add("@param3", OleDbType.Char, 4000).Value = user.param3 ?? "";
+					command2.Parameters.Add("@param4", OleDbType.Char, 4000).Value = user.param4 ?? "";
+					command2.Parameters.Add("@param5", OleDbType.Char, 4000).Value = user.param5 ?? "";
 
-					command2.Parameters.Add("@email", OleDbType.Char, 50).Value = user.email;
-					command2.Parameters.Add("@info", OleDbType.Char, 512).Value = user.info;
+					command2.Parameters.Add("@email", OleDbType.Char, 50).Value = user.email ?? "";
+					command2.Parameters.Add("@info", OleDbType.Char, 512).Value = user.info ?? "";
 					// An empty or null rightString is sent as an empty string with size 50 rather
 					// than as a null parameter.
 					if ((user.rightString == null) || (user.rightString == "")) {
@@ -451,7 +452,7 @@ namespace QuaviZo.sources {
 						n++;
 						command2.Parameters.Add("@rightString", OleDbType.Char, (n * 2)).Value = user.rightString;
 					}
-					command2.Parameters.Add("@startingLevelTemplates1", OleDbType.Char, 255).Value = user.startingLevelTemplates1;
+					command2.Parameters.Add("@startingLevelTemplates1", OleDbType.Char, 255).Value = user.startingLevelTemplates1 ?? "";
 					command2.Connection = myConnection;
 					command2.ExecuteNonQuery();
 					command2.Dispose();
@@ -558,8 +559,8 @@ namespace QuaviZo.sources {
 					OleDbCommand command2 = new OleDbCommand(request);
 					command2.Parameters.Add("@Name", OleDbType.Char, 50).Value = user.Name;
 					command2.Parameters.Add("@Password", OleDbType.Char, 50).Value = user.Password;
-					command2.Parameters.Add("@email", OleDbType.Char, 50).Value = user.email;
-					command2.Parameters.Add("@info", OleDbType.Char, 512).Value = user.info;
+					command2.Parameters.Add("@email", OleDbType.Char, 50).Value = user.email ?? "";
+					command2.Parameters.Add("@info", OleDbType.Char, 512).Value = user.info ?? "";
 					if ((user.rightString == null) || (user.rightString == "")) {
 						command2.Parameters.Add("@rightString", OleDbType.Char, 50).Value = "";
 					} else {
@@ -567,7 +568,7 @@ namespace QuaviZo.sources {
 						n++;
 						command2.Parameters.Add("@rightString", OleDbType.Char, (n * 2)).Value = user.rightString;
 					}
-					command2.Parameters.Add("@startingLevelTemplates1", OleDbType.Char, 255).Value = user.startingLevelTemplates1;
+					command2.Parameters.Add("@startingLevelTemplates1", OleDbType.Char, 255).Value = user.startingLevelTemplates1 ?? "";
 
 					command2.Connection = myConnection;
 					command2.ExecuteNonQuery();
