@@ -72,8 +72,11 @@ namespace QuaviZo.Tests
 
             var search = new List<RechercheElementInfoT> {
                 new RechercheElementInfoT { myQuery = "SELECT numId FROM RensString WHERE datas LIKE '%T%'", andOr = 0 },
-                new RechercheElementInfoT { myQuery = "SELECT numId FROM RensNum WHERE val < 1958", andOr = 0 } };
-            Assert.AreEqual(5, db.DoSearch(search).Single().id);
+                new RechercheElementInfoT { myQuery = "SELECT numId FROM RensNum WHERE val < 1958", andOr = 0 },
+                new RechercheElementInfoT { myQuery = "", sort = 1, type = 2, numeroChamp = title } }; // the title as a sorted column
+            RechercheElementRes found = db.DoSearch(search).Single();
+            Assert.AreEqual(5, found.id);
+            Assert.AreEqual("Blue Train", found.columns[2].valString, db.error);
 
             IDRens record = db.chargeID(5, Wav()); // values, then the file's details from MediaInfo
             Assert.AreEqual(2, record._lid.Count);

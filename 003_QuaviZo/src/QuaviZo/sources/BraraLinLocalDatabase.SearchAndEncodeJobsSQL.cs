@@ -180,8 +180,9 @@ namespace QuaviZo.sources
                             else
                             {
                                 // Ids that no sorting query captured still get an entry, holding
-                                // only the id, with columns left null.
+                                // only the id, with one empty column slot per query.
                                 RechercheElementRes recTemp = new RechercheElementRes();
+                                recTemp.columns = new RechercheElementResColumn[myQueryL.Count];
                                 recTemp.id = resT[i];
                                 res.Add(recTemp);
                             }
