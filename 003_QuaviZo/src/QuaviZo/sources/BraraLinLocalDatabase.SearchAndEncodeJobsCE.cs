@@ -188,9 +188,10 @@ namespace QuaviZo.sources
                         }
                         else
                         {
-                            // Ids with no captured sort column get a result with a null columns
-                            // array, so callers must check for null before indexing it.
+                            // Ids with no captured sort column get a result with one empty
+                            // column slot per query.
                             t1 = new RechercheElementRes();
+                            t1.columns = new RechercheElementResColumn[myQueryL.Count];
                             t1.id = curList[z];
                             myList.Add(t1);
                         }
