@@ -50,11 +50,12 @@ namespace QuaviZo.Tests
         public void RecordFieldsListsValuesSearchAndMediaDetails()
         {
             db.sauveIDRensFieldWindow(new valiseAModifIDRensDef { vAL = new List<valiseAModifIDRens> {
-                new valiseAModifIDRens { Action = 1, nomsChamp = "Title", typeChamp = 0, ordreChamp = 1 },
+                new valiseAModifIDRens { Action = 1, nomsChamp = "Title", paramSEI = "1", typeChamp = 0, ordreChamp = 1 },
                 new valiseAModifIDRens { Action = 1, nomsChamp = "Year", typeChamp = 1, ordreChamp = 2 } } });
             List<Champs> fields = db.chercheChamps();
             CollectionAssert.AreEqual(new[] { "Title", "Year" }, fields.Select(f => f._nomChamp));
             int title = fields[0]._CompteurNomsChamps, year = fields[1]._CompteurNomsChamps;
+            Assert.AreEqual("1", fields[0].paramSEI);
 
             db.sauveIDListesWindow(new valiseAModifIDListeDef { vAL1 = new List<valiseAModifIDListe1>(), vAL = new List<valiseAModifIDListe> {
                 new valiseAModifIDListe { Action = 1, designation = "Genres", type = 2, classement = 1, vAL_vAL1 = new List<valiseAModifIDListe1> {

@@ -155,8 +155,8 @@ namespace QuaviZo.sources
                         vireIDRensFieldWindowSQL(myConnection, vl.oldTypeChamp, vl.CompteurNomsChamps);
                     break;
                 case 1:
-                    vl.CompteurNomsChamps = executeIDSQL(myConnection, "INSERT INTO RensFields([nomChamp],[typeChamp],[ordreChamp],[typeCategorieID]) VALUES (@nomChamp,@typeChamp,@ordreChamp,@typeCategorieID);", true,
-                        "@nomChamp", vl.nomsChamp, "@typeChamp", vl.typeChamp, "@ordreChamp", vl.ordreChamp, "@typeCategorieID", vl.typeCategorieID);
+                    vl.CompteurNomsChamps = executeIDSQL(myConnection, "INSERT INTO RensFields([nomChamp],[paramSEI],[typeChamp],[ordreChamp],[typeCategorieID]) VALUES (@nomChamp,@paramSEI,@typeChamp,@ordreChamp,@typeCategorieID);", true,
+                        "@nomChamp", vl.nomsChamp, "@paramSEI", vl.paramSEI, "@typeChamp", vl.typeChamp, "@ordreChamp", vl.ordreChamp, "@typeCategorieID", vl.typeCategorieID);
                     break;
             }
         }
