@@ -327,8 +327,8 @@ namespace QuaviZo.sources
                     break;
 
                 case 1: //effectueAdd
-                    // paramSEI is not written on insert. It is only set by a later update.
-                    requete = "INSERT INTO RensFields([nomChamp],[typeChamp],[ordreChamp],[typeCategorieID]) VALUES (?,";
+                    // paramSEI is written on insert as the update does.
+                    requete = "INSERT INTO RensFields([nomChamp],[paramSEI],[typeChamp],[ordreChamp],[typeCategorieID]) VALUES (?,?,";
                     requete += "'" + vl.typeChamp + "',";
                     requete += "'" + vl.ordreChamp + "',";
 
@@ -344,6 +344,16 @@ namespace QuaviZo.sources
                         int ll = vl.nomsChamp.Length;
                         ll++;
                         myCommand.Parameters.Add("@nomChamp", System.Data.SqlDbType.NVarChar, ll * 2).Value = vl.nomsChamp;
+                    }
+                    if ((vl.paramSEI == null) || (vl.paramSEI == ""))
+                    {
+                        myCommand.Parameters.Add("@paramSEI", System.Data.SqlDbType.NVarChar, 255).Value = "";
+                    }
+                    else
+                    {
+                        int ll = vl.paramSEI.Length;
+                        ll++;
+                        myCommand.Parameters.Add("@paramSEI", System.Data.SqlDbType.NVarChar, ll * 2).Value = vl.paramSEI;
                     }
 
                     myCommand.Connection = myConnection;
