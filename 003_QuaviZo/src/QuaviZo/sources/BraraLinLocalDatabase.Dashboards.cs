@@ -42,7 +42,7 @@ namespace QuaviZo.sources
                             myConnection.Open();
                             // The dashboard id is an int, so only a number can be joined into this
                             // query text.
-                            string mySelectQuery = "SELECT * FROM ApplicationItems WHERE ((ApplicationItems.dashboard)=" + dashboard + ") ORDER BY ApplicationItems.order;";
+                            string mySelectQuery = "SELECT * FROM ApplicationItems WHERE ((ApplicationItems.dashboard)=" + dashboard + ") ORDER BY ApplicationItems.[order];";
                             myCommand = new OleDbCommand(mySelectQuery);
                             myCommand.Connection = myConnection;
                             // Columns are read by position from SELECT *, so indexes 0 to 10
