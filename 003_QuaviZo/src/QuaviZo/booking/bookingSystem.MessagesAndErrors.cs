@@ -535,10 +535,19 @@ namespace QuaviZo.booking
                     AjouteDebug("traiteMessages " + s);
                     // The reader is closed before the message is processed, so the file is no
                     // longer held open when it is deleted below.
-                    StreamReader lecteur = new StreamReader(s);
-                    string res2 = lecteur.ReadToEnd();
-                    lecteur.Close();
-                    lecteur.Dispose();
+                    string res2;
+                    try
+                    {
+                        StreamReader lecteur = new StreamReader(s);
+                        res2 = lecteur.ReadToEnd();
+                        lecteur.Close();
+                        lecteur.Dispose();
+                    }
+                    catch (Exception ex)
+                    {
+                        AjouteDebug("traiteMessages read Exception: " + ex.Message);
+                        continue;
+                    }
                     files.Add(s);
                     traiteMessageFile(res2);
                 }
