@@ -37,7 +37,7 @@ namespace QuaviZo.sources
         }
 
         /// <summary>
-        /// If serialization fails, the string stays "", and the target file is still created empty.
+        /// If serialization fails, the target file is not created or changed.
         /// </summary>
         public static void SerializeObject(Object pObject, String filename)
         {
@@ -54,6 +54,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 Console.WriteLine("error:" + e.Message.ToString());
+                return;
             }
 
             try
@@ -102,6 +103,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                a = null;
             }
 
             return (a);
