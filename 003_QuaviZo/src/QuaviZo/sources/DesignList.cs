@@ -43,7 +43,7 @@ namespace QuaviZo.sources
         }
 
         /// <summary>
-        /// If serialization fails, the string stays "", and the target file is still created empty.
+        /// If serialization fails, the target file is not created or changed.
         /// </summary>
         public static void SerializeObject(Object pObject, String filename)
         {
@@ -60,6 +60,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 Console.WriteLine("error:" + e.Message.ToString());
+                return;
             }
 
             try
@@ -106,6 +107,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                a = null;
             }
 
             return (a);
