@@ -255,6 +255,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 Console.WriteLine("error: "+e.Message.ToString());
+                obj = null;
             }
             return obj;
         }
@@ -805,6 +806,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 Console.WriteLine("error: "+e.Message.ToString());
+                obj = null;
             }
             return obj;
         }
@@ -1055,10 +1057,10 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 Console.WriteLine("error:" + e.Message.ToString());
+                return;
             }
 
-            // Writing is a separate step. If serialization fails, XmlizedString is still empty and
-            // this step truncates the target file to zero bytes.
+            // Writing is a separate step, skipped when serialization fails.
             try
             {
                 System.IO.StreamWriter sw = System.IO.File.CreateText(filename);
@@ -1135,6 +1137,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 string message = "in EcranCommandParams load: " + e.Message.ToString();
+                locParams = null;
             }
             return locParams;
         }
@@ -1226,10 +1229,10 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 Console.WriteLine("error:" + e.Message.ToString());
+                return;
             }
 
-            // As in irregularWallConfig, a serialization failure still leaves an empty file at
-            // filename.
+            // As in irregularWallConfig, a serialization failure leaves the file at filename as it was.
             try
             {
                 System.IO.StreamWriter sw = System.IO.File.CreateText(filename);
@@ -1304,6 +1307,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 string message = "in EcranCommandParams load: " + e.Message.ToString();
+                locParams = null;
             }
             return locParams;
         }
