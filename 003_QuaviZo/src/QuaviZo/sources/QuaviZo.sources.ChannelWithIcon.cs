@@ -71,7 +71,7 @@ namespace QuaviZo.sources
             return res;
         }
         /// <summary>
-        /// A file with empty content is still written if serialization throws.
+        /// No file is written if serialization throws.
         /// </summary>
         public static void SerializeObject(object pObject, String filename)
         {
@@ -88,6 +88,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 Console.WriteLine("error:" + e.Message.ToString());
+                return;
             }
             try
             {
@@ -123,6 +124,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                printParams = null;
             }
             return printParams;
         }
@@ -151,6 +153,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                printParams = null;
             }
             return printParams;
         }
