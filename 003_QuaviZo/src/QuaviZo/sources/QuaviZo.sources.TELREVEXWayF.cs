@@ -83,7 +83,7 @@ namespace QuaviZo.sources
             return res;
         }
         /// <summary>
-        /// A serialization failure still leads to creating the file with empty content.
+        /// A serialization failure leaves the file as it was.
         /// </summary>
         public static void SerializeObject(object pObject, String filename)
         {
@@ -100,6 +100,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 Console.WriteLine("error:" + e.Message.ToString());
+                return;
             }
             try
             {
@@ -137,6 +138,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                printParams = null;
             }
             return printParams;
         }
@@ -166,6 +168,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                printParams = null;
             }
             return printParams;
         }
