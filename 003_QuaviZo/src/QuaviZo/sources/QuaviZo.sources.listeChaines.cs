@@ -57,8 +57,7 @@ namespace QuaviZo.sources
             return res;
         }
         /// <summary>
-        /// The file write runs even when serialization failed, so the file is then created or
-        /// truncated and left holding an empty string.
+        /// The file write is skipped when serialization failed, so the file is left as it was.
         /// </summary>
         public static void SerializeObject(object pObject, String filename)
         {
@@ -75,6 +74,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 Console.WriteLine("error:" + e.Message.ToString());
+                return;
             }
             try
             {
@@ -113,6 +113,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                printParams = null;
             }
             return printParams;
         }
@@ -142,6 +143,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                printParams = null;
             }
             return printParams;
         }
