@@ -65,7 +65,7 @@ namespace QuaviZo.sources
             return res;
         }
         /// <summary>
-        /// The file is written even after a failed serialization, so it can end up empty.
+        /// The file is not written after a failed serialization.
         /// </summary>
         public static void SerializeObject(object pObject, String filename)
         {
@@ -82,6 +82,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 Console.WriteLine("error:" + e.Message.ToString());
+                return;
             }
             try
             {
@@ -119,6 +120,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                printParams = null;
             }
             return printParams;
         }
@@ -147,6 +149,7 @@ namespace QuaviZo.sources
             }
             catch (Exception)
             {
+                printParams = null;
             }
             return printParams;
         }
