@@ -84,8 +84,8 @@ namespace TORRIDOR.Models
 
 
         /// <summary>
-        /// Serialization and writing are separate steps. If serialization fails, the file is still
-        /// created and holds an empty string.
+        /// Serialization and writing are separate steps. If serialization fails, the file is not
+        /// written.
         /// </summary>
         public static void SerializeObject(object pObject, string filename)
         {
@@ -103,6 +103,7 @@ namespace TORRIDOR.Models
             catch (Exception e)
             {
                 Console.WriteLine("error:" + e.Message.ToString());
+                return;
             }
 
 
@@ -177,6 +178,7 @@ namespace TORRIDOR.Models
             catch (Exception e)
             {
                 Console.WriteLine("error: " + e.Message.ToString());
+                gP = null;
             }
             return gP;
         }
@@ -218,6 +220,7 @@ namespace TORRIDOR.Models
             catch (Exception e)
             {
                 Console.WriteLine("error: " + e.Message.ToString());
+                gP = null;
             }
             return gP;
         }
