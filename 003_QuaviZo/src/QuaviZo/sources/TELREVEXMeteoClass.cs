@@ -78,9 +78,8 @@ namespace QuaviZo.sources
             TELREVEXMeteoClass e = null;
             try
             {
-                // This instance is discarded when Deserialize succeeds, and on failure e is still
-                // reset to null by nothing, so a partial failure after this line returns an empty
-                // object.
+                // This instance is discarded when Deserialize succeeds, and on failure e is reset
+                // to null in the catch.
                 e = new TELREVEXMeteoClass();
                 XmlSerializer xs = new XmlSerializer(GetType());
 
@@ -90,6 +89,7 @@ namespace QuaviZo.sources
             catch (Exception ex)
             {
                 Console.WriteLine("error: " + ex.Message.ToString());
+                e = null;
             }
 
             return e;
@@ -122,6 +122,7 @@ namespace QuaviZo.sources
             catch (Exception ex)
             {
                 Console.WriteLine("error: " + ex.Message.ToString());
+                e = null;
             }
 
             return e;
