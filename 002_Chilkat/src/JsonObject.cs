@@ -581,11 +581,13 @@ namespace Chilkat {
 		[HandleProcessCorruptedStateExceptions]
 		unsafe protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
 		{
+			if (m_impl == null) { return; }
 			if (A_0) {
 			ChilkatModule.ClsJsonObject_Dispose(m_impl);
 			} else {
 			ChilkatModule.ClsJsonObject_Dispose(m_impl);
 			}
+			m_impl = null;
 		}
 
 		/// <summary>
