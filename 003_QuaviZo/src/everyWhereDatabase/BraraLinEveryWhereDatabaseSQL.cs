@@ -672,10 +672,6 @@ namespace everyWhereDatabase
                 {
                     req = "UPDATE databaseVersion SET databaseVersion.[version]=" + (DBLocalVersion) + ";";
 
-                    myCommand = new SqlCommand(req);
-                    myCommand.Connection = myConnection;
-                    myCommand.ExecuteNonQuery();
-                    myCommand.Dispose();
                     flag = 1;
                 }
             }
@@ -687,10 +683,6 @@ namespace everyWhereDatabase
                 req = "INSERT INTO databaseVersion([version]) VALUES (";
                 req += "'" + DBLocalVersion + "');";
 
-                myCommand = new SqlCommand(req);
-                myCommand.Connection = myConnection;
-                myCommand.ExecuteNonQuery();
-                myCommand.Dispose();
                 flag = 1;
             }
 
@@ -759,6 +751,10 @@ namespace everyWhereDatabase
                 createFieldSQL(ref myConnection, "BesatLogs", "idSEI", "INT");
                 createFieldSQL(ref myConnection, "BesatLogs", "dateDiff", "DATETIME");
                 createFieldSQL(ref myConnection, "BesatLogs", "mode", "INT");
+                myCommand = new SqlCommand(req);
+                myCommand.Connection = myConnection;
+                myCommand.ExecuteNonQuery();
+                myCommand.Dispose();
             }
 
         }
