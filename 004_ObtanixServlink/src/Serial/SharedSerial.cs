@@ -34,15 +34,14 @@ namespace Obtanix.Servlink.Serial
         public void OpenSession (string portName,int[] baudRates)
         {
             Heard();
-            // The callback is set before opening because AddObserver may report Connected at once;
-            // it is cleared again on failure.
-            _callback = OperationContext.Current.GetCallbackChannel<ISharedSerialCallback>();
 
             try
             {
                 // Opening again first leaves any current session, so a client holds at most one
                 // shared session.
                 CloseSession();
+                // The callback is set after leaving (which clears it) and before opening, because
+                // AddObserver may report Connected at once; it is cleared again on failure.
                 _callback = OperationContext.Current.GetCallbackChannel<ISharedSerialCallback>();
 
                 try
@@ -75,7 +74,6 @@ namespace Obtanix.Servlink.Serial
         public void OpenTelephoneSession (string lineName,string telephoneNumber)
         {
             Heard();
-            _callback = OperationContext.Current.GetCallbackChannel<ISharedSerialCallback>();
 
             try
             {
