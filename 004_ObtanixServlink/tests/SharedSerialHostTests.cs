@@ -95,6 +95,26 @@ namespace Obtanix.Servlink.Serial
         }
 
         [Test]
+        public void OpeningGivesUpWhenTheHostDoesNotAnswer()
+        {
+            var port = Environment.GetEnvironmentVariable(EndpointConfiguration.PortSetting);
+            var silentHost = new TcpListener(IPAddress.Loopback, 0);
+            silentHost.Start();
+            Environment.SetEnvironmentVariable(EndpointConfiguration.PortSetting, ((IPEndPoint)silentHost.LocalEndpoint).Port.ToString());
+            var client = SharedSerialClient.Create(null, TimeSpan.FromMilliseconds(500));
+            try
+            {
+                Assert.Throws<TimeoutException>(client.Open);
+            }
+            finally
+            {
+                client.Abort();
+                silentHost.Stop();
+                Environment.SetEnvironmentVariable(EndpointConfiguration.PortSetting, port);
+            }
+        }
+
+        [Test]
         public void SecondClientGetsOwnershipWhenTheFirstLeaves()
         {
             var first = Activate(out var firstEvents);

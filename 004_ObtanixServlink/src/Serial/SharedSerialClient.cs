@@ -32,7 +32,12 @@ namespace Obtanix.Servlink.Serial
 
         public void Open ()
         {
-            base.Open();
+            // Mono's TCP transport does not apply the binding's open timeout (an open whose
+            // connection the host never takes waits forever), so it is applied here.
+            var opening = Task.Run(() => base.Open());
+            if (Task.WaitAny(new Task[] { opening },Endpoint.Binding.OpenTimeout) < 0)
+                throw new TimeoutException("The serial service proxy did not open within " + Endpoint.Binding.OpenTimeout);
+            opening.GetAwaiter().GetResult();
             _heartBeatTimer.Start();
         }
 
