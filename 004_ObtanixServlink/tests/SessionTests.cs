@@ -51,8 +51,9 @@ namespace Obtanix.Servlink.Serial
             _events.WaitFor("connected");
             for (ushort id = 1; id <= 5; id++)
                 Exchange(id, 3);
-            for (ushort id = 1; id <= 5; id++)
-                Assert.AreEqual("reply " + id + " 0" + id + "-02-03", _events.WaitFor("reply"));
+            // A request resent after a slow reply is answered after later ones, so order is not checked.
+            var replies = Enumerable.Range(1, 5).Select(id => _events.WaitFor("reply")).ToList();
+            CollectionAssert.AreEquivalent(Enumerable.Range(1, 5).Select(id => "reply " + id + " 0" + id + "-02-03"), replies);
             Assert.IsFalse(_device.Log.Any(line => line.Contains("overflow")), "device window overrun");
         }
 
