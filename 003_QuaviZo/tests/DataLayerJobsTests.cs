@@ -198,10 +198,16 @@ namespace QuaviZo.Tests
 
             d.CompaniesLevelsAddSubLevelSQL(own.TELREVEX.myCompanyID, "Branch");
             int branch = d.getCompaniesLevelsListSQL(own.TELREVEX.myCompanyID).Single(l => l.name == "Branch").compteur;
-            d.createMediaItems(0, 1, 0, branch, "Branch clip", "b.mp4", 10, 0);
+            MediaItems gone = d.createMediaItems(0, 1, 0, branch, "Branch clip", "b.mp4", 10, 0);
+            MediaItems kept = d.createMediaItems(0, 1, 0, own.TELREVEX.myCompanyID, "Main clip", "m.mp4", 10, 0);
+            d.effectueModifsID(new valiseAModifID { val = new List<valiseAModifIDLigne> {
+                new valiseAModifIDLigne { commande = 3, numID = gone.compteur, numeroChamp = 1, typeChamp = 1, str = "branch" },
+                new valiseAModifIDLigne { commande = 3, numID = kept.compteur, numeroChamp = 1, typeChamp = 1, str = "main" } } });
             Assert.IsTrue(d.CompaniesLevelsDeleteSQL(branch), d.error);
             Assert.IsFalse(d.getCompaniesLevelsListSQL(own.TELREVEX.myCompanyID).Any(l => l.name == "Branch"));
             Assert.IsEmpty(d.getMediaItemsList(branch, null));
+            Assert.IsEmpty(d.chargeID(gone.compteur, Wav())._lid);
+            Assert.AreEqual("main", d.chargeID(kept.compteur, Wav())._lid.Single()._rensString); // the other company's record stays
         }
 
         [Test]

@@ -79,19 +79,19 @@ namespace QuaviZo.sources {
 				command3.ExecuteNonQuery();
 				command3.Dispose();
 				/*********** RENSDATE **********/
-				OleDbCommand command4 = new OleDbCommand("DELETE * FROM RensDate;", myConnection);
+				OleDbCommand command4 = new OleDbCommand("DELETE * FROM RensDate WHERE numId NOT IN (SELECT compteur FROM MediaItems);", myConnection);
 				command4.ExecuteNonQuery();
 				command4.Dispose();
 				/*********** RENSNUM **********/
-				OleDbCommand command5 = new OleDbCommand("DELETE * FROM RensNum;", myConnection);
+				OleDbCommand command5 = new OleDbCommand("DELETE * FROM RensNum WHERE numId NOT IN (SELECT compteur FROM MediaItems);", myConnection);
 				command5.ExecuteNonQuery();
 				command5.Dispose();
 				/*********** RENSString **********/
-				OleDbCommand command6 = new OleDbCommand("DELETE * FROM RensString;", myConnection);
+				OleDbCommand command6 = new OleDbCommand("DELETE * FROM RensString WHERE numId NOT IN (SELECT compteur FROM MediaItems);", myConnection);
 				command6.ExecuteNonQuery();
 				command6.Dispose();
 				/*********** RENSMemo **********/
-				OleDbCommand command7 = new OleDbCommand("DELETE * FROM RensMemo;", myConnection);
+				OleDbCommand command7 = new OleDbCommand("DELETE * FROM RensMemo WHERE numId NOT IN (SELECT compteur FROM MediaItems);", myConnection);
 				command7.ExecuteNonQuery();
 				command7.Dispose();
 			}

@@ -203,16 +203,16 @@ namespace QuaviZo.sources
                 dcommand1.ExecuteNonQuery();
                 dcommand1.Dispose();
 
-                dcommand1 = new SqlCeCommand("DELETE FROM RensDate;", myConnection);
+                dcommand1 = new SqlCeCommand("DELETE FROM RensDate WHERE numId NOT IN (SELECT compteur FROM MediaItems);", myConnection);
                 dcommand1.ExecuteNonQuery();
                 dcommand1.Dispose();
-                dcommand1 = new SqlCeCommand("DELETE FROM RensNum;", myConnection);
+                dcommand1 = new SqlCeCommand("DELETE FROM RensNum WHERE numId NOT IN (SELECT compteur FROM MediaItems);", myConnection);
                 dcommand1.ExecuteNonQuery();
                 dcommand1.Dispose();
-                dcommand1 = new SqlCeCommand("DELETE FROM RensString;", myConnection);
+                dcommand1 = new SqlCeCommand("DELETE FROM RensString WHERE numId NOT IN (SELECT compteur FROM MediaItems);", myConnection);
                 dcommand1.ExecuteNonQuery();
                 dcommand1.Dispose();
-                dcommand1 = new SqlCeCommand("DELETE FROM RensMemo;", myConnection);
+                dcommand1 = new SqlCeCommand("DELETE FROM RensMemo WHERE numId NOT IN (SELECT compteur FROM MediaItems);", myConnection);
                 dcommand1.ExecuteNonQuery();
                 dcommand1.Dispose();
             }

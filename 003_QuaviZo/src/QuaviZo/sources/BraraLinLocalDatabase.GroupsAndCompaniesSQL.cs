@@ -862,8 +862,8 @@ namespace QuaviZo.sources
             myCommand.ExecuteNonQuery();
             myCommand.Dispose();
 
-            // With mode 0 or 1, the company's media items are also deleted. The four Rens tables
-            // are emptied entirely, not only the rows of this company. With mode 2 or higher,
+            // With mode 0 or 1, the company's media items are also deleted, and then the rows of
+            // the four Rens tables that no media item holds any more. With mode 2 or higher,
             // media and Rens data are kept.
             if (mode < 2)
             {
@@ -876,25 +876,25 @@ namespace QuaviZo.sources
 
                 // nettoie les RensDate
                 myCommand = new SqlCommand(
-                    "DELETE FROM RensDate;");
+                    "DELETE FROM RensDate WHERE numId NOT IN (SELECT compteur FROM MediaItems);");
                 myCommand.Connection = myConnection;
                 myCommand.ExecuteNonQuery();
                 myCommand.Dispose();
                 // nettoie les RensNum
                 myCommand = new SqlCommand(
-                    "DELETE FROM RensNum;");
+                    "DELETE FROM RensNum WHERE numId NOT IN (SELECT compteur FROM MediaItems);");
                 myCommand.Connection = myConnection;
                 myCommand.ExecuteNonQuery();
                 myCommand.Dispose();
                 // nettoie les RensString
                 myCommand = new SqlCommand(
-                    "DELETE FROM RensString;");
+                    "DELETE FROM RensString WHERE numId NOT IN (SELECT compteur FROM MediaItems);");
                 myCommand.Connection = myConnection;
                 myCommand.ExecuteNonQuery();
                 myCommand.Dispose();
                 // nettoie les RensMemo
                 myCommand = new SqlCommand(
-                    "DELETE FROM RensMemo;");
+                    "DELETE FROM RensMemo WHERE numId NOT IN (SELECT compteur FROM MediaItems);");
                 myCommand.Connection = myConnection;
                 myCommand.ExecuteNonQuery();
                 myCommand.Dispose();
