@@ -69,7 +69,14 @@ namespace QuaviZo.Tests
         public void SchedulesLevelsGroupsAndScheduledJobs()
         {
             int level = db.ScheduleLevelsAddSubLevel(company, 0, "Lobby screens", "", 0);
-            Assert.AreEqual(level, db.getScheduleLevelsList(company, null).Single(l => l.name == "Lobby screens").compteur);
+            ScheduleLevels lobby = db.getScheduleLevelsList(company, null).Single(l => l.name == "Lobby screens");
+            Assert.AreEqual(level, lobby.compteur);
+            lobby.publishMode = 0;
+            lobby.faitArgument();
+            db.ScheduleLevelsUpdate(lobby, 0);
+            lobby = db.getScheduleLevelsList(company, null).Single(l => l.compteur == level);
+            lobby.putArgument();
+            Assert.AreEqual(0, lobby.publishMode, lobby.paramSL);
 
             var item = new SEItem { MediaItemID = 7, typeSEI = 1, order = 1 };
             var element = new SElement { SEName = "Morning", _StartTime = new DateTime(1900, 1, 1, 8, 0, 0), _EndTime = new DateTime(1900, 1, 1, 12, 0, 0) };

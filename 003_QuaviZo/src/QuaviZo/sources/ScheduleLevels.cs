@@ -305,8 +305,7 @@ namespace QuaviZo.sources
             this.heritage = 0;
             this.numLevel = 0;
             this.viewMode = 0;
-            // 256 is the default here and in putArgument; faitArgument still writes it because it
-            // only leaves out 0.
+            // 256 is the default here and in putArgument, and faitArgument leaves it out.
             this.publishMode = 256;  // AJOUTE 11/02/13
             this.publishEvery = 0;
             flags = 0;
@@ -982,8 +981,8 @@ namespace QuaviZo.sources
 
         /// <summary>
         /// Builds paramSL and paramSL1 from the fields. A value equal to its default (0, "", false,
-        /// or 2 for masterMode) is not written at all, so its slot is left out and putArgument
-        /// restores the default for it.
+        /// 2 for masterMode, or 256 for publishMode) is not written at all, so its slot is left out
+        /// and putArgument restores the default for it.
         /// </summary>
         public void faitArgument()
         {
@@ -1003,10 +1002,9 @@ namespace QuaviZo.sources
             {
                 this.paramSL = addArgument(this.paramSL, 3, this.viewMode.ToString());
             }
-            // publishMode starts at 256 rather than 0, so an untouched level still writes slot 4;
-            // only an explicit 0 leaves the slot out, and putArgument then reads it back as 256,
-            // not 0.
-            if (this.publishMode != 0)
+            // publishMode starts at 256 rather than 0, so slot 4 is left out for 256, the value
+            // putArgument reads back for it, and an explicit 0 is written.
+            if (this.publishMode != 256)
             {
                 this.paramSL = addArgument(this.paramSL, 4, this.publishMode.ToString());
             }
