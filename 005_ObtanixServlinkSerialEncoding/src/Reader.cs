@@ -39,9 +39,9 @@ namespace Obtanix.Servlink.Serial.Encoding
 
         /// <summary>
         /// This overload captures SynchronizationContext.Current at construction. A thread without
-        /// a context yields null here, and later Posts then fail.
+        /// a context gets the default one, which runs each Post on the thread pool, in no set order.
         /// </summary>
-        public Reader(IListener listener) : this(listener, SynchronizationContext.Current)
+        public Reader(IListener listener) : this(listener, SynchronizationContext.Current ?? new SynchronizationContext())
         {
         }
 

@@ -285,6 +285,18 @@ namespace Obtanix.Servlink.Serial.Encoding
             Assert.AreEqual(MockListener.PacketType.Message, listener._packetList[0]._packetType);
         }
 
+        [Test]
+        [Description ("Confirm: A reader made on a thread without a synchronization context still delivers its packets.")]
+        public void TestWithoutSynchronizationContext ()
+        {
+            SynchronizationContext.SetSynchronizationContext(null);
+            var listener = new MockListener();
+            var reader = new Reader(listener);
+            SendBytes(reader, new byte[] { 0x01, 0x26, 0x03, 0x9A, 0x3E });
+            Assert.IsTrue(SpinWait.SpinUntil(() => listener._packetList.Count == 1, 5000), "packet not delivered");
+            Assert.AreEqual(MockListener.PacketType.Message, listener.packet(0)._packetType);
+        }
+
         /// <summary>
         /// Each byte is fed singly through AcceptByte, the same path a serial receive loop would
         /// use.
