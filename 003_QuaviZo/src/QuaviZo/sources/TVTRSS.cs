@@ -171,8 +171,7 @@ namespace QuaviZo.sources
         }
 
         /// <summary>
-        /// Returns null only when s is null. A failure after the empty result is created leaves
-        /// that empty TVTRSS as the return value, not null. The error message is discarded.
+        /// Returns null when s is null or cannot be parsed. The error message is discarded.
         /// </summary>
         public TVTRSS loadFromString(string s)
         {
@@ -198,6 +197,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 string err = "in EcranCommandParams load: " + e.Message.ToString();
+                res = null;
             }
             return res;
 
@@ -205,8 +205,8 @@ namespace QuaviZo.sources
 
         /// <summary>
         /// Same parsing as loadFromString, but read from a file. StreamReader detects a byte order
-        /// mark and otherwise assumes UTF-8. A missing file returns null, while a parse failure
-        /// returns an empty TVTRSS.
+        /// mark and otherwise assumes UTF-8. A missing file or a parse failure returns
+        /// null.
         /// </summary>
         public TVTRSS load(String path)
         {
@@ -233,6 +233,7 @@ namespace QuaviZo.sources
             catch (Exception e)
             {
                 string err = "in EcranCommandParams load: " + e.Message.ToString();
+                res = null;
             }
             return res;
 
