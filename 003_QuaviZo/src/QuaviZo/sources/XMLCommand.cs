@@ -232,6 +232,7 @@ namespace QuaviZo.sources
             }
             catch (Exception) 
             {
+                throw;
             }
             return;
         }
